@@ -1,0 +1,546 @@
+/*
+ * Shows a live camera image and lets the operator adjust the four corners of a working area, then
+ * saves the result. After load, Calibration reads the saved point calibration and starts a
+ * LiveTopFineView. Each CreateRectEventArgs it raises carries a frame and four corner points; the
+ * UI thread paints the frame and, while the canvas is empty, places four markers just inside the
+ * corners. The XAML arrow buttons carry the corner index in Tag (0 top-left, 1 top-right, 2
+ * bottom-right, 3 bottom-left) and move that corner through ChangePointRange.
+ */
+using CameraModule.SaveFile;
+using DirectX.Capture;
+using DirectShowLib;
+using OpenCvSharp;
+using OpenCvSharp.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Numerics;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Shapes;
+using OpenCvSharp.Flann;
+using Point = OpenCvSharp.Point;
+using Point2f = OpenCvSharp.Point2f;
+using System.Windows.Forms;
+using MouseEventArgs = System.Windows.Input.MouseEventArgs;
+
+namespace CameraModule.Popup.FineCorrection
+{
+    /// <summary>
+    /// CameraRangeSettingView.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class CameraRangeSettingView : System.Windows.Window
+    {
+        /// <summary>
+        /// Frees the GDI handle that LoadBitmap gets from GetHbitmap.
+        /// </summary>
+        [DllImport("gdi32")]
+        private static extern int DeleteObject(IntPtr o);
+        public event EventHandler CalibrationComplateEvent;
+
+        /// <summary>
+        /// The running fine view, or null after Release; the stream, Next and camera-change
+        /// handlers check for null.
+        /// </summary>
+        private LiveTopFineView m_LiveTopView;
+        private WriteableBitmap m_WriteableBitmap;
+        private List<string> m_CameraNames;
+
+        System.Windows.Point currentPoint;
+        private List<Point2d> m_EstimatedPoints = new List<Point2d>();
+        Thickness m_ThicknessTarget;
+        System.Windows.Controls.Image currentPointTarget;
+        Ellipse m_MarkEllipse;
+
+        
+        /// <summary>
+        /// Object size passed to SaveData by Next; both start at 0.
+        /// </summary>
+        private double m_ObjectWidthSize = 0;
+        private double m_ObjectHeightSize = 0;
+
+        private int m_CameraSetSuccessCount;
+        /// <summary>
+        /// Set to 0 at start and lowered by one on each Refresh; KeyDown ignores arrows while it
+        /// equals 3.
+        /// </summary>
+        private int m_CalibrationStep = 0;
+        private int m_cameraModel = 0;
+        private bool draggableControl;
+        public CameraRangeSettingView()
+        {
+            InitializeComponent();
+            Title_ChangeLanguage();
+            m_CameraNames = new List<string>();
+            GetVideoInputDevice();
+            cmbCameraList.ItemsSource = m_CameraNames;
+            Loaded += CalibrationView_Loaded;
+            // Releasing the left button anywhere in the window clears draggableControl and
+            // releases mouse capture, including the capture each corner marker requests when it is
+            // created.
+            MouseLeftButtonUp += CameraFineRangeSettingView_MouseLeftButtonUp;
+        }
+        private void CameraFineRangeSettingView_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            draggableControl = false;
+            Mouse.Capture(null);
+        }
+        /// <summary>
+        /// Setting SelectedIndex raises SelectionChanged, which does nothing while no view exists.
+        /// The stream is started by BtnCalibrationStart.
+        /// </summary>
+        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (m_CameraNames.Count > 1)
+            {
+                cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
+            }
+            else if (m_CameraNames.Count > App.CameraData.CameraIndex)
+            {
+                cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
+            }
+            else if (m_CameraNames.Count != 0)
+            {
+                cmbCameraList.SelectedIndex = 0;
+            }
+            else if (m_CameraNames.Count == 0)
+            {
+                System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
+                Close();
+            }
+            KeyDown += CalibrationView_KeyDown;
+            BtnCalibrationStart();
+        }
+
+        /// <summary>
+        /// Arrow keys shift currentPointTarget by 0.5 through its margin and move m_MarkEllipse
+        /// with it. Other keys leave the margins as they are but still reposition the ellipse.
+        /// </summary>
+        private void CalibrationView_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (m_CalibrationStep != 3 && currentPointTarget != null)
+            {
+                double leftMargin = currentPointTarget.Margin.Left;
+                double rightMargin = currentPointTarget.Margin.Right;
+                double topMargin = currentPointTarget.Margin.Top;
+                double bottomMargin = currentPointTarget.Margin.Bottom;
+                double markLeft = 0;
+                double markTop = 0;
+                if (e.Key == System.Windows.Input.Key.Right)
+                {
+                    leftMargin += 0.5;
+                    markLeft += 0.5;
+                }
+                else if (e.Key == System.Windows.Input.Key.Left)
+                {
+                    leftMargin -= 0.5;
+                    markLeft -= 0.5;
+                }
+                else if (e.Key == System.Windows.Input.Key.Up)
+                {
+                    topMargin -= 0.5;
+                    markTop -= 0.5;
+                }
+                else if (e.Key == System.Windows.Input.Key.Down)
+                {
+                    topMargin += 0.5;
+                    markTop += 0.5;
+                }
+                // Right and Bottom are carried over, so only the left or top margin changes.
+                currentPointTarget.Margin = new Thickness(leftMargin,topMargin,rightMargin,bottomMargin);
+                // Mapping the canvas origin into the target's space gives the negative of the
+                // target's offset. A target at (120, 80) yields (-120, -80), and Math.Abs turns
+                // that into 120 and 80.
+                var point = canvasImageView.TranslatePoint(new System.Windows.Point(0, 0), currentPointTarget);
+
+                // For Right in that example, the ellipse goes to 120 + 0.5 + 10 = 130.5; the top
+                // is shifted up by 2.5.
+                Canvas.SetLeft(m_MarkEllipse, Math.Abs(point.X) + markLeft + 10);
+                Canvas.SetTop(m_MarkEllipse, Math.Abs(point.Y) + markTop - 2.5);
+            }
+        }
+        private void BtnCalibrationStart()
+        {
+            m_CalibrationStep = 0;
+            CalibrationStepMethod(true);
+        }
+        private void Title_ChangeLanguage()
+        {
+            lblTitle.Content = App.Localization.CalibrationTitle;
+            btnRefresh.Content = App.Localization.Refresh;
+            lblCameraSelect.Content = App.Localization.CameraSelect;
+            btnNext.Content = App.Localization.Next;
+        }
+        /// <summary>
+        /// A single "PC Camera" device becomes "Camera for " plus ModelName, or "Camera for Laser"
+        /// when ModelName is empty. Several are numbered Camera1, Camera2 in enumeration order.
+        /// Names are replaced in place, so list positions match the DirectShow enumeration.
+        /// </summary>
+        private void GetVideoInputDevice()
+        {
+
+            int pcCamera = 0;
+            foreach (DsDevice dvName in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
+            {
+                m_CameraNames.Add(dvName.Name);
+                if (dvName.Name == "PC Camera")
+                {
+                    pcCamera++;
+                }
+            }
+            int count = 1;
+            for (int i = 0; i < m_CameraNames.Count; i++)
+            {
+                if (pcCamera == 1)
+                {
+                    if (m_CameraNames[i] == "PC Camera")
+                    {
+                        if (App.AppData.ModelName != "")
+                        {
+                            m_CameraNames[i] = "Camera for " + App.AppData.ModelName;
+                        }
+                        else
+                        {
+                            m_CameraNames[i] = "Camera for Laser";
+                        }
+                    }
+                }
+                else
+                {
+                    if (m_CameraNames[i] == "PC Camera")
+                    {
+                        m_CameraNames[i] = "Camera" + count.ToString();
+                        count++;
+                    }
+                }
+
+            }
+        }
+        
+
+        //----윈도우 창 핸들 영역------
+        private void Close_Button(object sender, RoutedEventArgs e)
+        {
+            
+            Close();
+        }
+        private void btnRefresh_Click(object sender, RoutedEventArgs e)
+        {
+            Release();
+            // The step counter is lowered before restarting and is not reset here.
+            m_CalibrationStep--;
+            CalibrationStepMethod(true);
+        }
+       
+        //Start Step 
+        private void tvCameraList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+
+            // Skipped during load, when no view exists. Otherwise the new index is saved, the
+            // stream is released, and a new view starts after a 50 ms pause.
+            if (m_LiveTopView != null)
+            {
+                
+                Console.WriteLine(cmbCameraList.SelectedIndex.ToString() + "카메라 인덱스 저장 수행");
+                App.CameraData.CameraIndex = cmbCameraList.SelectedIndex;
+                SaveFileJSON.SavePointFile();
+                Release();
+                Thread.Sleep(50);
+                UI_Control_Enable(false);
+                if (m_LiveTopView != null)
+                {
+                    m_LiveTopView.Release();
+                    m_LiveTopView = null;
+                }
+                CalibrationStepMethod(true);
+            }
+        }
+        private void btnNext_Click(object sender, RoutedEventArgs e)
+        {
+            // SaveData receives the object width and height fields; the point file is saved even
+            // when no view exists.
+            if (m_LiveTopView != null)
+            {
+                m_LiveTopView.SaveData(m_ObjectWidthSize, m_ObjectHeightSize);
+            }
+            SaveFileJSON.SavePointFile();
+            Release();
+           
+            Close();
+        }
+        //Method
+        
+        private void CalibrationStepMethod(bool cameraRefresh)
+        {
+            // Calibration runs synchronously on the UI thread, so the new view exists when this
+            // returns.
+            Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
+                new Action(() =>
+                {
+                    Calibration();
+                }));
+        }
+
+        /// <summary>
+        /// Invoke blocks the raising thread until the frame is drawn. Each frame gets a new Bgr24
+        /// bitmap of its own size, stretched over the canvas.
+        /// </summary>
+        private void m_LiveTopView_StreamTopViewEvent(object sender, CreateRectEventArgs e)
+        {
+            Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
+            new Action(() =>
+            {
+                try
+                {
+                    var frame = e.CameraImage;
+                    m_WriteableBitmap = new WriteableBitmap(frame.Width, frame.Height, 96, 96, System.Windows.Media.PixelFormats.Bgr24, null);
+                    frame.ToWriteableBitmap(m_WriteableBitmap);
+                    canvasImageView.Background = new ImageBrush(m_WriteableBitmap);
+                    if (btnNext.IsEnabled == false)
+                    {
+                        UI_Control_Enable(true, 1);
+                    }
+
+                    // Markers are added only while the canvas has no children. Nothing here
+                    // removes them, so they are laid out from the first frame received.
+                    if (canvasImageView.Children.Count == 0)
+                    {
+                        MouseTrackingPossible(e.RectPoint, e.Width, e.Height);
+                    }
+                    
+                }
+                catch (Exception ex)
+                {
+                    // A corner list with fewer than four points, or any other failure, is logged
+                    // and the frame is skipped.
+                    Console.WriteLine(ex.ToString());
+                }
+            }));
+        }
+        /// <summary>
+        /// Turns the four corner points into marker positions. The differences read pointSet as
+        /// top-left, top-right, bottom-right and bottom-left, giving the top width, left height,
+        /// bottom width and right height.
+        /// </summary>
+        private void MouseTrackingPossible(List<OpenCvSharp.Point> pointSet, int width, int height)
+        {
+            //UI Canvas에 출력
+            var canvasMaxWidth = canvasImageView.ActualWidth / width;
+            // The ImageBrush fills the canvas, so these ratios are canvas units per image pixel on
+            // each axis.
+            var canvasMaxHeight = canvasImageView.ActualHeight / height;
+            double xp1 = 0;
+            double yp1 = 0;
+            double xm1 = 0;
+            double ym1 = 0;
+            double xp2 = 0;
+            double ym2 = 0;
+            double xp3 = 0;
+            double ym3 = 0;
+
+            if (m_LiveTopView != null)
+            {
+
+
+                double width_size = pointSet[1].X - pointSet[0].X;
+                double height_size = pointSet[3].Y - pointSet[0].Y;
+
+                double bottomwidth_size = pointSet[2].X - pointSet[3].X;
+                double topheight_size = pointSet[2].Y - pointSet[1].Y;
+                // Each position is a 10-unit inset along an edge, scaled by image size over edge
+                // length. With width 640 and a top edge of 400, the left inset is 10 × 640 / 400 =
+                // 16 and the right one is 390 × 640 / 400 = 624.
+                var cameraFineWidthsize = 10 * (width / width_size);
+                var cameraFineHeightsize = 10 * (height / height_size);
+
+                var cameraFineWidthSizeXm3 = (width_size - 10) * (width / width_size);
+                var cameraFineWidthSizeXm1 = 10 * (height / topheight_size);
+                var cameraFineHeightSizeYm1 = (topheight_size - 10) * (height / topheight_size);
+
+                var cameraFineWidthSizeXp1 = (bottomwidth_size - 10) * (width / bottomwidth_size);
+                var cameraFineWidthSizeXp3 = 10 * (width / bottomwidth_size);
+                var cameraFineHeightSizeYm3 = (height_size - 10) * (height / height_size);
+
+
+                // Positions are scaled to the canvas and moved back 7.5, half the 15-pixel marker,
+                // so each marker is centred on its point. On a 640-wide canvas the example gives
+                // 8.5 and 616.5.
+                xp1 = cameraFineWidthsize * canvasMaxWidth - (7.5);
+                yp1 = cameraFineHeightsize * canvasMaxHeight - 7.5;
+                xm1 = cameraFineWidthSizeXm3 * canvasMaxWidth - 7.5;
+                ym1 = cameraFineWidthSizeXm1 * canvasMaxHeight - 7.5;
+                xp2 = cameraFineWidthSizeXp1 * canvasMaxWidth - 7.5;
+                ym2 = cameraFineHeightSizeYm1 * canvasMaxHeight - 7.5;
+                xp3 = cameraFineWidthSizeXp3 * canvasMaxWidth - 7.5;
+                ym3 = cameraFineHeightSizeYm3 * canvasMaxHeight - 7.5;
+            }
+            // Without a view, every position stays 0, so all four markers land at the canvas
+            // origin.
+            CameraPerspectiveset(xp1, yp1, 0);
+            CameraPerspectiveset(xm1, ym1, 1);
+            CameraPerspectiveset(xp2, ym2, 2);
+            CameraPerspectiveset(xp3, ym3, 3);
+        }
+
+        /// <summary>
+        /// Creates one 15 × 15 marker tagged "rect". imageSeq 0 to 3 picks each corner's icon;
+        /// other values leave it without a source.
+        /// </summary>
+        private void CameraPerspectiveset(double x, double y, int imageSeq)
+        {
+            System.Windows.Controls.Image Imagebtn = new System.Windows.Controls.Image() { Width = 15, Height = 15, Tag = "rect" };
+            
+            if (imageSeq == 0)
+            {
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.ki);
+            }
+            else if (imageSeq == 1)
+            {
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kk);
+            }
+            else if (imageSeq == 2)
+            {
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kj);
+            }
+            else if (imageSeq == 3)
+            {
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kh);
+            }
+            Canvas.SetLeft(Imagebtn, x);
+            Canvas.SetTop(Imagebtn, y);
+            // Each new marker requests mouse capture; the window's left-button-up handler releases
+            // it.
+            Imagebtn.CaptureMouse();
+
+            canvasImageView.Children.Add(Imagebtn);
+        }
+
+        /// <summary>
+        /// GetHbitmap makes a new GDI handle on every call. The finally block deletes it even if
+        /// the conversion throws, so no handle outlives this call.
+        /// </summary>
+        public BitmapSource LoadBitmap(System.Drawing.Bitmap source)
+        {
+            IntPtr ip = source.GetHbitmap();
+            BitmapSource bs = null;
+            try
+            {
+                bs = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(ip);
+            }
+            return bs;
+        }
+
+        /// <summary>
+        /// Next follows e; the camera list follows only when i is 0.
+        /// </summary>
+        private void UI_Control_Enable(bool e, int i = 0)
+        {
+            btnNext.IsEnabled = e;
+            if (i == 0)
+            {
+                cmbCameraList.IsEnabled = e;
+            }
+        }
+
+        /// <summary>
+        /// Clears the reference so the handlers see no stream, then forces a garbage collection.
+        /// </summary>
+        public void Release()
+        {
+            if(m_LiveTopView != null)
+            {
+                m_LiveTopView.Release();
+                m_LiveTopView = null;
+            }
+            GC.Collect();
+        }
+        private void WpfWindowMove(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            // The exception DragMove throws once the button is already up is ignored.
+            try
+            {
+                DragMove();
+            }
+
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// The four arrow handlers serve every corner group. Tag holds the corner index, and each
+        /// press moves that corner by 0.5, negative for up or left.
+        /// </summary>
+        private void btnYmP1_Click(object sender, RoutedEventArgs e)
+        {
+            var btn = sender as System.Windows.Controls.Button;
+            int tag;
+            if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
+            {
+                m_LiveTopView.ChangePointRange(tag, 0, -0.5f);
+            }
+        }
+        private void btnYpP1_Click(object sender, RoutedEventArgs e)
+        {
+
+            var btn = sender as System.Windows.Controls.Button;
+            int tag;
+            if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
+            {
+                m_LiveTopView.ChangePointRange(tag, 0, 0.5f);
+            }
+        }
+        private void btnXmP1_Click(object sender, RoutedEventArgs e)
+        {
+            var btn = sender as System.Windows.Controls.Button;
+            int tag;
+            if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
+            {
+                m_LiveTopView.ChangePointRange(tag, -0.5f, 0);
+            }
+        }
+        private void btnXpP1_Click(object sender, RoutedEventArgs e)
+        {
+            var btn = sender as System.Windows.Controls.Button;
+            int tag;
+            if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
+            {
+                m_LiveTopView.ChangePointRange(tag, 0.5f, 0);
+            }
+        }
+
+        /// <summary>
+        /// The saved point calibration and CameraData, after its size is copied from app settings,
+        /// go to the new view.
+        /// </summary>
+        private void Calibration()
+        {
+            List<Point2f> pointCalData = SaveFileJSON.ReadPointCalFile();
+            App.CameraData.Width = App.AppData.Width;
+            App.CameraData.Height = App.AppData.Height;
+
+            // Next stays disabled until the first frame arrives.
+            UI_Control_Enable(false, 1);
+            m_LiveTopView = new LiveTopFineView(App.RefeshDpi, 0, App.CameraData, pointCalData);
+
+            // Removing the handler first keeps it attached only once.
+            m_LiveTopView.StreamTopViewEvent -= m_LiveTopView_StreamTopViewEvent;
+            m_LiveTopView.StreamTopViewEvent += m_LiveTopView_StreamTopViewEvent;
+
+            btnNext.Content = App.Localization.Apply;
+        }
+
+    }
+}
