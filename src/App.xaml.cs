@@ -5,7 +5,6 @@
  */
 using CameraModule.Localization;
 using CameraModule.SaveFile;
-using CameraModule.TCPPacketpro;
 using OpenCvSharp;
 using System.Threading;
 using System.Windows;

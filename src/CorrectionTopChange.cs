@@ -191,7 +191,7 @@ namespace CameraModule
             Cv2.WarpPerspective(dst, dst, nR, new OpenCvSharp.Size(projectSizeWidth, projectSizeHeight));
 
             //밝기 조절
-            dst += (dst - 128) * (brightvalue * 0.01);
+            dst += (dst - new Scalar(128)) * (brightvalue * 0.01);
             //감마 조절
             Cv2.LUT(dst, LUT, dst);
             //그레이스케일 변환

@@ -502,7 +502,7 @@ namespace CameraModule
             /***********************************/
             //엣지 추출 선명도 향상 필터
 
-            Mat kernel3 = new Mat(5, 5, MatType.CV_32F, FilterData.filterData);
+            Mat kernel3 = Mat.FromPixelData(5, 5, MatType.CV_32F, FilterData.filterData);
             // Sharpens the whole camera frame into dst before warping, using the 5x5 float kernel
             // from FilterData with Reflect101 borders; dst is then both the warp input and its
             // output.
@@ -515,7 +515,7 @@ namespace CameraModule
             // 50, a pixel of 200 becomes 200 + 72 * 0.5 = 236, and height 0 leaves the image
             // unchanged. 8-bit results saturate at 255, and the expression produces a new Mat for
             // dst.
-            dst = (dst + (dst - 128) * (height * 0.01));
+            dst = (dst + (dst - new Scalar(128)) * (height * 0.01));
             // Gamma from lut: with gamma 2, a value of 64 maps to (64/255)^0.5 * 255, about 127,
             // so a gamma above 1 lifts darker tones.
             Cv2.LUT(dst, lut, dst); // 감마 보정01

@@ -267,7 +267,7 @@ namespace CameraModule
 
             _dstHeigh = brightValue;
             _srcImage = new Mat();
-            AutoFocusCalculator = new TwoPointCheckAutoFocus(_initialPoints, _perspView, _dstWidth,isView: false);
+            AutoFocusCalculator = new TwoPointCheckAutoFocus(_initialPoints, _perspView, _dstWidth,isCal: false);
         }
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace CameraModule
             // The sharpening kernel is applied to the full camera frame before the warp, so the
             // filter runs at camera resolution.
             float[] floats = FilterData.filterData;
-            Mat filterMat = new Mat(5, 5, MatType.CV_32F, floats);
+            Mat filterMat = Mat.FromPixelData(5, 5, MatType.CV_32F, floats);
             Cv2.Filter2D(src, _dstImage, src.Type(), filterMat, new Point(0, 0), borderType: BorderTypes.Reflect101);
             Cv2.WarpPerspective(_dstImage, _dstImage, perspectiveTransform, new Size(_perspView, _dstWidth), InterpolationFlags.Linear, BorderTypes.Constant);
 
@@ -515,7 +515,7 @@ namespace CameraModule
             // Contrast stretch around mid-grey 128, for example a pixel of 178 with gain 20
             // becomes 178 + 50 * 0.2 = 188. The gamma lookup follows, so it sees the stretched
             // values.
-            _dstImage = _dstImage + (_dstImage - 128) * (_dstHeigh * 0.01);
+            _dstImage = _dstImage + (_dstImage - new Scalar(128)) * (_dstHeigh * 0.01);
             Cv2.LUT(_dstImage, _gammaTable, _dstImage);
 
             if (_beforeView == (int)CameraWindowSetType.OneCheckOff)

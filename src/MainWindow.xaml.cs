@@ -28,6 +28,7 @@ using CameraModule.Localization;
 using System.Linq;
 using System.Resources;
 using CameraModule.SaveFile;
+using Window = System.Windows.Window;
 
 namespace CameraModule
 {
@@ -437,7 +438,7 @@ namespace CameraModule
                 App.Localization = new LocalizationFrance();
                 return;
             }
-            App.Localization = new LocalizationUs();
+            App.Localization = new LocalizationEng();
         }
         /// <summary>
         /// 200ms마다 매직아트 살았는지 체크

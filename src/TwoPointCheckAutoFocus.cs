@@ -141,7 +141,7 @@ namespace CameraModule
 
             // Maps the saved camera corners onto pointList; released before returning.
             var transform = Cv2.GetPerspectiveTransform(App.CameraData.SavePoint, pointList);
-            Cv2.WarpPerspective(this.image, this.image, transform, new Size(warpWidth, warpHeight), interpolation: InterpolationFlags.Linear, borderMode: BorderTypes.Constant, borderValue: null);
+            Cv2.WarpPerspective(this.image, this.image, transform, new Size(warpWidth, warpHeight), flags: InterpolationFlags.Linear, borderMode: BorderTypes.Constant, borderValue: null);
 
             // Stretches contrast around 128 with saturation at 0 and 255: a pixel at 200 becomes
             // 254, and one at 100 becomes 79.
@@ -521,7 +521,7 @@ namespace CameraModule
             Cv2.BilateralFilter(image, this.image, 5, 250, 10, BorderTypes.Reflect101);
 
             var transform = Cv2.GetPerspectiveTransform(App.CameraData.SavePoint, pointList);
-            Cv2.WarpPerspective(this.image, this.image, transform, new Size(warpWidth, warpHeight), interpolation: InterpolationFlags.Linear, borderMode: BorderTypes.Constant, borderValue: null);
+            Cv2.WarpPerspective(this.image, this.image, transform, new Size(warpWidth, warpHeight), flags: InterpolationFlags.Linear, borderMode: BorderTypes.Constant, borderValue: null);
 
             Mat totalView = new Mat();
 

@@ -742,19 +742,19 @@ namespace CameraModule.Popup
 
             if (num == 0)
             {
-                img.Source = LoadBitmap(Properties.Resources.ki);
+                img.Source = LoadBitmap(Properties.Resources.CrossLT);
             }
             else if (num == 1)
             {
-                img.Source = LoadBitmap(Properties.Resources.kk);
+                img.Source = LoadBitmap(Properties.Resources.CrossRT);
             }
             else if (num == 2)
             {
-                img.Source = LoadBitmap(Properties.Resources.kj);
+                img.Source = LoadBitmap(Properties.Resources.CrossRB);
             }
             else if (num == 3)
             {
-                img.Source = LoadBitmap(Properties.Resources.kh);
+                img.Source = LoadBitmap(Properties.Resources.CrossLB);
             }
 
             Canvas.SetLeft(img, x);
@@ -870,19 +870,19 @@ namespace CameraModule.Popup
 
             if (num == 0)
             {
-                img.Source = LoadBitmap(Properties.Resources.ki);
+                img.Source = LoadBitmap(Properties.Resources.CrossLT);
             }
             else if (num == 1)
             {
-                img.Source = LoadBitmap(Properties.Resources.kk);
+                img.Source = LoadBitmap(Properties.Resources.CrossRT);
             }
             else if (num == 2)
             {
-                img.Source = LoadBitmap(Properties.Resources.kj);
+                img.Source = LoadBitmap(Properties.Resources.CrossRB);
             }
             else if (num == 3)
             {
-                img.Source = LoadBitmap(Properties.Resources.kh);
+                img.Source = LoadBitmap(Properties.Resources.CrossLB);
             }
 
             Canvas.SetLeft(img, x);

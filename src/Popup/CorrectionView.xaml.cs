@@ -330,13 +330,13 @@ namespace CameraModule.Popup
             // Each of the indexes 0 to 3 gets its own image; any other index leaves the marker
             // without a source.
             if (index == 0)
-                image.Source = LoadBitmap(Properties.Resources.ki);
+                image.Source = LoadBitmap(Properties.Resources.CrossLT);
             else if (index == 1)
-                image.Source = LoadBitmap(Properties.Resources.kk);
+                image.Source = LoadBitmap(Properties.Resources.CrossRT);
             else if (index == 2)
-                image.Source = LoadBitmap(Properties.Resources.kj);
+                image.Source = LoadBitmap(Properties.Resources.CrossRB);
             else if (index == 3)
-                image.Source = LoadBitmap(Properties.Resources.kh);
+                image.Source = LoadBitmap(Properties.Resources.CrossLB);
 
             Canvas.SetLeft(image, left);
             Canvas.SetTop(image, top);

@@ -104,7 +104,7 @@ namespace CameraModule.SaveFile
         {
             FileStorage fs = new FileStorage();
 
-            fs.Open(CalibrationPath, FileStorage.Mode.Write);
+            fs.Open(CalibrationPath, FileStorage.Modes.Write);
 
             if (fs.IsOpened())
             {
@@ -122,7 +122,7 @@ namespace CameraModule.SaveFile
         {
             FileStorage fs = new FileStorage();
 
-            fs.Open(CalibrationPath, FileStorage.Mode.Read);
+            fs.Open(CalibrationPath, FileStorage.Modes.Read);
 
             if (fs.IsOpened())
             {

@@ -7,7 +7,6 @@
  * exists.
  */
 using CameraModule.SaveFile;
-using DirectX.Capture;
 using DirectShowLib;
 using OpenCvSharp;
 using OpenCvSharp.Extensions;

@@ -7,7 +7,6 @@
  * bottom-right, 3 bottom-left) and move that corner through ChangePointRange.
  */
 using CameraModule.SaveFile;
-using DirectX.Capture;
 using DirectShowLib;
 using OpenCvSharp;
 using OpenCvSharp.Extensions;
@@ -398,19 +397,19 @@ namespace CameraModule.Popup.FineCorrection
             
             if (imageSeq == 0)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.ki);
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLT);
             }
             else if (imageSeq == 1)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kk);
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRT);
             }
             else if (imageSeq == 2)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kj);
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRB);
             }
             else if (imageSeq == 3)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.kh);
+                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLB);
             }
             Canvas.SetLeft(Imagebtn, x);
             Canvas.SetTop(Imagebtn, y);
