@@ -471,6 +471,7 @@ namespace CameraModule
                     {
                         Thread.Sleep(1);
                         Console.WriteLine("밝기 판단");
+                        AutoFocusCalculator.RaserBrightCheck(image, myPoint.Count);
                         BrightValueCount += 1;
                     }
                 }

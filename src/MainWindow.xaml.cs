@@ -687,6 +687,23 @@ namespace CameraModule
                     return;
                 }
 
+                // Checks over five frames whether the laser shows one point or two; the handler
+                // answers "ATCA" 100 or 200. Without a live view, one is opened for the check,
+                // and the handler releases it after answering.
+                if (k_messageId == "ATCM")
+                {
+                    if (m_LiveTopView == null)
+                    {
+                        if (CheckViewEnableState() == false) return;
+                        m_LiveTopView = new LiveTopView(App.RefeshDpi, 2, App.CameraData, false, true, null, true, false);
+                        SetDispatchTimer(true);
+                    }
+                    m_LiveTopView.OneCheckTwoPointEvent -= OnTwoPointCheckEvent;
+                    m_LiveTopView.OneCheckTwoPointEvent += OnTwoPointCheckEvent;
+                    m_LiveTopView.OneCheckCountInit(true);
+                    return;
+                }
+
                 // Opens the correction view only when none is open. The live camera and any other
                 // dialog are released first, because they would otherwise compete for the device.
                 if (k_messageId == "CVRQ")
@@ -1829,7 +1846,7 @@ namespace CameraModule
             {
                 if (CheckViewEnableState() == false) return;
 
-                // With fewer than 4 saved calibration points, a calibration prompt is created in
+                // With fewer than 4 saved calibration points, a calibration prompt is shown in
                 // place of the live view. While a prompt is already referenced, this check is
                 // skipped and the live view starts.
                 if (App.CameraData.SavePoint.Count < 4 && m_MessageCameraModule == null)//Calibration
@@ -1837,6 +1854,7 @@ namespace CameraModule
                     m_MessageCameraModule = new MessageBoxCalibration();
                     m_MessageCameraModule.MessageBoxBtnEvent -= OnMessageBoxBtnClickEvent;
                     m_MessageCameraModule.MessageBoxBtnEvent += OnMessageBoxBtnClickEvent;
+                    m_MessageCameraModule.Show();
                     return;
                 }
 

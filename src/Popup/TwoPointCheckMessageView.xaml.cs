@@ -32,6 +32,7 @@ namespace CameraModule.Popup
         {
             this.lblAutoFocus.Content = App.Localization.PointHeightAdjustment;
             this.lblMessageHeader.Content = App.Localization.Warning;
+            this.btnAutoFocus.Content = App.Localization.AutoFocus;
         }
 
         private void Btn_Hidden(object sender, RoutedEventArgs e)
