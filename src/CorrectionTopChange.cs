@@ -185,7 +185,7 @@ namespace CameraModule
             // frame.
             Cv2.BilateralFilter(cameraFrame, dst, 5, 250, 10, BorderTypes.Reflect101);
             //변환을 위한 2차원 매트릭스 생성
-            var nR = Cv2.GetPerspectiveTransform(App.CameraData.SavePoint, rect2f);
+            var nR = Cv2.GetPerspectiveTransform(App.CorrectionDatainfo.SavePoint, rect2f);
          
             //출력을 카메라 결과로 변환(전,후 )
             Cv2.WarpPerspective(dst, dst, nR, new OpenCvSharp.Size(projectSizeWidth, projectSizeHeight));

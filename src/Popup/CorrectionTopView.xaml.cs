@@ -536,6 +536,7 @@ namespace CameraModule.Popup
             // Closes without writing a capture or saving the slider values, so the settings stored
             // on disk stay as they were.
             Release();
+            CloseViewEvent?.Invoke(null, null);
             this.Close();
         }
  

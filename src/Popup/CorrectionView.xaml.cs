@@ -687,6 +687,7 @@ namespace CameraModule.Popup
             if (calibrationStep < 0)
             {
                 Release();
+                CorrectionCompleteHandler?.Invoke(null, null);
                 Close();
             }
             else if (calibrationStep == 0)
