@@ -74,8 +74,8 @@ namespace CameraModule.SaveFile
             SavePoint = new List<Point2f>();
 
             Bright = 0;
-            // Correction gamma starts at 0, while CameraGamma starts at 1.
-            Gamma = 0;
+            // Correction gamma starts at 1, as CameraGamma does.
+            Gamma = 1;
         }
     }
 }

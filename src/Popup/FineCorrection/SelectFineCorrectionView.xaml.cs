@@ -1,7 +1,8 @@
 /*
  * Lets the operator pick a fine-correction screen (picture centre or working range), one at a
  * time, or ask for an autofocus calibration. The screens close themselves, so their Closed event
- * releases their camera. Closing is left to MainWindow, which handles SelectCorrectionCloseEvent.
+ * releases their camera. The X closes an open screen; closing the selector itself is left to
+ * MainWindow, which handles SelectCorrectionCloseEvent.
  */
 using System;
 using System.Windows;
@@ -73,6 +74,8 @@ namespace CameraModule.Popup.FineCorrection
 
         private void Close_Button(object sender, RoutedEventArgs e)
         {
+            // An open screen is closed first, so that its Closed handler releases its camera.
+            m_CorrectionView?.Close();
             SelectCorrectionCloseEvent?.Invoke(null, null);
         }
 
