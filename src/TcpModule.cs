@@ -45,9 +45,13 @@ namespace CameraModule
                 try
                 {
                     Thread.Sleep(5);
-                    // Polls every 5 ms and reads only when bytes are waiting, so ReadLine doesn't
-                    // start on an idle connection.
-                    if (myNetworkStream.CanRead && tcp_client.Available > 0)
+                    // Polls every 5 ms and reads only when bytes are waiting or the host has closed
+                    // the connection (the socket polls readable with no bytes, and ReadLine returns
+                    // null), so ReadLine doesn't start on an idle connection. Lines that arrived in
+                    // the same packet wait in the reader's buffer, not on the socket, so they are
+                    // read before polling again.
+                    if (myNetworkStream.CanRead && (tcp_client.Available > 0 || tcp_client.Client.Poll(0, SelectMode.SelectRead)))
+                    do
                     {
                         string readMessage = tcp_reader.ReadLine();
 
@@ -76,6 +80,7 @@ namespace CameraModule
                             }
                         }
                     }
+                    while (TCP_FWDRead_Running && tcp_reader.Peek() >= 0);
                 }
                 catch (Exception)
                 {
@@ -121,6 +126,7 @@ namespace CameraModule
             }
             catch (Exception)
             {
+                tcp_client.Close();
                 Console.WriteLine("여길 탄다고?");
             }
         }

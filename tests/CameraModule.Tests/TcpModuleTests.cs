@@ -43,7 +43,7 @@ namespace CameraModule.Tests
         }
 
         [Fact]
-        public async Task CommandsTravelBothWaysAndAnEmptyLineReconnects()
+        public async Task CommandsTravelBothWaysAndAnEmptyLineOrACloseReconnects()
         {
             var listener = new TcpListener(IPAddress.Loopback, 8080);
             listener.Start();
@@ -63,18 +63,25 @@ namespace CameraModule.Tests
                 module.SendTcpMessage("ATRA", "101");
                 Assert.Equal("ATRA101", await host.Reader.ReadLineAsync().WaitAsync(Wait));
 
-                // One line at a time: the module reads only while bytes wait on the socket.
-                host.Writer.WriteLine("ATCM");
-                await Task.Delay(200);
-                host.Writer.WriteLine("TOPV640,480");
+                // Several lines in one packet: each is delivered, and a line of four characters is dropped.
+                host.Writer.Write("ATCM\r\nTOPV640,480\r\nCOMM102\r\n");
                 command = Next(received);
                 Assert.Equal(("TOPV", "640,480"), (command.wParam, command.lParam));
+                command = Next(received);
+                Assert.Equal(("COMM", "102"), (command.wParam, command.lParam));
 
                 host.Writer.WriteLine();
                 using HostSide again = await Accept(listener);
                 again.Writer.WriteLine("FCOR100");
                 command = Next(received);
                 Assert.Equal(("FCOR", "100"), (command.wParam, command.lParam));
+
+                // The host closing the connection also makes the module reconnect.
+                again.Dispose();
+                using HostSide third = await Accept(listener);
+                third.Writer.WriteLine("COMM100");
+                command = Next(received);
+                Assert.Equal(("COMM", "100"), (command.wParam, command.lParam));
                 Assert.Empty(received);
             }
             finally
