@@ -197,8 +197,8 @@ namespace CameraModule
                 Console.WriteLine(ex.ToString());
             }
             
-            // Runs outside any try block, so a non-numeric process id in the arguments ends
-            // construction with a `FormatException`.
+            // Runs outside any try block, so a non-numeric process id after the executable path
+            // ends construction with a `FormatException`.
             ProcessIDAndLanguageCheck();            
             try
             {
@@ -249,7 +249,9 @@ namespace CameraModule
         {
             // `GetCommandLineArgs` puts the executable path at index 0. Counts of 3 and 5 read the
             // process id and language from positions 1 and 2. Counts of 2 and 4 read them from
-            // positions 0 and 1. Any other count leaves `App.ProcessID` and `App.ProgramLanguage`
+            // positions 0 and 1 when position 0 holds a number (a launcher that leaves the
+            // executable path out of the command line); when it holds the path, both keep their
+            // defaults. Any other count leaves `App.ProcessID` and `App.ProgramLanguage`
             // untouched.
             string[] commandLineArgs = Environment.GetCommandLineArgs();
             if (commandLineArgs.Length > 1)
@@ -265,8 +267,8 @@ namespace CameraModule
                 {
                     Console.WriteLine(commandLineArgs.Length.ToString() + "," + commandLineArgs[0] + "," +
                                       commandLineArgs[1]);
-                    App.ProcessID = int.Parse(commandLineArgs[0]);
-                    App.ProgramLanguage = commandLineArgs[1].ToString();
+                    if (int.TryParse(commandLineArgs[0], out App.ProcessID))
+                        App.ProgramLanguage = commandLineArgs[1].ToString();
                 }
                 else if (commandLineArgs.Length == 5)
                 {
@@ -279,8 +281,8 @@ namespace CameraModule
                 {
                     Console.WriteLine(commandLineArgs.Length.ToString() + "," + commandLineArgs[0] + "," +
                                       commandLineArgs[1] + "," + commandLineArgs[2] + "," + commandLineArgs[3]);
-                    App.ProcessID = int.Parse(commandLineArgs[0]);
-                    App.ProgramLanguage = commandLineArgs[1].ToString();
+                    if (int.TryParse(commandLineArgs[0], out App.ProcessID))
+                        App.ProgramLanguage = commandLineArgs[1].ToString();
                 }
             }
         }
@@ -2070,14 +2072,9 @@ namespace CameraModule
                     if (e.LastData != null && m_IsConnectCameraModule)
                     {
                         Mat image = e.LastData;
-                            if (image != null)
+                            // An empty image is not pushed; the live restart below still runs.
+                            if (image != null && image.Width != 0)
                             {
-                                // An empty image returns at once, leaving the dialog field set and
-                                // skipping the live restart below.
-                                if (image.Width == 0)
-                                {
-                                    return;
-                                }
                                 byte[] frameData = image.ToBytes(".png");
                                 SendRawDataToMagicart(frameData, "CAMERAIMAGEDATA");
                             }
@@ -2190,7 +2187,7 @@ namespace CameraModule
 
                         // The mutex shares its name with the map plus a suffix, so the host can
                         // lock the same region before reading it.
-                        var mutex = new Mutex(true, mutexName, out mutexCreated);
+                        var mutex = new Mutex(false, mutexName, out mutexCreated);
 
                         // Waits at most 500 ms; if the mutex is not obtained, this frame is
                         // skipped and only the handle is closed.

@@ -22,7 +22,7 @@ namespace CameraModule.Localization
             // the marked square is shown; align the four red lines to the corners; compare the
             // marked area with the red border and press back to redo or finish.
             CalibrationStep1 = " 1.检查标记的方块是否显示在屏幕上。\r\n2.选中方块后，单击下一步按钮。";
-            NonContectRectangle = "未检测到正方形”";
+            NonContectRectangle = "未检测到正方形";
             CalibrationStep2 = "1.检查 4 条红线是否正好位于标记矩形的每个角上。\r\n2.如果有任何红线偏离角，请使用鼠标或键盘箭头键将其移动到角上";
             CalibrationStep3 = "1.检查屏幕上标记的区域是否与红色边框匹配。\r\n2.如果区域不匹配，请按返回按钮并再次执行调整。如果正确，请按完成？按钮。";
             CalibrationComplate = "校准完成";
@@ -49,7 +49,7 @@ namespace CameraModule.Localization
             // InputRange states the refresh interval span of 3 to 30 seconds inside full-width
             // parentheses.
             InputRange = "输入范围（3~30秒）";
-            Sec = "（蜡烛）";
+            Sec = "（秒）";
             ScreenSetting = "屏幕设置";
             ScreenSettingSub = "屏幕设置";
             ContrastRangeSetting = "调整对比度";
