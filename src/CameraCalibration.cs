@@ -148,11 +148,12 @@ namespace CameraModule
         {
             ImageMat = new Mat();
             cap = new VideoCapture();
-            // Brightness, contrast and gamma are set before Open, and the frame size after it.
+            // Brightness, contrast and gamma are set after Open, so the opened device takes them,
+            // and the frame size after them.
+            cap.Open(App.CameraData.CameraIndex);
             cap.Set(CaptureProperty.Brightness, 0);
             cap.Set(CaptureProperty.Contrast, 16);
             cap.Set(CaptureProperty.Gamma, 100);
-            cap.Open(App.CameraData.CameraIndex);
             cap.FrameWidth = App.ViewImageSize;
             cap.FrameHeight = App.ViewImageSize;
             ChessboradImageList = new List<MatOfPoint2f>();
@@ -178,7 +179,13 @@ namespace CameraModule
                     SetCalibration();
                 }
 
-                cap.Read(ImageMat);
+                // A camera that is missing, busy or already released above gives no frame, so the
+                // loop ends there and frees the camera instead of spinning on empty reads.
+                if (!cap.Read(ImageMat))
+                {
+                    cap.Release();
+                    break;
+                }
 
                 if (!ImageMat.Empty())
                 {

@@ -2,10 +2,10 @@
  * Runs a background capture loop that turns each camera frame into a square, corrected view. Each
  * frame is smoothed and warped from four saved calibration points onto a fixed square. It is then
  * brightened, gamma-mapped through a lookup table, optionally turned to grayscale and cropped. A
- * copy of the result is handed to listeners through SendImageEvent. The working image dst is
- * shared between the capture thread and the public methods that read it, resize the crop or save a
- * JPEG snapshot. Brightness and gamma can be changed while the loop runs, and Release stops the
- * loop and frees the camera.
+ * copy of the result is handed to listeners through SendImageEvent. The working image dst belongs
+ * to the capture thread; the public methods that return the image or save a JPEG snapshot read the
+ * last finished copy, and the crop is set under a lock. Brightness and gamma can be changed while
+ * the loop runs, and Release stops the loop, after which the capture thread frees the camera.
  */
 using OpenCvSharp;
 using OpenCvSharp.Extensions;
@@ -81,10 +81,18 @@ namespace CameraModule
         /// </summary>
         List<OpenCvSharp.Point2f> rect2f = new List<OpenCvSharp.Point2f>();
         /// <summary>
-        /// Working image, overwritten every frame and read by GetTopViewData, ViewSizeChange and
-        /// ImageCapture.
+        /// Working image, overwritten every frame by the capture thread only.
         /// </summary>
         private Mat dst = new Mat();
+        /// <summary>
+        /// The copy of dst last sent through SendImageEvent; it is never written again, so
+        /// GetTopViewData and ImageCapture read it while the next frame is processed.
+        /// </summary>
+        private Mat lastFrame = new Mat();
+        /// <summary>
+        /// Held while ViewSizeChange writes the crop and while a frame is cropped with it.
+        /// </summary>
+        private readonly object cutLock = new object();
         int fpsvalue = 1000;
 
         int cameraIndex = 1;
@@ -144,7 +152,7 @@ namespace CameraModule
         private void ThreadSubview()
         {
             // Any exception, including a failed open, is written to the console and ends the
-            // thread; the loop is not restarted.
+            // thread; the loop is not restarted. The thread frees the camera when it ends.
             try
             {
                 Cam = new VideoCapture();
@@ -169,23 +177,26 @@ namespace CameraModule
                 }
             }
             catch (Exception E) { Console.WriteLine(E.ToString()); }
+            Cam?.Release();
         }
         /// <summary>
-        /// Frames are dropped until four calibration points exist. Brightness adds (pixel − 128) ×
-        /// bright/100 with 8-bit saturation. Pixels at or below 128 give a zero difference and stay
-        /// unchanged, while with a bright of 50 a pixel of 200 becomes 236. Grayscale is applied
-        /// only when IsSubview is false.
+        /// Frames are dropped unless exactly four calibration points exist. Brightness adds
+        /// (pixel − 128) × bright/100 with 8-bit saturation. Pixels at or below 128 give a zero
+        /// difference and stay unchanged, while with a bright of 50 a pixel of 200 becomes 236.
+        /// Grayscale is applied only when IsSubview is false.
         /// </summary>
         private void CameraImage(Mat cameraFrame)
         {
-            if (App.CorrectionDatainfo.SavePoint.Count < 4)
+            // The list is read once, so the count check and the transform use the same list.
+            var savePoint = App.CorrectionDatainfo.SavePoint;
+            if (savePoint.Count != 4)
                 return;
             cameraFrame.CopyTo(ladt);
             // The filter writes into dst, so the warp that follows runs in place on the smoothed
             // frame.
             Cv2.BilateralFilter(cameraFrame, dst, 5, 250, 10, BorderTypes.Reflect101);
             //변환을 위한 2차원 매트릭스 생성
-            var nR = Cv2.GetPerspectiveTransform(App.CorrectionDatainfo.SavePoint, rect2f);
+            var nR = Cv2.GetPerspectiveTransform(savePoint, rect2f);
          
             //출력을 카메라 결과로 변환(전,후 )
             Cv2.WarpPerspective(dst, dst, nR, new OpenCvSharp.Size(projectSizeWidth, projectSizeHeight));
@@ -198,13 +209,15 @@ namespace CameraModule
             if(!IsSubview)
                 Cv2.CvtColor(dst, dst, ColorConversionCodes.BGR2GRAY);
             //기기에 뷰어 사이즈에 맞는 사이즈로 변경
-            if (IsSizeChange)
-                dst = dst.SubMat(cutSizeData.Y, cutSizeData.Y + cutSizeData.Height, cutSizeData.X, cutSizeData.X + cutSizeData.Width);
+            lock (cutLock)
+                if (IsSizeChange)
+                    dst = dst.SubMat(cutSizeData.Y, cutSizeData.Y + cutSizeData.Height, cutSizeData.X, cutSizeData.X + cutSizeData.Width);
             //원키에서 쓰기위해 복제
             Mat TempMat = new Mat();
             // The copy separates handlers from dst, which the next frame overwrites; this class
             // never releases the copy.
             dst.CopyTo(TempMat);
+            lastFrame = TempMat;
             //원키와UI에 연결될 이미지쏴주기
             SendImageEvent?.Invoke(TempMat, null);
             //프레임 타임
@@ -218,37 +231,40 @@ namespace CameraModule
         /// <summary>
         /// Converts a canvas-space crop into image pixels by dividing by the canvas-to-image scale
         /// on each axis. A 600-wide canvas over a 300-pixel image gives a scale of 2, so X 100 and
-        /// width 200 become X 50 and width 100. The size is read from dst, which is already cropped
-        /// if a crop is active.
+        /// width 200 become X 50 and width 100. The size is the full warped size that the crop is
+        /// cut from, even while a crop is active.
         /// </summary>
         public void ViewSizeChange(double canvasWidth,double canvasHeight, OpenCvSharp.Rect cutData)
         {
             //실제 캔바스 크기 실재 피엑스 사이즈= 작은쪽 확대 큰쪽 축소
-            double viewwidthDiv = canvasWidth / (double)dst.Width;
-            double viewHeightDiv = canvasHeight / (double)dst.Height;
+            double viewwidthDiv = canvasWidth / (double)projectSizeWidth;
+            double viewHeightDiv = canvasHeight / (double)projectSizeHeight;
 
             //기기에 맞는 사이즈변환(캔버스 크기/비율(실재피엑스 계산이므로)
-            cutSizeData.X = (int)((double)cutData.X*(1/viewwidthDiv));
-            cutSizeData.Y = (int)((double)cutData.Y * (1/viewHeightDiv));
-            cutSizeData.Width = (int)((double)cutData.Width * (1/viewwidthDiv));
-            cutSizeData.Height = (int)((double)cutData.Height * (1/viewHeightDiv));
-            IsSizeChange = true;
+            lock (cutLock)
+            {
+                cutSizeData.X = (int)((double)cutData.X*(1/viewwidthDiv));
+                cutSizeData.Y = (int)((double)cutData.Y * (1/viewHeightDiv));
+                cutSizeData.Width = (int)((double)cutData.Width * (1/viewwidthDiv));
+                cutSizeData.Height = (int)((double)cutData.Height * (1/viewHeightDiv));
+                IsSizeChange = true;
+            }
         }
         public void SetChangeBright(int brightvalue)
         {
             this.brightvalue = brightvalue;
         }
         /// <summary>
-        /// Returns dst itself, not a copy, so the capture thread keeps writing into what the caller
-        /// holds.
+        /// Returns the last finished frame, which the capture thread does not write again.
         /// </summary>
         public Mat GetTopViewData()
         {
-            return dst;
+            return lastFrame;
         }
 
         /// <summary>
-        /// The camera is released only if it is open; errors go to the console.
+        /// Ends the loop; the capture thread then frees the camera itself, so it is never freed
+        /// under a running read. Errors go to the console.
         /// </summary>
         public void Release()
         {
@@ -256,21 +272,19 @@ namespace CameraModule
             {
                 Cv2.DestroyAllWindows();
                 RunFlag = 0;
-
-                if (Cam.IsOpened())
-                    Cam.Release();
             }
             catch (Exception E) { Console.WriteLine(E.ToString()); }
         }
         /// <summary>
-        /// Copies the latest frame, converts it to a Bitmap, stamps 450 dpi metadata and writes it
-        /// to filePath as a JPEG, then frees the saved bitmap and the copy.
+        /// Copies the last finished frame, converts it to a Bitmap, stamps 450 dpi metadata and
+        /// writes it to filePath as a JPEG, then frees the bitmaps and the copy.
         /// </summary>
         public void ImageCapture(string filePath)
         {
             Mat TempMat = new Mat();
-            dst.CopyTo(TempMat);
-            Bitmap SaveMat = new Bitmap(TempMat.ToBitmap());
+            lastFrame.CopyTo(TempMat);
+            Bitmap SaveMat;
+            using (Bitmap converted = TempMat.ToBitmap()) SaveMat = new Bitmap(converted);
             SaveMat.SetResolution(450, 450);
 
             string saveFileName = System.IO.Path.GetFileName(filePath);

@@ -84,6 +84,17 @@ namespace CameraModule
         private Point[][] contours;
 
         /// <summary>
+        /// The contours array that GetContoursCount last indexed into ContourIndex. The camera
+        /// thread keeps replacing contours, so ContoursDistinction reads this one.
+        /// </summary>
+        private Point[][] countedContours;
+
+        /// <summary>
+        /// Held while the camera thread reads into ViewIndividualImage and while callers copy it.
+        /// </summary>
+        private readonly object frameLock = new object();
+
+        /// <summary>
         /// 코렐 맵 너비
         /// </summary>
         private int _coralSheetImageMapWidth;
@@ -210,12 +221,12 @@ namespace CameraModule
             WarperPoint.Clear();
 
             CapView = new VideoCapture();
-            // The capture properties are set before Open, while the frame size is set after the
-            // short wait below.
+            // The capture properties are set after Open, so the opened device takes them, while
+            // the frame size is set after the short wait below.
+            CapView.Open(App.CameraData.CameraIndex);
             CapView.Set(CaptureProperty.Brightness, 0);
             CapView.Set(CaptureProperty.Contrast, 16);
             CapView.Set(CaptureProperty.Gamma, 100);
-            CapView.Open(App.CameraData.CameraIndex);
 
             //새로운 카메라 설정 적용 대기
             Thread.Sleep(100);
@@ -231,7 +242,7 @@ namespace CameraModule
                 // Read refills the same ViewIndividualImage object on every pass. The Mat sent to
                 // ViewImageEvent and copied by the corner methods is therefore always the latest
                 // frame, and a handler that keeps it must copy it.
-                CapView.Read(ViewIndividualImage);
+                lock (frameLock) CapView.Read(ViewIndividualImage);
 
                 if (!ViewIndividualImage.Empty())
                 {
@@ -255,6 +266,9 @@ namespace CameraModule
                     }
                 }
             }
+            // This thread frees its own capture once the loop ends, so Release never frees it
+            // under a running read or before it exists.
+            CapView.Release();
         }
 
         Mat OutputImage1;
@@ -301,18 +315,19 @@ namespace CameraModule
         {
             //인식하는 윤곽선 번호 초기화
             ContourIndex.Clear();
+            countedContours = contours;
 
             //인식한 화면의 윤곽선을 검출하기위해 Null 체크
-            if (contours != null)
+            if (countedContours != null)
             {
                 //윤곽선의 길이 만큼 반복
-                for (int i = 0; i < contours.Length; i++)
+                for (int i = 0; i < countedContours.Length; i++)
                 {
                     //윤곽선의 길이를 구함
-                    double LineLength = Cv2.ArcLength(contours[i], true);
+                    double LineLength = Cv2.ArcLength(countedContours[i], true);
 
                     //윤곽선의 모서리를 찾음
-                    Point[] ApproxPoints = Cv2.ApproxPolyDP(contours[i], 0.02 * LineLength, true);
+                    Point[] ApproxPoints = Cv2.ApproxPolyDP(countedContours[i], 0.02 * LineLength, true);
 
                     //윤곽선의 모서리를 4개만 받음
 
@@ -405,9 +420,9 @@ namespace CameraModule
                                 }
                                 if (IsChkminPoints)
                                 {
-                                    // This stores the contour's index into contours, not its
-                                    // points. ContoursDistinction later recomputes the corners
-                                    // from contours[ContourIndex[index]].
+                                    // This stores the contour's index into countedContours, not
+                                    // its points. ContoursDistinction later recomputes the corners
+                                    // from countedContours[ContourIndex[index]].
                                     ContourIndex.Add(i);
                                 }
 
@@ -470,7 +485,7 @@ namespace CameraModule
             Mat orgImage = new Mat();
             // CopyTo gives the UI its own frame that later camera reads do not overwrite.
             // ViewIndividualImage must already hold a frame, or the copy is empty.
-            ViewIndividualImage.CopyTo(orgImage);
+            lock (frameLock) ViewIndividualImage.CopyTo(orgImage);
             CalibrationWidth = orgImage.Width;
             CalibrationHeight = orgImage.Height;
 
@@ -512,7 +527,7 @@ namespace CameraModule
                 WarperPoint.Add(Mine[3]);
 
                 Mat orgImage = new Mat();
-                ViewIndividualImage.CopyTo(orgImage);
+                lock (frameLock) ViewIndividualImage.CopyTo(orgImage);
                 CalibrationWidth = orgImage.Width;
                 CalibrationHeight = orgImage.Height;
 
@@ -545,10 +560,10 @@ namespace CameraModule
                     int approxindx = ContourIndex[index];//윤곽선 둘러쌓는 인덱스 값
 
                     // The 2% perimeter approximation and the origin, width and quadrant tests of
-                    // GetContoursCount are repeated here on the current contours array.
-                    double LineLength = Cv2.ArcLength(contours[approxindx], true);
+                    // GetContoursCount are repeated here on the contours array it counted.
+                    double LineLength = Cv2.ArcLength(countedContours[approxindx], true);
 
-                    Point[] approxPoints = Cv2.ApproxPolyDP(contours[approxindx], 0.02 * LineLength, true);
+                    Point[] approxPoints = Cv2.ApproxPolyDP(countedContours[approxindx], 0.02 * LineLength, true);
 
                     if (approxPoints.Length == 4 && WarperPoint.Count < 4)
                     {
@@ -622,9 +637,13 @@ namespace CameraModule
                                         minPoint[3].Y = approxPoints[i].Y - 10;
                                     }
                                 }
+                                // As in GetContoursCount, a slot left at (0,0) by two vertices in
+                                // one quadrant or one on a centre line rejects the contour.
+                                if (minPoint.Any(p => p.X == 0 && p.Y == 0))
+                                    return;
 
                                 Mat orgImage = new Mat();
-                                ViewIndividualImage.CopyTo(orgImage);
+                                lock (frameLock) ViewIndividualImage.CopyTo(orgImage);
 
                                 // Slots are added in order 0 to 3, so WarperPoint ends up
                                 // top-left, top-right, bottom-right, bottom-left. Each point is
@@ -655,11 +674,11 @@ namespace CameraModule
                 else//이전
                 {
                     Mat orgImage = new Mat();
-                    ViewIndividualImage.CopyTo(orgImage);
+                    lock (frameLock) ViewIndividualImage.CopyTo(orgImage);
 
-                    // The array is sized by WarperPoint.Count, not by backRefreshPoint. When
-                    // backRefreshPoint is null, the event carries that many (0,0) points.
-                    Point2f[] backRefresh = new Point2f[WarperPoint.Count];
+                    // The array is sized by backRefreshPoint, or by WarperPoint.Count when it is
+                    // null, in which case the event carries that many (0,0) points.
+                    Point2f[] backRefresh = new Point2f[backRefreshPoint?.Count ?? WarperPoint.Count];
                     if (backRefreshPoint!=null)
                     {
                         for (int i = 0; i < backRefreshPoint.Count; i++)
@@ -687,11 +706,11 @@ namespace CameraModule
         /// </summary>
         public bool SavePointList()
         {
-            // Only a full set of four points is saved. WarperPoint is assigned by reference, so
-            // SavePoint and WarperPoint are the same list and a later Clear empties both.
+            // Only a full set of four points is saved. A copy of WarperPoint is stored, so a later
+            // Clear of WarperPoint leaves the saved points as they are.
             if (WarperPoint.Count == 4)
             {
-                App.CameraData.SavePoint = WarperPoint;
+                App.CameraData.SavePoint = new List<Point2f>(WarperPoint);
                 SaveFileJSON.SavePointFile();
                 return true;
             }
@@ -702,10 +721,9 @@ namespace CameraModule
         {
             if (WarperPoint.Count == 4)
             {
-                // This follows the same four-point rule and shared-list assignment as
-                // SavePointList, but stores into App.CorrectionDatainfo and calls
-                // SaveCorrectionFile.
-                App.CorrectionDatainfo.SavePoint = WarperPoint;
+                // This follows the same four-point rule and copy as SavePointList, but stores into
+                // App.CorrectionDatainfo and calls SaveCorrectionFile.
+                App.CorrectionDatainfo.SavePoint = new List<Point2f>(WarperPoint);
                 SaveFileJSON.SaveCorrectionFile();
                 return true;
             }
@@ -720,13 +738,9 @@ namespace CameraModule
         public void Release()
         {
             OpenCvSharp.Cv2.DestroyAllWindows();
-            // Setting this to 0 ends StartCamera's loop after its current pass.
+            // Setting this to 0 ends StartCamera's loop after its current pass; StartCamera then
+            // releases the capture.
             CameraActivation = 0;
-            // The capture is released only if it was opened.
-            if (CapView.IsOpened())
-            {
-                CapView.Release();
-            }
         }
     }
 }

@@ -22,8 +22,8 @@ namespace CameraModule
     {
         #region 라이브 2d view 객체 이벤트 관련
         /// <summary>
-        /// Raised once per processed frame with a null sender, normally from the camera thread, but
-        /// from the caller's thread when GetTopViewData triggers the frame.
+        /// Raised once per processed frame with a null sender, from the camera thread; OnTimerEvent
+        /// processes a frame on the caller's thread only when no capture loop runs.
         /// </summary>
         public event EventHandler<CreateRectEventArgs> StreamTopViewEvent;                              //2d뷰 이벤트
         public event EventHandler FirstDataSendEvent;                                                   //데이터 전송
@@ -85,6 +85,11 @@ namespace CameraModule
         /// ChangePoint methods edit it, and SaveData shrinks it back when storing.
         /// </summary>
         private List<Point2f> ReviseRectData;                   //리비전 했을때 사각형 범위 설정 데이터
+        /// <summary>
+        /// Held while the ChangePoint methods refill ReviseRectData and while the camera thread
+        /// builds the transform from it.
+        /// </summary>
+        private readonly object reviseLock = new object();
         #endregion
 
         /// <summary>
@@ -297,10 +302,13 @@ namespace CameraModule
                     tmpPoint.Add(dataPoint);
                 }
 
-                ReviseRectData.Clear();
-                for (int i = 0; i < tmpPoint.Count; i++)
+                lock (reviseLock)
                 {
-                    ReviseRectData.Add(tmpPoint[i]);
+                    ReviseRectData.Clear();
+                    for (int i = 0; i < tmpPoint.Count; i++)
+                    {
+                        ReviseRectData.Add(tmpPoint[i]);
+                    }
                 }
 
             }
@@ -336,10 +344,13 @@ namespace CameraModule
 
                     tmpPoint.Add(dataPoint);
                 }
-                ReviseRectData.Clear();
-                for (int i = 0; i < tmpPoint.Count; i++)
+                lock (reviseLock)
                 {
-                    ReviseRectData.Add(tmpPoint[i]);
+                    ReviseRectData.Clear();
+                    for (int i = 0; i < tmpPoint.Count; i++)
+                    {
+                        ReviseRectData.Add(tmpPoint[i]);
+                    }
                 }
             }
 
@@ -403,7 +414,7 @@ namespace CameraModule
             {
                 capture = new VideoCapture();
                 // These first writes happen before Open, on a capture with no device yet;
-                // brightness and contrast are set again after opening.
+                // brightness, contrast and gamma are set again after opening.
                 capture.Set(CaptureProperty.Brightness, 0); // 밝기값드으 -64~64 까지 지원
                 capture.Set(CaptureProperty.Contrast, 16); //contrast 대비 -> 0~95
                 capture.Set(CaptureProperty.Gamma, 100); //gamma 감마 72~500까지 지
@@ -414,6 +425,7 @@ namespace CameraModule
                 capture.FrameHeight = App.ViewImageSize;
                 capture.Set(CaptureProperty.Brightness, 40); // 밝기값드으 -64~64 까지 지원
                 capture.Set(CaptureProperty.Contrast, 16); //contrast 대비 -> 0~95
+                capture.Set(CaptureProperty.Gamma, 100); //gamma 감마 72~500까지 지
 
 
                 // Runs until Release sets nMakePolygon to 0; CaptureTopCamera waits _periodWait on
@@ -437,11 +449,14 @@ namespace CameraModule
                 // after it.
                 System.Console.WriteLine(ex.ToString());
             }
+            // The thread frees its own capture once the loop ends, so Release never frees it
+            // under a running read or before it is opened.
+            capture?.Release();
         }
 
         private void OnTimerEvent(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Timer callbacks read a frame without the device check.
+            // Timer callbacks run without the device check.
             OnTimerEvent(null, false);
         }
 
@@ -456,6 +471,9 @@ namespace CameraModule
                     KillPowerCameraEvent?.Invoke(null, null);
                     return;
                 }
+                // While the capture loop runs it reads and processes every frame itself; a second
+                // reader here would share the capture, frame and dst with it.
+                if (camThread.IsAlive) return;
 
                 capture.Read(frame);
 
@@ -495,7 +513,7 @@ namespace CameraModule
                 // start with the same count.
                 if (App.CameraData.SavePoint.Count < 4) return;
                 //Top view 이미지
-                perspective_matrix = Cv2.GetPerspectiveTransform(ReviseRectData, topPointData);
+                lock (reviseLock) perspective_matrix = Cv2.GetPerspectiveTransform(ReviseRectData, topPointData);
             }
 
 
@@ -504,10 +522,10 @@ namespace CameraModule
 
             Mat kernel3 = Mat.FromPixelData(5, 5, MatType.CV_32F, FilterData.filterData);
             // Sharpens the whole camera frame into dst before warping, using the 5x5 float kernel
-            // from FilterData with Reflect101 borders; dst is then both the warp input and its
-            // output.
+            // from FilterData centred on each pixel, with Reflect101 borders; dst is then both the
+            // warp input and its output.
             Cv2.Filter2D(mat, dst, mat.Type(), kernel3,
-                         new OpenCvSharp.Point(0, 0), 0, OpenCvSharp.BorderTypes.Reflect101);
+                         new OpenCvSharp.Point(-1, -1), 0, OpenCvSharp.BorderTypes.Reflect101);
 
             /** 촬영 */
             Cv2.WarpPerspective(dst, dst, perspective_matrix, new OpenCvSharp.Size(TopViewWidth, width), InterpolationFlags.Linear, BorderTypes.Constant);  //이미지 처리(인자로 넘어오는 perspective_matrix TOP뷰 좌표계대로 펼침)
@@ -612,9 +630,9 @@ namespace CameraModule
         public Mat GetTopViewData()
         {
             // dst starts as an empty Mat and is only ever replaced, so this branch is always
-            // taken. The call processes one more frame on the caller's thread with the device
-            // check on, which blocks for _periodWait. It then returns the shared dst object, or
-            // the previous image if the check fired or the loop has stopped.
+            // taken. The call runs the device check on the caller's thread, but reads no frame
+            // while the capture loop runs, since that loop keeps dst current. It then returns the
+            // shared dst object, or the previous image if the check fired or the loop has stopped.
             if (dst != null)
             {
                 OnTimerEvent(null, true);
@@ -645,12 +663,9 @@ namespace CameraModule
                 }
                 Cv2.DestroyAllWindows();
                
-                // Clearing the flag ends the capture loop after its current pass and makes
-                // OnTimerEvent do nothing.
+                // Clearing the flag ends the capture loop after its current pass, after which the
+                // camera thread releases the capture, and makes OnTimerEvent do nothing.
                 nMakePolygon = 0;
-                // capture is created on the camera thread; if it is still null here, the exception
-                // is caught and logged below.
-                if (capture.IsOpened()) capture.Release(); // 카메라 종료
 
 
             }

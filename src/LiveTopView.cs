@@ -379,8 +379,8 @@ namespace CameraModule
         {
             try
             {
-                // Brightness, contrast and gamma are set before Open and brightness and contrast
-                // again after it, with the frame size set in between.
+                // Brightness, contrast and gamma are set before Open and again after it, with the
+                // frame size set in between.
                 _capture = new VideoCapture();
                 _capture.Set(CaptureProperty.Brightness, 0);
                 _capture.Set(CaptureProperty.Contrast, 16);
@@ -392,6 +392,7 @@ namespace CameraModule
 
                 _capture.Set(CaptureProperty.Brightness, 40);
                 _capture.Set(CaptureProperty.Contrast, 16);
+                _capture.Set(CaptureProperty.Gamma, 100);
                 if (_beforeView == (int)CameraWindowSetType.CalSetting)
                 {
                     // The CalSetting view reads until Release sets PlayOff; each frame is
@@ -493,11 +494,11 @@ namespace CameraModule
                 }
             }
 
-            // The sharpening kernel is applied to the full camera frame before the warp, so the
-            // filter runs at camera resolution.
+            // The sharpening kernel, centred on each pixel, is applied to the full camera frame
+            // before the warp, so the filter runs at camera resolution.
             float[] floats = FilterData.filterData;
             Mat filterMat = Mat.FromPixelData(5, 5, MatType.CV_32F, floats);
-            Cv2.Filter2D(src, _dstImage, src.Type(), filterMat, new Point(0, 0), borderType: BorderTypes.Reflect101);
+            Cv2.Filter2D(src, _dstImage, src.Type(), filterMat, new Point(-1, -1), borderType: BorderTypes.Reflect101);
             Cv2.WarpPerspective(_dstImage, _dstImage, perspectiveTransform, new Size(_perspView, _dstWidth), InterpolationFlags.Linear, BorderTypes.Constant);
 
             // The point decision works on a copy of the unwarped, unfiltered frame, and only while

@@ -39,11 +39,11 @@ namespace CameraModule.ToolPath
             int nHalfHeight = halfHeight * -1;
 
 
-            // The tick length is a fifth of the half width, truncated: a half width of 400 gives
-            // ticks of 80.
+            // A tick is a fifth of the half size along its own axis, truncated: a half width of
+            // 400 gives horizontal ticks of 80, and the vertical ticks use the half height.
             int uDiv = halfWidth / 5;
 
-            int vDiv = halfWidth / 5;
+            int vDiv = halfHeight / 5;
 
             #region Axis text area
 
