@@ -265,6 +265,8 @@ namespace CameraModule
                     Console.WriteLine(ex.ToString());
                 }
             }
+            if (cap.IsOpened())
+                cap.Release();
         }
         // 메인 작업 부분
         private void ShowTheImage(Mat image)
@@ -476,8 +478,9 @@ namespace CameraModule
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine(ex.ToString());
             }
             // Called after every frame, including frames that were skipped or threw, with
             // ChangeSpeed (200 ms).
@@ -501,11 +504,12 @@ namespace CameraModule
                         }
                     }
                 }
-                // Any two-spot frame cancels the single-spot sampling (AuotTwoCount 0) and marks
-                // isTwoCount.
+                // Any two-spot frame cancels the single-spot sampling (AuotTwoCount 0, samples
+                // dropped) and marks isTwoCount.
                 if (myPoint.Count == 2)
                 {
                     AuotTwoCount = 0;
+                    AuotTwoListZhigit.Clear();
                     isTwoCount = true;
                     float systemXCenter = App.CameraData.CenterPoint.X;
                     double TAN = App.CameraData.TanThetaValue;
@@ -546,15 +550,16 @@ namespace CameraModule
                                     IsAutoFocusEnd = true;
                                     MoveZEventArgs e;
                                     // A step larger than the remaining MaxMoveHeight is halved
-                                    // when half of it still fits.
+                                    // when half of it still fits; otherwise the overshoot is
+                                    // subtracted so the step equals the remaining budget.
                                     if (MaxMoveHeight - TanTheta < 0)
                                     {
                                         if ((MaxMoveHeight - TanTheta / 2) >= 0)
                                             TanTheta /= 2;
                                         else
                                         {
-                                            float Temp = (float)Math.Abs(TanTheta - TanTheta);
-                                            TanTheta = TanTheta - (TanTheta - Temp);
+                                            float Temp = (float)Math.Abs(MaxMoveHeight - TanTheta);
+                                            TanTheta = TanTheta - Temp;
                                         }
                                     }
                                     // The step is then trimmed: 1.5 off at 5 or more, 0.5 off
@@ -751,10 +756,8 @@ namespace CameraModule
         {
             Cv2.DestroyAllWindows();
             // Clearing the flag ends the capture loop after its current iteration, and then the
-            // camera is released.
+            // capture thread releases the camera.
             IsStartCapture = 0;
-            if (cap.IsOpened())
-                cap.Release();
         }
         public bool IsTwoCount()
         {

@@ -81,6 +81,11 @@ namespace CameraModule
         /// Y distances from single-dot frames; two are averaged for the final extra lowering.
         /// </summary>
         private List<float> _resultLastDownValue = new List<float>();
+        /// <summary>
+        /// Guards _resultValue and _resultLastDownValue, which the capture thread fills and the
+        /// caller's thread clears.
+        /// </summary>
+        private readonly object _listLock = new object();
 
         public TwoPointCheckAutoFocus AutoFocusCalculator;
         private Thread _liveViewThread;
@@ -209,19 +214,19 @@ namespace CameraModule
 
         private void LiveImageThread()
         {
-            // Brightness, contrast and gamma are set before Open, and the frame size after it;
+            // The frame size, then brightness, contrast and gamma, are set after Open;
             // App.ViewImageSize is used for both frame dimensions.
             Camera = new VideoCapture();
-
-            Camera.Set(CaptureProperty.Brightness, 0);
-            Camera.Set(CaptureProperty.Contrast, 16);
-
-            Camera.Set(CaptureProperty.Gamma, 100);
 
             Camera.Open(App.CameraData.CameraIndex);
 
             Camera.FrameWidth = App.ViewImageSize;
             Camera.FrameHeight = App.ViewImageSize;
+
+            Camera.Set(CaptureProperty.Brightness, 0);
+            Camera.Set(CaptureProperty.Contrast, 16);
+
+            Camera.Set(CaptureProperty.Gamma, 100);
             Console.WriteLine("이미지 카메라 생성");
             // Each pass reads a frame and sleeps 10 ms; calculation runs only for non-empty frames
             // while focusing or in calibration mode, and each calculation adds the 300 ms wait in
@@ -239,6 +244,10 @@ namespace CameraModule
                         GC.Collect(0);
                     }
                 }
+            }
+            if (Camera.IsOpened())
+            {
+                Camera.Release();
             }
         }
 
@@ -466,11 +475,12 @@ namespace CameraModule
         /// <param name="conferenceValue">Y 거리값</param>
         private void AutoFocusStart(List<Point> circleCenter, float imageRatioY, float conferenceValue)
         {
-            // Each two-dot frame resets the single-dot counter and marks two dots as seen, even
-            // when TwoPointCheck is off.
+            // Each two-dot frame resets the single-dot counter and samples and marks two dots as
+            // seen, even when TwoPointCheck is off.
             if (circleCenter.Count == 2)
             {
                 _twoNoContectCount = 0;
+                lock (_listLock) _resultLastDownValue.Clear();
                 _isTwoCount = true;
 
                 float centerX = App.CameraData.CenterPoint.X;
@@ -497,9 +507,15 @@ namespace CameraModule
                         // The first three good frames only collect offsets; the fourth averages
                         // them and multiplies by TanThetaValue to get the lowering distance, so an
                         // average of 10 with TanThetaValue 0.5 gives 5.
-                        if (_resultValue.Count < 3)
+                        double[] resultValues;
+                        lock (_listLock)
                         {
-                            _resultValue.Add(resultValue);
+                            resultValues = _resultValue.ToArray();
+                            if (resultValues.Length < 3)
+                                _resultValue.Add(resultValue);
+                        }
+                        if (resultValues.Length < 3)
+                        {
                             Console.WriteLine("넣었다 넣었다");
                             return;
                         }
@@ -509,7 +525,7 @@ namespace CameraModule
                             // sampled until ZDownAutoFocusCheck turns it back on.
                             if (!_isZdown)
                             {
-                                double realZHeight = _resultValue.Average();
+                                double realZHeight = resultValues.Average();
                                 double calculateZ = tanThetValue * realZHeight;
 
                                 TwoPointCheck = false;
@@ -540,11 +556,16 @@ namespace CameraModule
 
                     if (_twoNoContectCount < 2)
                     {
-                        _resultLastDownValue.Add(conferenceValue);
+                        lock (_listLock) _resultLastDownValue.Add(conferenceValue);
                         _twoNoContectCount++;
                     }
                     else if (_twoNoContectCount == 2)
                     {
+                        float[] lastDownValues;
+                        lock (_listLock) lastDownValues = _resultLastDownValue.ToArray();
+                        // AutoFocusComplate may have emptied the samples on another thread.
+                        if (lastDownValues.Length == 0)
+                            return;
                         _isTwoCount = false;
                         _isMoveCenterSearch = true;
                         _twoNoContectCount++;
@@ -552,7 +573,7 @@ namespace CameraModule
                         // Averages the two Y distances, converts them to real units and passes
                         // them to LastDownPosition; the result is cut to two decimals, so 1.2345
                         // becomes 1.23.
-                        float lastDownValue = LastDownPosition.CalculatorLastDownPosition(_resultLastDownValue.Average() / imageRatioY, false, 99999);
+                        float lastDownValue = LastDownPosition.CalculatorLastDownPosition(lastDownValues.Average() / imageRatioY, false, 99999);
                         Console.WriteLine("최종 추가 내림 : " + lastDownValue.ToString());
 
                         // Resets first contact and the mask before the final move, so shape
@@ -608,8 +629,11 @@ namespace CameraModule
             IsHeightContect = false;
             ZHeightCalibration = false;
             TwoPointCheck = false;
-            _resultValue.Clear();
-            _resultLastDownValue.Clear();
+            lock (_listLock)
+            {
+                _resultValue.Clear();
+                _resultLastDownValue.Clear();
+            }
             if (AutoFocusCalculator != null)
             {
                 AutoFocusCalculator.ComplateCalibration();
@@ -630,7 +654,7 @@ namespace CameraModule
 
             if (_isZdown && IsTwoCount())
             {
-                _resultValue.Clear();
+                lock (_listLock) _resultValue.Clear();
                 _isZdown = false;
                 _isMoveCenterSearch = true;
 
@@ -644,17 +668,13 @@ namespace CameraModule
         }
 
         /// <summary>
-        /// Setting _liveState to 0 ends the capture loop after its current pass; the camera is
-        /// released only if it was opened.
+        /// Setting _liveState to 0 ends the capture loop after its current pass; the capture thread
+        /// then releases the camera, only if it was opened.
         /// </summary>
         public void Release()
         {
             Cv2.DestroyAllWindows();
             _liveState = 0;
-            if (Camera.IsOpened())
-            {
-                Camera.Release();
-            }
 
             Thread.Sleep(100);
         }

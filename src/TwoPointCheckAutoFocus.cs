@@ -122,7 +122,7 @@ namespace CameraModule
             pointList = pointListFullSize;
             warpWidth = transWidth;
             warpHeight = transHeight;
-            double _cgamma = 0;
+            double _cgamma = 1;
             for (int i = 0; i < lut.Length; i++)
             {
                 lut[i] = (byte)(System.Math.Pow(i / 255.0, 1.0 / _cgamma) * 255.0);
@@ -145,7 +145,9 @@ namespace CameraModule
 
             // Stretches contrast around 128 with saturation at 0 and 255: a pixel at 200 becomes
             // 254, and one at 100 becomes 79.
+            Mat oldImage = this.image;
             this.image = this.image + (this.image - new Scalar(128)) * 0.75;
+            oldImage.Dispose();
             Cv2.LUT(this.image, lut, this.image);
 
             #region 보여주기 변수
@@ -167,6 +169,7 @@ namespace CameraModule
             Cv2.InRange(masks[0], new Scalar(0), new Scalar(10), mask3);
             Cv2.InRange(masks[1], new Scalar(0), new Scalar(1), mask2);
             Cv2.InRange(masks[2], new Scalar(250), new Scalar(255), mask1);
+            foreach (Mat plane in masks) plane.Dispose();
 
             //변수를 초기화 한다
             float leftMin = 99999;
@@ -338,7 +341,9 @@ namespace CameraModule
 
             // Keeps pixels that are also very bright, then blanks everything else in the image.
             Cv2.BitwiseAnd(t, mask1, t);
-            Cv2.BitwiseAnd(this.image, t.CvtColor(ColorConversionCodes.GRAY2BGR), this.image);
+            using (Mat tBgr = t.CvtColor(ColorConversionCodes.GRAY2BGR))
+                Cv2.BitwiseAnd(this.image, tBgr, this.image);
+            t.Dispose();
             Cv2.CvtColor(this.image, this.image, ColorConversionCodes.BGR2GRAY);
 
             // The grey image is searched directly, and any non-zero pixel counts as foreground.
@@ -507,6 +512,7 @@ namespace CameraModule
             rectPointSize = finalERectPointSize;
             // Blocks nothing; ImShow only refreshes a named OpenCV window.
             if (isview) Cv2.ImShow("topviewss", totalView);
+            totalView.Dispose();
             return LaserPoint;
 
         }
@@ -522,20 +528,25 @@ namespace CameraModule
 
             var transform = Cv2.GetPerspectiveTransform(App.CameraData.SavePoint, pointList);
             Cv2.WarpPerspective(this.image, this.image, transform, new Size(warpWidth, warpHeight), flags: InterpolationFlags.Linear, borderMode: BorderTypes.Constant, borderValue: null);
+            transform.Release();
 
             Mat totalView = new Mat();
 
             // The display copy is taken before contrast, unlike in ViewCalculator.
             this.image.CopyTo(totalView);
+            totalView.Dispose();
 
             // A weak 0.01 stretch: 200 becomes about 200.7, so spot size reflects raw brightness.
+            Mat oldImage = this.image;
             this.image = this.image + (this.image - new Scalar(128)) * 0.01;
+            oldImage.Dispose();
             Cv2.LUT(this.image, lut, this.image);
 
             Cv2.CvtColor(this.image, this.image, ColorConversionCodes.BGR2HSV);
             Cv2.Split(this.image, out Mat[] masks);
             Cv2.CvtColor(this.image, this.image, ColorConversionCodes.HSV2BGR);
             Cv2.InRange(masks[2], new Scalar(250), new Scalar(255), mask1);
+            foreach (Mat plane in masks) plane.Dispose();
 
             //변수를 초기화 한다
             float leftMin = 99999;
@@ -628,9 +639,9 @@ namespace CameraModule
 
             Console.WriteLine("레이저 크기  :: " + mValue.ToString() + "레이져 높이 :: " + nValue.ToString());
 
-            // && binds tighter than ||, so a width over 60 always triggers, while a height over 60
-            // triggers only while isOneCount is true. E.g. 70×40 triggers.
-            if (mValue > 60 || nValue > 60 && isOneCount)
+            // A width or height over 60 triggers only while isOneCount is true. E.g. 70×40
+            // triggers once.
+            if ((mValue > 60 || nValue > 60) && isOneCount)
             {
                 int bigger;
                 if (mValue > nValue)
@@ -726,15 +737,21 @@ namespace CameraModule
             else if (getPoint.Count == 1)
             {
                 // One point advances the count the same way but adds no sample; finalising here
-                // sets UpZFirst without a baseline.
+                // takes the baseline from the two-point samples, and without any the counter
+                // stays at 3.
                 if (calcomplate < 3)
                 {
                     calcomplate++;
                 }
                 else if (calcomplate == 3)
                 {
-                    UpZFirst = true;
-                    calcomplate++;
+                    if (_upData.Count > 0)
+                    {
+                        zHigeht = _upData.Average();
+                        _upData.Clear();
+                        UpZFirst = true;
+                        calcomplate++;
+                    }
                     retueencode = 2;
                 }
                 else
@@ -746,15 +763,20 @@ namespace CameraModule
             else if (getPoint.Count == 0)
             {
                 // No points while finalising gives 990, the same code as a spacing below the
-                // baseline.
+                // baseline; the baseline comes from the two-point samples as above.
                 if (calcomplate < 3)
                 {
                     calcomplate++;
                 }
                 else if (calcomplate == 3)
                 {
-                    UpZFirst = true;
-                    calcomplate++;
+                    if (_upData.Count > 0)
+                    {
+                        zHigeht = _upData.Average();
+                        _upData.Clear();
+                        UpZFirst = true;
+                        calcomplate++;
+                    }
                     retueencode = 990;
                 }
                 else
