@@ -41,9 +41,9 @@ namespace CameraModule.Popup
         private static extern int DeleteObject(IntPtr o);
 
         /// <summary>
-        /// The sender is a boxed int status code: 401 on finish or skip, 402 on cancel, 403 when
-        /// stepping back past the first screen. The event args are always null, so handlers must
-        /// read the code from the sender.
+        /// The sender is a boxed int status code: 401 on finish or skip, 402 on cancel or with no
+        /// camera connected, 403 when stepping back past the first screen. The event args are
+        /// always null, so handlers must read the code from the sender.
         /// </summary>
         public event EventHandler CalibrationComplateEvent;
 
@@ -95,7 +95,7 @@ namespace CameraModule.Popup
         private Image _img = null;
         /// <summary>
         /// Yellow dot that marks the selected marker; created on the first press and dropped when
-        /// the markers are read.
+        /// the markers are read or removed.
         /// </summary>
         private Ellipse _Circle;
 
@@ -210,11 +210,11 @@ namespace CameraModule.Popup
         private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
         {
             //카메라 갯수가 하나이상일때
-            if (_camList.Count > 1)
+            if (_camList.Count > 1 && _camList.Count > App.CameraData.CameraIndex)
             {
-                // With more than one camera, the saved index is used as is. Setting SelectedIndex
-                // fires CameraComplateEvent, which does nothing here because _camera is still
-                // null.
+                // With more than one camera, a saved index still in range is used as is. Setting
+                // SelectedIndex fires CameraComplateEvent, which does nothing here because _camera
+                // is still null.
                 cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
             }
             //카메라 갯수가 카메라의 인덱스보다 높을때
@@ -227,13 +227,19 @@ namespace CameraModule.Popup
             //카메라 갯수가 하나일때
             else if (_camList.Count != 0)
             {
-                // One camera whose saved index is past the end falls back to the first entry.
+                // A saved index past the end falls back to the first entry, which the camera then
+                // opens, because the selection handler does nothing yet.
                 cmbCameraList.SelectedIndex = 0;
+                App.CameraData.CameraIndex = 0;
             }
             else if (_camList.Count == 0)
             {
+                // Reported as a cancel, like the X button, so that MainWindow lets go of the
+                // window.
                 System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
+                CalibrationComplateEvent?.Invoke(402, null);
                 Close();
+                return;
             }
 
             // Arrow-key nudging is hooked only once loading has happened.
@@ -449,6 +455,7 @@ namespace CameraModule.Popup
                 canvasImageView.Children.Remove(child);
             }
 
+            _Circle = null;
             _img = null;
         }
 
@@ -1143,14 +1150,22 @@ namespace CameraModule.Popup
 
         private void RefreshClickEvent(object sender, RoutedEventArgs e)
         {
+            LiveAutoCalibration camera = _camera;
+
             Release();
 
             // Moving _step back one makes CalibrationStepMethod rerun the branch that built the
             // current screen: from the live view (_step 1) it becomes 0, reopens the camera and
-            // ends at 1.
-            _step -= 1;
+            // ends at 1. The marker screen (_step 2) was built from the camera Release has just
+            // dropped, so it goes back two, to a new live view.
+            _step -= _step == 2 ? 2 : 1;
 
             CalibrationStepMethod(true);
+
+            // The top view is rebuilt without the stopped live camera, so its markers are not
+            // read again, and then gets it back, because going back reads its last frame.
+            if (_step == 3)
+                _camera = camera;
         }
 
         private void PassCalibrationEvent(object sender, RoutedEventArgs e)

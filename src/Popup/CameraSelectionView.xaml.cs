@@ -26,8 +26,8 @@ namespace CameraModule.Popup
     public partial class CameraSelectionView : Window
     {
         /// <summary>
-        /// Raised once when the dialog is left through a button; the result travels in the sender
-        /// as a boxed int, and the EventArgs is always null.
+        /// Raised once when the dialog is left through a button or closes for want of a device; the
+        /// result travels in the sender as a boxed int, and the EventArgs is always null.
         /// </summary>
         public event EventHandler CameraSelectionEvent;
 
@@ -54,8 +54,9 @@ namespace CameraModule.Popup
             this.Loaded += (player, e) =>
             {
                 // Uses the stored index when it is in range, otherwise the first device, and
-                // closes with a message when no device exists; moving SelectedIndex away from -1
-                // fires SelectionChanged, which starts the preview.
+                // closes with a message, reporting 999 as Cancel does, when no device exists;
+                // moving SelectedIndex away from -1 fires SelectionChanged, which starts the
+                // preview.
                 if (cameraDeviceList.Count > App.CameraData.CameraIndex)
                 {
                     cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
@@ -71,6 +72,7 @@ namespace CameraModule.Popup
                         if (cameraDeviceList.Count == 0)
                         {
                             System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
+                            CameraSelectionEvent?.Invoke(999, null);
                             Close();
                         }
                     }

@@ -481,10 +481,10 @@ namespace CameraModule.Popup
                         Right = (int)(currentLine.X1 + CurrentPoint.X);
                     }
                 }
-                mCutRectangle.X = Left;
-                mCutRectangle.Y = Top;
-                // Math.Abs keeps the width and height positive even when opposite lines were
-                // dragged past each other.
+                mCutRectangle.X = Math.Min(Left, Right);
+                mCutRectangle.Y = Math.Min(Top, Bottom);
+                // The origin is the smaller coordinate and Math.Abs keeps the width and height
+                // positive, so lines dragged past each other still crop the area between them.
                 mCutRectangle.Width = Math.Abs(Right - Left); 
                 mCutRectangle.Height = Math.Abs(Bottom - Top);
 

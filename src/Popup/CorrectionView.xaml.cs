@@ -37,7 +37,8 @@ namespace CameraModule.Popup
     {
         /// <summary>
         /// Backing delegate for CorrectionComplateEvent; it is raised with null sender and args
-        /// after step 3 and after a confirmed cancel.
+        /// after step 3, after a confirmed cancel, on going back from the first step, and when no
+        /// camera is connected.
         /// </summary>
         private EventHandler CorrectionCompleteHandler;
         /// <summary>
@@ -146,7 +147,8 @@ namespace CameraModule.Popup
         private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
         {
             // A saved index that is still in range is reused; for example, a saved index 2 with
-            // three cameras selects 2, but with two cameras it falls back to 0.
+            // three cameras selects 2, but with two cameras it falls back to 0, which the detector
+            // then opens.
             if (cameraList.Count > App.CameraData.CameraIndex)
             {
                 cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
@@ -156,13 +158,17 @@ namespace CameraModule.Popup
                 if (cameraList.Count != 0)
                 {
                     cmbCameraList.SelectedIndex = 0;
+                    App.CameraData.CameraIndex = 0;
                 }
                 else
                 {
                     if (cameraList.Count == 0)
                     {
+                        // The owner is notified as on the title-bar close button.
                         MessageBox.Show(App.Localization.NoCameraConnect);
+                        CorrectionCompleteHandler?.Invoke(null, null);
                         Close();
+                        return;
                     }
                 }
             }
@@ -413,8 +419,8 @@ namespace CameraModule.Popup
                 selectedRect = image;
 
 
-                // The dot is created on the first press and reused afterwards; saveRectPoint sets
-                // it back to null after removing it.
+                // The dot is created on the first press and reused afterwards; saveRectPoint and
+                // removeRect set it back to null after removing it.
                 if (pointEllipse == null)
                 {
                     pointEllipse = new Ellipse
@@ -606,8 +612,8 @@ namespace CameraModule.Popup
         }
 
         /// <summary>
-        /// Removes all markers and dots; clearing selectedRect stops arrow keys from moving a
-        /// removed marker.
+        /// Removes all markers and dots; clearing pointEllipse makes the next press create a new
+        /// dot, and clearing selectedRect stops arrow keys from moving a removed marker.
         /// </summary>
         private void removeRect()
         {
@@ -625,6 +631,7 @@ namespace CameraModule.Popup
                 canvasImageView.Children.Remove(ellipse);
             }
 
+            pointEllipse = null;
             selectedRect = null;
         }
 
@@ -933,13 +940,19 @@ namespace CameraModule.Popup
 
         /// <summary>
         /// Decrementing before the step call runs the last run step again; after step 0 the counter
-        /// is 1, becomes 0, and step 0 restarts the camera.
+        /// is 1, becomes 0, and step 0 restarts the camera. During corner editing (counter 2) step
+        /// 1 would need the detector that Release drops, so the counter goes back to 0 and the
+        /// camera restarts. The preview is rebuilt without the stopped detector, so its markers are
+        /// not read again, and then gets it back, because going back reads its last frame.
         /// </summary>
         private void RefreshBtn_Click(object sender, RoutedEventArgs e)
         {
+            var detector = autoCalibration;
             Release();
-            calibrationStep--;
+            calibrationStep -= calibrationStep == 2 ? 2 : 1;
             CalibrationStepMethod(true);
+            if (calibrationStep == 3)
+                autoCalibration = detector;
         }
 
         /// <summary>

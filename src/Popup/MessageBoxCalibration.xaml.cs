@@ -1,7 +1,7 @@
 /*
  * Shows a localized warning that calibration is needed, with Yes and No buttons; either button
- * raises MessageBoxBtnEvent and then closes the window. The window is borderless and can be
- * dragged by its background.
+ * raises MessageBoxBtnEvent, Yes with a null sender and No with MessageBoxResult.No, and then
+ * closes the window. The window is borderless and can be dragged by its background.
  */
 using System;
 using System.Windows;
@@ -42,9 +42,9 @@ namespace CameraModule.Popup
 
         private void BtnCancel_Click(object sender, RoutedEventArgs e)
         {
-            // Raises the same event with the same null arguments as Yes, so a subscriber cannot
-            // tell the two buttons apart.
-            MessageBoxBtnEvent?.Invoke(null, null);
+            // Raises the same event as Yes, with MessageBoxResult.No as the sender, so a subscriber
+            // can tell a refusal apart.
+            MessageBoxBtnEvent?.Invoke(MessageBoxResult.No, null);
             Close();
         }
 

@@ -292,10 +292,9 @@ namespace CameraModule.Popup
             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
                 Point p = e.GetPosition(grdView);
-                // Uses integer division by the usual notch of 120. A delta of 120 gives 1 and
-                // zooms in, while -120, or any positive delta below 120, gives 0 or less and zooms
-                // out.
-                if (e.Delta / 120 > 0)
+                // Any positive delta, a notch of 120 or a smaller high-resolution step, zooms in;
+                // zero or a negative delta zooms out.
+                if (e.Delta > 0)
                 {
                     // Each notch multiplies the scale by 1.1 (1.0, 1.1, 1.21) about the cursor in
                     // grdView. Zooming out divides by 1.1 and keeps the last centre, and there is

@@ -22,9 +22,9 @@ namespace CameraModule.Popup
             InitializeComponent();
             this.SetLocalization();
             // Uses the Width and Height set in XAML, so the window sits flush against the right
-            // and bottom edges of the work area.
-            this.Left = SystemParameters.WorkArea.Width - this.Width;
-            this.Top = SystemParameters.WorkArea.Height - this.Height;
+            // and bottom edges of the work area wherever the taskbar is docked.
+            this.Left = SystemParameters.WorkArea.Right - this.Width;
+            this.Top = SystemParameters.WorkArea.Bottom - this.Height;
 
         }
 

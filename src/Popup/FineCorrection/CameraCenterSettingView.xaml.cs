@@ -69,7 +69,7 @@ namespace CameraModule.Popup.FineCorrection
         /// </summary>
         private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
         {
-            if (m_CameraNames.Count > 1)
+            if (m_CameraNames.Count > 1 && m_CameraNames.Count > App.CameraData.CameraIndex)
             {
                 cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
             }
@@ -79,12 +79,16 @@ namespace CameraModule.Popup.FineCorrection
             }
             else if (m_CameraNames.Count != 0)
             {
+                // A saved index past the end falls back to the first camera, which the view then
+                // opens.
                 cmbCameraList.SelectedIndex = 0;
+                App.CameraData.CameraIndex = 0;
             }
             else if (m_CameraNames.Count == 0)
             {
                 System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
                 Close();
+                return;
             }
 
             KeyDown += CalibrationView_KeyDown;
@@ -244,11 +248,11 @@ namespace CameraModule.Popup.FineCorrection
                     m_WriteableBitmap = new WriteableBitmap(frame.Width, frame.Height, 96, 96, System.Windows.Media.PixelFormats.Bgr24, null);
                     frame.ToWriteableBitmap(m_WriteableBitmap);
                     canvasImageView.Background = new ImageBrush(m_WriteableBitmap);
-                    // The first frame after a restart re-enables Next; passing 1 leaves the camera
-                    // list unchanged.
+                    // The first frame after a restart re-enables Next and the camera list, which a
+                    // camera change disabled.
                     if(btnNext.IsEnabled == false)
                     {
-                        UI_Control_Enable(true, 1);
+                        UI_Control_Enable(true);
                     }
 
                 }

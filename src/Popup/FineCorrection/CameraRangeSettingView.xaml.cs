@@ -96,7 +96,7 @@ namespace CameraModule.Popup.FineCorrection
         /// </summary>
         private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
         {
-            if (m_CameraNames.Count > 1)
+            if (m_CameraNames.Count > 1 && m_CameraNames.Count > App.CameraData.CameraIndex)
             {
                 cmbCameraList.SelectedIndex = App.CameraData.CameraIndex;
             }
@@ -106,12 +106,16 @@ namespace CameraModule.Popup.FineCorrection
             }
             else if (m_CameraNames.Count != 0)
             {
+                // A saved index past the end falls back to the first camera, which the view then
+                // opens.
                 cmbCameraList.SelectedIndex = 0;
+                App.CameraData.CameraIndex = 0;
             }
             else if (m_CameraNames.Count == 0)
             {
                 System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
                 Close();
+                return;
             }
             KeyDown += CalibrationView_KeyDown;
             BtnCalibrationStart();
@@ -301,9 +305,11 @@ namespace CameraModule.Popup.FineCorrection
                     m_WriteableBitmap = new WriteableBitmap(frame.Width, frame.Height, 96, 96, System.Windows.Media.PixelFormats.Bgr24, null);
                     frame.ToWriteableBitmap(m_WriteableBitmap);
                     canvasImageView.Background = new ImageBrush(m_WriteableBitmap);
+                    // The first frame after a restart re-enables Next and the camera list, which a
+                    // camera change disabled.
                     if (btnNext.IsEnabled == false)
                     {
-                        UI_Control_Enable(true, 1);
+                        UI_Control_Enable(true);
                     }
 
                     // Markers are added only while the canvas has no children. Nothing here
