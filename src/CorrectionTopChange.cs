@@ -5,7 +5,7 @@
  * copy of the result is handed to listeners through SendImageEvent. The working image dst belongs
  * to the capture thread; the public methods that return the image or save a JPEG snapshot read the
  * last finished copy, and the crop is set under a lock. Brightness and gamma can be changed while
- * the loop runs, and Release stops the loop, after which the capture thread frees the camera.
+ * the loop runs, and Release stops the loop and frees the camera once a running read has finished.
  */
 using OpenCvSharp;
 using OpenCvSharp.Extensions;
@@ -93,6 +93,11 @@ namespace CameraModule
         /// Held while ViewSizeChange writes the crop and while a frame is cropped with it.
         /// </summary>
         private readonly object cutLock = new object();
+        /// <summary>
+        /// Held around each Cam.Read and around the release in Release, never while an event is
+        /// raised.
+        /// </summary>
+        private readonly object cameraLock = new object();
         int fpsvalue = 1000;
 
         int cameraIndex = 1;
@@ -167,7 +172,12 @@ namespace CameraModule
                 Cam.Set(CaptureProperty.Gamma, 100);
                 while (RunFlag == 1)
                 {
+                    lock (cameraLock)
+                    {
+                        if (RunFlag != 1)
+                            break;
                         Cam.Read(frame);
+                    }
                     // Empty reads are skipped and the loop reads again at once.
                     if (!frame.Empty())
                     {
@@ -263,8 +273,8 @@ namespace CameraModule
         }
 
         /// <summary>
-        /// Ends the loop; the capture thread then frees the camera itself, so it is never freed
-        /// under a running read. Errors go to the console.
+        /// Ends the loop and frees the camera once a running read has finished, so it is free when
+        /// Release returns. Errors go to the console.
         /// </summary>
         public void Release()
         {
@@ -272,6 +282,8 @@ namespace CameraModule
             {
                 Cv2.DestroyAllWindows();
                 RunFlag = 0;
+                lock (cameraLock)
+                    Cam?.Release();
             }
             catch (Exception E) { Console.WriteLine(E.ToString()); }
         }

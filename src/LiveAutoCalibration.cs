@@ -90,7 +90,8 @@ namespace CameraModule
         private Point[][] countedContours;
 
         /// <summary>
-        /// Held while the camera thread reads into ViewIndividualImage and while callers copy it.
+        /// Held while the camera thread reads into ViewIndividualImage, while callers copy it and
+        /// while Release frees the capture.
         /// </summary>
         private readonly object frameLock = new object();
 
@@ -242,7 +243,12 @@ namespace CameraModule
                 // Read refills the same ViewIndividualImage object on every pass. The Mat sent to
                 // ViewImageEvent and copied by the corner methods is therefore always the latest
                 // frame, and a handler that keeps it must copy it.
-                lock (frameLock) CapView.Read(ViewIndividualImage);
+                lock (frameLock)
+                {
+                    if (CameraActivation != 1)
+                        break;
+                    CapView.Read(ViewIndividualImage);
+                }
 
                 if (!ViewIndividualImage.Empty())
                 {
@@ -266,8 +272,7 @@ namespace CameraModule
                     }
                 }
             }
-            // This thread frees its own capture once the loop ends, so Release never frees it
-            // under a running read or before it exists.
+            // Also freed here, in case Release ran before the capture existed.
             CapView.Release();
         }
 
@@ -738,9 +743,11 @@ namespace CameraModule
         public void Release()
         {
             OpenCvSharp.Cv2.DestroyAllWindows();
-            // Setting this to 0 ends StartCamera's loop after its current pass; StartCamera then
-            // releases the capture.
+            // Setting this to 0 ends StartCamera's loop; the capture is freed once a running read
+            // has finished, so it is free when Release returns.
             CameraActivation = 0;
+            lock (frameLock)
+                CapView?.Release();
         }
     }
 }

@@ -78,6 +78,11 @@ namespace CameraModule
         /// The capture loop runs while this is 1. Release sets it to 0.
         /// </summary>
         private int IsStartCapture;     // 카메라 스타트 유무 0일때 정지
+        /// <summary>
+        /// Held around each cap.Read and around the release in Release, never while an event is
+        /// raised.
+        /// </summary>
+        private readonly object cameraLock = new object();
         private Thread WorkThread;      // 뷰 띄우는 쓰레드
         List<Point2f> srcAutoPoint = new List<Point2f>();   // 카메라 가상 포인트
         /// <summary>
@@ -246,7 +251,12 @@ namespace CameraModule
             {
                 try
                 {
-                    cap.Read(srcFrame);
+                    lock (cameraLock)
+                    {
+                        if (IsStartCapture != 1)
+                            break;
+                        cap.Read(srcFrame);
+                    }
                     // Frames are read but dropped while IsZMoveFirst is true, so processing starts
                     // only after it is set false.
                     if (!srcFrame.Empty() && !IsZMoveFirst)
@@ -755,9 +765,11 @@ namespace CameraModule
         public void Release()
         {
             Cv2.DestroyAllWindows();
-            // Clearing the flag ends the capture loop after its current iteration, and then the
-            // capture thread releases the camera.
+            // Clearing the flag ends the capture loop. The camera is freed here once a running
+            // read has finished, so the next view can open it as soon as this returns.
             IsStartCapture = 0;
+            lock (cameraLock)
+                cap?.Release();
         }
         public bool IsTwoCount()
         {

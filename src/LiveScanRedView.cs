@@ -137,6 +137,12 @@ namespace CameraModule
         private int _liveState;
 
         /// <summary>
+        /// Held around each Camera.Read and around the release in Release, never while an event
+        /// is raised.
+        /// </summary>
+        private readonly object _cameraLock = new object();
+
+        /// <summary>
         /// Counts frames spent on brightness tuning; it is never reset here, so tuning happens once
         /// per instance.
         /// </summary>
@@ -233,7 +239,12 @@ namespace CameraModule
             // CalculatorStart.
             while (_liveState == 1)
             {
-                Camera.Read(Image);
+                lock (_cameraLock)
+                {
+                    if (_liveState != 1)
+                        break;
+                    Camera.Read(Image);
+                }
 
                 Thread.Sleep(10);
                 if (!Image.Empty())
@@ -668,13 +679,15 @@ namespace CameraModule
         }
 
         /// <summary>
-        /// Setting _liveState to 0 ends the capture loop after its current pass; the capture thread
-        /// then releases the camera, only if it was opened.
+        /// Setting _liveState to 0 ends the capture loop; the camera is freed once a running read
+        /// has finished, so it is free when Release returns.
         /// </summary>
         public void Release()
         {
             Cv2.DestroyAllWindows();
             _liveState = 0;
+            lock (_cameraLock)
+                Camera?.Release();
 
             Thread.Sleep(100);
         }

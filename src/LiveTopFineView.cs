@@ -90,6 +90,11 @@ namespace CameraModule
         /// builds the transform from it.
         /// </summary>
         private readonly object reviseLock = new object();
+        /// <summary>
+        /// Held around each read of the capture loop and around the release in Release, never
+        /// while an event is raised.
+        /// </summary>
+        private readonly object cameraLock = new object();
         #endregion
 
         /// <summary>
@@ -433,7 +438,12 @@ namespace CameraModule
                 while (nMakePolygon == 1)
                 {
                     //Read image : Mat 클래스에 저장
-                    capture.Read(frame);
+                    lock (cameraLock)
+                    {
+                        if (nMakePolygon != 1)
+                            break;
+                        capture.Read(frame);
+                    }
 
                     // Empty reads are skipped and retried at once, without the wait.
                     if (!frame.Empty())
@@ -449,8 +459,7 @@ namespace CameraModule
                 // after it.
                 System.Console.WriteLine(ex.ToString());
             }
-            // The thread frees its own capture once the loop ends, so Release never frees it
-            // under a running read or before it is opened.
+            // Also freed here, in case Release ran before the capture existed or the loop failed.
             capture?.Release();
         }
 
@@ -663,9 +672,11 @@ namespace CameraModule
                 }
                 Cv2.DestroyAllWindows();
                
-                // Clearing the flag ends the capture loop after its current pass, after which the
-                // camera thread releases the capture, and makes OnTimerEvent do nothing.
+                // Clearing the flag ends the capture loop and makes OnTimerEvent do nothing; the
+                // capture is freed once a running read has finished.
                 nMakePolygon = 0;
+                lock (cameraLock)
+                    capture?.Release();
 
 
             }
