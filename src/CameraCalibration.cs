@@ -29,7 +29,7 @@ namespace CameraModule
         /// <summary>
         /// Image Checker Boardd 체커 보드 이미지 정밀도 설정
         /// </summary>
-        TermCriteria CheckerBoardCriteria = new TermCriteria(CriteriaType.Count, 30, 0.001);
+        TermCriteria CheckerBoardCriteria = new TermCriteria(CriteriaTypes.Count, 30, 0.001);
 
         /// <summary>
         /// 카메라 Maxix
@@ -105,12 +105,12 @@ namespace CameraModule
         /// <summary>
         /// 체커보드 체크 포인트
         /// </summary>
-        List<MatOfPoint2f> ChessboradImageList;
+        List<Mat<Point2f>> ChessboradImageList;
 
         /// <summary>
         /// 체커보드 체크 포인트
         /// </summary>
-        List<MatOfPoint3f> objectPoint;
+        List<Mat<Point3f>> objectPoint;
         /// <summary>
         /// 생성자
         /// </summary>
@@ -151,14 +151,14 @@ namespace CameraModule
             // Brightness, contrast and gamma are set after Open, so the opened device takes them,
             // and the frame size after them.
             cap.Open(App.CameraData.CameraIndex);
-            cap.Set(CaptureProperty.Brightness, 0);
-            cap.Set(CaptureProperty.Contrast, 16);
-            cap.Set(CaptureProperty.Gamma, 100);
+            cap.Set(VideoCaptureProperties.Brightness, 0);
+            cap.Set(VideoCaptureProperties.Contrast, 16);
+            cap.Set(VideoCaptureProperties.Gamma, 100);
             cap.FrameWidth = App.ViewImageSize;
             cap.FrameHeight = App.ViewImageSize;
-            ChessboradImageList = new List<MatOfPoint2f>();
-            objectPoint = new List<MatOfPoint3f>();
-            var objectP = MatOfPoint3f.FromArray(CreateCheckerBordPointMat(CheckerSize, 1f));
+            ChessboradImageList = new List<Mat<Point2f>>();
+            objectPoint = new List<Mat<Point3f>>();
+            var objectP = Mat<Point3f>.FromArray(CreateCheckerBordPointMat(CheckerSize, 1f));
             
             Thread.Sleep(500);
             while (CalibrationProceedingCnt == 1)
@@ -207,7 +207,7 @@ namespace CameraModule
 
             // A fresh object-point Mat is built on every call because a successful detection
             // transposes it and keeps it in objectPoint.
-            MatOfPoint3f objectp = MatOfPoint3f.FromArray(CreateCheckerBordPointMat(CheckerSize, 1f));
+            Mat<Point3f> objectp = Mat<Point3f>.FromArray(CreateCheckerBordPointMat(CheckerSize, 1f));
 
             // AdaptiveThresh and NormalizeImage help detection under uneven lighting. On failure
             // nothing is stored and LiveImageCnt stays the same, so only frames with a visible
@@ -223,11 +223,11 @@ namespace CameraModule
                 objectPoint.Add(objectp);
 
                 // Refines each corner inside a search window of 11 pixels on each side (23x23).
-                // The criteria use CriteriaType.Count only, so refinement stops after 30
+                // The criteria use CriteriaTypes.Count only, so refinement stops after 30
                 // iterations and the 0.001 epsilon is not used.
                 var corners2 = Cv2.CornerSubPix(grayImage, corners, new Size(11, 11), new Size(-1, -1), CheckerBoardCriteria);
 
-                ChessboradImageList.Add(MatOfPoint2f.FromArray(corners2.ToArray()));
+                ChessboradImageList.Add(Mat<Point2f>.FromArray(corners2.ToArray()));
                 Cv2.DrawChessboardCorners(grayImage, CheckerSize, corners2, blChccked);
                 Cv2.WaitKey(300);
 

@@ -161,15 +161,15 @@ namespace CameraModule
             try
             {
                 Cam = new VideoCapture();
-                Cam.Set(CaptureProperty.Brightness, 0);
-                Cam.Set(CaptureProperty.Contrast, 16);
-                Cam.Set(CaptureProperty.Gamma, 100);
+                Cam.Set(VideoCaptureProperties.Brightness, 0);
+                Cam.Set(VideoCaptureProperties.Contrast, 16);
+                Cam.Set(VideoCaptureProperties.Gamma, 100);
                 Cam.Open(cameraIndex);
                 Cam.FrameWidth = App.ViewImageSize;
                 Cam.FrameHeight = App.ViewImageSize;
-                Cam.Set(CaptureProperty.Brightness, 0);
-                Cam.Set(CaptureProperty.Contrast, 16);
-                Cam.Set(CaptureProperty.Gamma, 100);
+                Cam.Set(VideoCaptureProperties.Brightness, 0);
+                Cam.Set(VideoCaptureProperties.Contrast, 16);
+                Cam.Set(VideoCaptureProperties.Gamma, 100);
                 while (RunFlag == 1)
                 {
                     lock (cameraLock)

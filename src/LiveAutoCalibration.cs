@@ -225,9 +225,9 @@ namespace CameraModule
             // The capture properties are set after Open, so the opened device takes them, while
             // the frame size is set after the short wait below.
             CapView.Open(App.CameraData.CameraIndex);
-            CapView.Set(CaptureProperty.Brightness, 0);
-            CapView.Set(CaptureProperty.Contrast, 16);
-            CapView.Set(CaptureProperty.Gamma, 100);
+            CapView.Set(VideoCaptureProperties.Brightness, 0);
+            CapView.Set(VideoCaptureProperties.Contrast, 16);
+            CapView.Set(VideoCaptureProperties.Gamma, 100);
 
             //새로운 카메라 설정 적용 대기
             Thread.Sleep(100);

@@ -234,16 +234,16 @@ namespace CameraModule
             // contrast and gamma values, so the second set is the one applied to the opened
             // device.
             cap = new VideoCapture();
-            cap.Set(CaptureProperty.Brightness, 0);
-            cap.Set(CaptureProperty.Contrast, 16);
-            cap.Set(CaptureProperty.Gamma, 100);
+            cap.Set(VideoCaptureProperties.Brightness, 0);
+            cap.Set(VideoCaptureProperties.Contrast, 16);
+            cap.Set(VideoCaptureProperties.Gamma, 100);
             cap.Open(App.CameraData.CameraIndex);
             // Frames are requested square, App.ViewImageSize on each side.
             cap.FrameWidth = App.ViewImageSize;
             cap.FrameHeight = App.ViewImageSize;
-            cap.Set(CaptureProperty.Brightness, 0);
-            cap.Set(CaptureProperty.Contrast, 13);
-            cap.Set(CaptureProperty.Gamma, 140);
+            cap.Set(VideoCaptureProperties.Brightness, 0);
+            cap.Set(VideoCaptureProperties.Contrast, 13);
+            cap.Set(VideoCaptureProperties.Gamma, 140);
             Console.WriteLine("이미지 카메라 생성");
             // Exceptions inside one iteration are logged and the loop continues with the next
             // frame.

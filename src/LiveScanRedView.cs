@@ -229,10 +229,10 @@ namespace CameraModule
             Camera.FrameWidth = App.ViewImageSize;
             Camera.FrameHeight = App.ViewImageSize;
 
-            Camera.Set(CaptureProperty.Brightness, 0);
-            Camera.Set(CaptureProperty.Contrast, 16);
+            Camera.Set(VideoCaptureProperties.Brightness, 0);
+            Camera.Set(VideoCaptureProperties.Contrast, 16);
 
-            Camera.Set(CaptureProperty.Gamma, 100);
+            Camera.Set(VideoCaptureProperties.Gamma, 100);
             Console.WriteLine("이미지 카메라 생성");
             // Each pass reads a frame and sleeps 10 ms; calculation runs only for non-empty frames
             // while focusing or in calibration mode, and each calculation adds the 300 ms wait in

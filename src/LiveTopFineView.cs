@@ -420,17 +420,17 @@ namespace CameraModule
                 capture = new VideoCapture();
                 // These first writes happen before Open, on a capture with no device yet;
                 // brightness, contrast and gamma are set again after opening.
-                capture.Set(CaptureProperty.Brightness, 0); // 밝기값드으 -64~64 까지 지원
-                capture.Set(CaptureProperty.Contrast, 16); //contrast 대비 -> 0~95
-                capture.Set(CaptureProperty.Gamma, 100); //gamma 감마 72~500까지 지
+                capture.Set(VideoCaptureProperties.Brightness, 0); // 밝기값드으 -64~64 까지 지원
+                capture.Set(VideoCaptureProperties.Contrast, 16); //contrast 대비 -> 0~95
+                capture.Set(VideoCaptureProperties.Gamma, 100); //gamma 감마 72~500까지 지
 
                 capture.Open(m_cameraIndex);
                 // Both frame dimensions use App.ViewImageSize, so a square frame is requested.
                 capture.FrameWidth = App.ViewImageSize; //ex) 640*480
                 capture.FrameHeight = App.ViewImageSize;
-                capture.Set(CaptureProperty.Brightness, 40); // 밝기값드으 -64~64 까지 지원
-                capture.Set(CaptureProperty.Contrast, 16); //contrast 대비 -> 0~95
-                capture.Set(CaptureProperty.Gamma, 100); //gamma 감마 72~500까지 지
+                capture.Set(VideoCaptureProperties.Brightness, 40); // 밝기값드으 -64~64 까지 지원
+                capture.Set(VideoCaptureProperties.Contrast, 16); //contrast 대비 -> 0~95
+                capture.Set(VideoCaptureProperties.Gamma, 100); //gamma 감마 72~500까지 지
 
 
                 // Runs until Release sets nMakePolygon to 0; CaptureTopCamera waits _periodWait on

@@ -382,17 +382,17 @@ namespace CameraModule
                 // Brightness, contrast and gamma are set before Open and again after it, with the
                 // frame size set in between.
                 _capture = new VideoCapture();
-                _capture.Set(CaptureProperty.Brightness, 0);
-                _capture.Set(CaptureProperty.Contrast, 16);
-                _capture.Set(CaptureProperty.Gamma, 100);
+                _capture.Set(VideoCaptureProperties.Brightness, 0);
+                _capture.Set(VideoCaptureProperties.Contrast, 16);
+                _capture.Set(VideoCaptureProperties.Gamma, 100);
                 _capture.Open(_cameraIndex);
 
                 _capture.FrameWidth = App.ViewImageSize;
                 _capture.FrameHeight = App.ViewImageSize;
 
-                _capture.Set(CaptureProperty.Brightness, 40);
-                _capture.Set(CaptureProperty.Contrast, 16);
-                _capture.Set(CaptureProperty.Gamma, 100);
+                _capture.Set(VideoCaptureProperties.Brightness, 40);
+                _capture.Set(VideoCaptureProperties.Contrast, 16);
+                _capture.Set(VideoCaptureProperties.Gamma, 100);
                 if (_beforeView == (int)CameraWindowSetType.CalSetting)
                 {
                     // The CalSetting view reads until Release sets PlayOff; each frame is
