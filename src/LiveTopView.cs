@@ -49,17 +49,17 @@ namespace CameraModule
         /// Output width of the warped image; it is also the X of the right-hand target corners in
         /// _initialPoints.
         /// </summary>
-        private int _perspView { get; set; }
+        private int _topViewWidth { get; set; }
         /// <summary>
         /// Output height of the warped image; SettingInitialSetting gives it the same value as
-        /// _perspView, so the top view is square.
+        /// _topViewWidth, so the top view is square.
         /// </summary>
-        private int _dstWidth { get; set; }
+        private int _topViewHeight { get; set; }
         /// <summary>
         /// Holds the contrast gain in percent, applied in SaveSrcThread as pixel + (pixel - 128) *
-        /// _dstHeigh * 0.01; it is set from the brightness value and SetVvalueBright.
+        /// _contrastGain * 0.01; it is set from the brightness value and SetVvalueBright.
         /// </summary>
-        private int _dstHeigh { get; set; }
+        private int _contrastGain { get; set; }
         private double _gammaValue { get; set; }
         /// <summary>
         /// Passed unchanged into every OneCheckResultArgs so the receiver can tell which page
@@ -256,18 +256,18 @@ namespace CameraModule
 
             // Output side length in pixels from the model dpi; for example, dpi 100 gives
             // (int)314.96 = 314, a 314x314 top view.
-            _perspView = (int)(dpi * 3.1496062992125984);
-            _dstWidth = (int)(dpi * 3.1496062992125984);
+            _topViewWidth = (int)(dpi * 3.1496062992125984);
+            _topViewHeight = (int)(dpi * 3.1496062992125984);
             _initialPoints.Add(new Point2f(0, 0));
-            _initialPoints.Add(new Point2f(_perspView, 0));
-            _initialPoints.Add(new Point2f(_perspView, _dstWidth));
-            _initialPoints.Add(new Point2f(0, _dstWidth));
+            _initialPoints.Add(new Point2f(_topViewWidth, 0));
+            _initialPoints.Add(new Point2f(_topViewWidth, _topViewHeight));
+            _initialPoints.Add(new Point2f(0, _topViewHeight));
 
             SetValueGamma(gammaValue);
 
-            _dstHeigh = brightValue;
+            _contrastGain = brightValue;
             _srcImage = new Mat();
-            AutoFocusCalculator = new TwoPointCheckAutoFocus(_initialPoints, _perspView, _dstWidth,isCal: false);
+            AutoFocusCalculator = new TwoPointCheckAutoFocus(_initialPoints, _topViewWidth, _topViewHeight,isCal: false);
         }
 
         /// <summary>
@@ -499,7 +499,7 @@ namespace CameraModule
             float[] floats = FilterData.filterData;
             Mat filterMat = Mat.FromPixelData(5, 5, MatType.CV_32F, floats);
             Cv2.Filter2D(src, _dstImage, src.Type(), filterMat, new Point(-1, -1), borderType: BorderTypes.Reflect101);
-            Cv2.WarpPerspective(_dstImage, _dstImage, perspectiveTransform, new Size(_perspView, _dstWidth), InterpolationFlags.Linear, BorderTypes.Constant);
+            Cv2.WarpPerspective(_dstImage, _dstImage, perspectiveTransform, new Size(_topViewWidth, _topViewHeight), InterpolationFlags.Linear, BorderTypes.Constant);
 
             // The point decision works on a copy of the unwarped, unfiltered frame, and only while
             // a two-point decision or a one-point check is active.
@@ -516,7 +516,7 @@ namespace CameraModule
             // Contrast stretch around mid-grey 128, for example a pixel of 178 with gain 20
             // becomes 178 + 50 * 0.2 = 188. The gamma lookup follows, so it sees the stretched
             // values.
-            _dstImage = _dstImage + (_dstImage - new Scalar(128)) * (_dstHeigh * 0.01);
+            _dstImage = _dstImage + (_dstImage - new Scalar(128)) * (_contrastGain * 0.01);
             Cv2.LUT(_dstImage, _gammaTable, _dstImage);
 
             if (_beforeView == (int)CameraWindowSetType.OneCheckOff)
@@ -683,7 +683,7 @@ namespace CameraModule
         public void SetVvalueBright(int brightvalue)
         {
             // Takes effect on the next processed frame; 0 disables the contrast stretch.
-            _dstHeigh = brightvalue;
+            _contrastGain = brightvalue;
         }
 
         /// <summary>
