@@ -131,7 +131,7 @@ namespace CameraModule
         /// Consecutive frames with exactly two points; reset to 0 on any other count or after it
         /// reaches the limit.
         /// </summary>
-        private int _horeCount { get; set; }
+        private int _twoPointCount { get; set; }
         private int _cameraIndex = 1;
         private CorrectionData _correctionLoadDB { get; set; }
         /// <summary>
@@ -607,21 +607,21 @@ namespace CameraModule
                         // Needs four frames in a row with two points: counts 0 to 3 on frames one
                         // to three, and the fourth sets IsTwoPointCheck and starts the count
                         // again.
-                        if (_horeCount < 3)
+                        if (_twoPointCount < 3)
                         {
-                            _horeCount++;
+                            _twoPointCount++;
                         }
                         else
                         {
                             IsTwoPointCheck = true;
-                            _horeCount = 0;
+                            _twoPointCount = 0;
                         }
                     }
                     //  Hore 탈락일 경우 카운트가 누적이 되잇으므로 여기랑 default에 초기화
                     else
                     {
                         IsTwoPointCheck = false;
-                        _horeCount = 0;
+                        _twoPointCount = 0;
                     }
                 }
                 #endregion
@@ -668,7 +668,7 @@ namespace CameraModule
         public void OneCheckCountInit(bool isStart)
         {
             // Pass true to start a new five-frame one-point check; the two-point counter
-            // _horeCount is not reset here.
+            // _twoPointCount is not reset here.
             _isOneCheck = isStart;
             _count = 0;
             _noCodeCount = 0;
