@@ -147,7 +147,7 @@ namespace CameraModule
         /// Holds the calComplateView argument: when true the warp uses PointComplate and a yellow
         /// crosshair is drawn unless _isFineSelect is set.
         /// </summary>
-        private bool _isTopViewFirstDataSend { get; set; }
+        private bool _isCalComplateView { get; set; }
         #endregion
 
         #region Other Check 
@@ -172,7 +172,7 @@ namespace CameraModule
 
             _isGrayUse = isGrayUse;
 
-            _isTopViewFirstDataSend = calComplateView;
+            _isCalComplateView = calComplateView;
             _correctionLoadDB = correction;
             _isOneCheckOff = isOnCheck;
             _beforeView = isView;
@@ -484,7 +484,7 @@ namespace CameraModule
                     return;
                 }
                 //  Cal에서 미리보기를 위한 것이므로 Cal값을 활성화
-                if (_isTopViewFirstDataSend)
+                if (_isCalComplateView)
                 {
                     perspectiveTransform = Cv2.GetPerspectiveTransform(PointComplate, _initialPoints);
                 }
@@ -541,7 +541,7 @@ namespace CameraModule
             }
 
             //  Cal창이면서 포스트맨 OK 이후 십자가 표시를 하지 않기 위한 함수
-            if (_isTopViewFirstDataSend && !_isFineSelect)
+            if (_isCalComplateView && !_isFineSelect)
             {
                 Cv2.Line(_dstImage, _dstImage.Width / 2, 0, _dstImage.Width / 2, _dstImage.Height, Scalar.Yellow, 2);
                 Cv2.Line(_dstImage, 0, _dstImage.Height / 2, _dstImage.Width, _dstImage.Height / 2, Scalar.Yellow, 2);
