@@ -118,7 +118,7 @@ namespace CameraModule
         /// The CameraWindowSetType chosen at construction; it decides the loop condition, the
         /// decision step, the crop and where each frame is sent.
         /// </summary>
-        private int _beforeView;
+        private int _viewType;
         /// <summary>
         /// Score of the one-point check: +1 for a frame with exactly one point, -1 otherwise.
         /// </summary>
@@ -175,7 +175,7 @@ namespace CameraModule
             _isCalComplateView = calComplateView;
             _correctionLoadDB = correction;
             _isOneCheckOff = isOnCheck;
-            _beforeView = isView;
+            _viewType = isView;
             _isFineSelect = isFineSelect;
 
             _cameraIndex = data.CameraIndex;
@@ -393,7 +393,7 @@ namespace CameraModule
                 _capture.Set(VideoCaptureProperties.Brightness, 40);
                 _capture.Set(VideoCaptureProperties.Contrast, 16);
                 _capture.Set(VideoCaptureProperties.Gamma, 100);
-                if (_beforeView == (int)CameraWindowSetType.CalSetting)
+                if (_viewType == (int)CameraWindowSetType.CalSetting)
                 {
                     // The CalSetting view reads until Release sets PlayOff; each frame is
                     // processed synchronously, so the next Read waits for SaveSrcThread to finish.
@@ -503,7 +503,7 @@ namespace CameraModule
 
             // The point decision works on a copy of the unwarped, unfiltered frame, and only while
             // a two-point decision or a one-point check is active.
-            if(_beforeView == (int)CameraWindowSetType.OneCheckOff)
+            if(_viewType == (int)CameraWindowSetType.OneCheckOff)
             {
                 if(App.IsTwoPointDecision || _isOneCheck)
                 {
@@ -519,7 +519,7 @@ namespace CameraModule
             _dstImage = _dstImage + (_dstImage - new Scalar(128)) * (_contrastGain * 0.01);
             Cv2.LUT(_dstImage, _gammaTable, _dstImage);
 
-            if (_beforeView == (int)CameraWindowSetType.OneCheckOff)
+            if (_viewType == (int)CameraWindowSetType.OneCheckOff)
             {
                 // Zooms the image by cropping a centred region and resizing it back. For example,
                 // 500x500 with scale 0.8 keeps the 400x400 block starting at (50,50) and scales it
@@ -555,18 +555,18 @@ namespace CameraModule
             }
 
             //  Live
-            if(_beforeView == (int)CameraWindowSetType.CalSetting)
+            if(_viewType == (int)CameraWindowSetType.CalSetting)
             {
                 // The processed Mat is passed as the event sender with null event args.
                 StreamTopViewEvent?.Invoke(_dstImage, null);
             }
             //  Aging
-            else if(_beforeView == (int)CameraWindowSetType.CamAging)
+            else if(_viewType == (int)CameraWindowSetType.CamAging)
             {
                 Cv2.ImShow("TopViewWindow", _dstImage);
             }
             //  Distortion
-            else if(_beforeView == (int)CameraWindowSetType.OneCheckOff)
+            else if(_viewType == (int)CameraWindowSetType.OneCheckOff)
             {
                 // Setting _isLoadCam2 before raising the event ends the Streaming loop once this
                 // frame returns.
@@ -575,7 +575,7 @@ namespace CameraModule
             }
             // CalSetting frames wait _periodWait ms; other views wait 300 ms only while the
             // streaming loop is still running.
-            if(_beforeView == (int)CameraWindowSetType.CalSetting)
+            if(_viewType == (int)CameraWindowSetType.CalSetting)
             {
                 Cv2.WaitKey(_periodWait);
             }
