@@ -47,10 +47,10 @@ namespace CameraModule
         private Mat grab { get; set; }                          //카메라 캡쳐 MAT
 
         /// <summary>
-        /// Also works as the run flag: the capture loop and OnTimerEvent work only while it is 1,
+        /// The capture loop and OnTimerEvent work only while it is 1,
         /// and Release sets it to 0.
         /// </summary>
-        private int nMakePolygon { get; set; }                  //멀티 폴리곤 사용갯수
+        private int RunFlag { get; set; }                       //멀티 폴리곤 사용갯수
         private int TopViewWidth { get; set; }                  //top 뷰화면 가로 크기 (카메라 촬영을 실시하기 위한 사이즈 PX)
         private int TopViewHeight { get; set; }                 //top 뷰화면 세로 크기 (카메라 촬영을 실시하기 위한 사이즈 PX)
         private int IlluminBright { get; set; }                 //조명 밝기 조절값
@@ -238,7 +238,7 @@ namespace CameraModule
             }
             // Only one outline is built, and this same polyLine is sent with every frame event.
             contourList.Add(polyLine);
-            nMakePolygon = 1;
+            RunFlag = 1;
             // Background thread, so it does not keep the process alive; it starts at once, so
             // frames may be published before the caller has subscribed.
             camThread = new Thread(CaptureCamera);
@@ -433,14 +433,14 @@ namespace CameraModule
                 capture.Set(VideoCaptureProperties.Gamma, 100); //gamma 감마 72~500까지 지
 
 
-                // Runs until Release sets nMakePolygon to 0; CaptureTopCamera waits _periodWait on
+                // Runs until Release sets RunFlag to 0; CaptureTopCamera waits _periodWait on
                 // each pass, so that wait sets the loop rate.
-                while (nMakePolygon == 1)
+                while (RunFlag == 1)
                 {
                     //Read image : Mat 클래스에 저장
                     lock (cameraLock)
                     {
-                        if (nMakePolygon != 1)
+                        if (RunFlag != 1)
                             break;
                         capture.Read(frame);
                     }
@@ -471,7 +471,7 @@ namespace CameraModule
 
         private void OnTimerEvent(object sender, bool isCheck = false)
         {
-            if (nMakePolygon == 1)
+            if (RunFlag == 1)
             {
                 // Only checked calls look at the device properties; if both read -1,
                 // KillPowerCameraEvent is raised and the read is skipped.
@@ -674,7 +674,7 @@ namespace CameraModule
                
                 // Clearing the flag ends the capture loop and makes OnTimerEvent do nothing; the
                 // capture is freed once a running read has finished.
-                nMakePolygon = 0;
+                RunFlag = 0;
                 lock (cameraLock)
                     capture?.Release();
 
