@@ -137,21 +137,17 @@ namespace CameraModule
             set { this.grab = value; }
         }
 
-        /// <summary>
-        /// These wrappers map to shifted fields: CreatePolygonCount reads TopViewWidth, width reads
-        /// TopViewHeight, and height holds the brightness factor IlluminBright, not a size.
-        /// </summary>
-        private int CreatePolygonCount
+        private int width
         {
             get { return this.TopViewWidth; }
             set { this.TopViewWidth = value; }
         }
-        private int width
+        private int height
         {
             get { return this.TopViewHeight; }
             set { this.TopViewHeight = value; }
         }
-        private int height
+        private int contrastGain
         {
             get { return this.IlluminBright; }
             set { this.IlluminBright = value; }
@@ -263,19 +259,19 @@ namespace CameraModule
             // The top view is square: both sides come from dpi, so dpi 100 gives 314.96, truncated
             // to 314 px each way.
             TopViewWidth = (int)(dpi * 3.1496062992125986);                  //PX사이즈 구하기
-            width = (int)(dpi * 3.1496062992125986);                         //PX사이즈 구하기
+            height = (int)(dpi * 3.1496062992125986);                        //PX사이즈 구하기
             
             topPointData.Add(new Point2f(0, 0));                            //좌상
             topPointData.Add(new Point2f(TopViewWidth, 0));                 //우상
-            topPointData.Add(new Point2f(TopViewWidth, width));             //우하
-            topPointData.Add(new Point2f(0, width));                        //좌하
+            topPointData.Add(new Point2f(TopViewWidth, height));            //우하
+            topPointData.Add(new Point2f(0, height));                       //좌하
 
             // Builds lut now so the first frame already has a gamma table.
             SetValueGamma(illuminateGamma);                                 //감마 보정01
-            height = illuminateBrightness;                                  //밝기 조절
+            contrastGain = illuminateBrightness;                            //밝기 조절
             frame = new Mat();                                              //카메라 캡쳐 이미지
 
-            AutoFocusCalculator = new TwoPointCheckAutoFocus(topPointData, TopViewWidth, width, false); //2점체크 
+            AutoFocusCalculator = new TwoPointCheckAutoFocus(topPointData, TopViewWidth, height, false); //2점체크 
 
 
         }
@@ -537,12 +533,12 @@ namespace CameraModule
                          new OpenCvSharp.Point(-1, -1), 0, OpenCvSharp.BorderTypes.Reflect101);
 
             /** 촬영 */
-            Cv2.WarpPerspective(dst, dst, perspective_matrix, new OpenCvSharp.Size(TopViewWidth, width), InterpolationFlags.Linear, BorderTypes.Constant);  //이미지 처리(인자로 넘어오는 perspective_matrix TOP뷰 좌표계대로 펼침)
-            // Contrast stretch around 128, scaled by the brightness value in height: with height
-            // 50, a pixel of 200 becomes 200 + 72 * 0.5 = 236, and height 0 leaves the image
-            // unchanged. 8-bit results saturate at 255, and the expression produces a new Mat for
-            // dst.
-            dst = (dst + (dst - new Scalar(128)) * (height * 0.01));
+            Cv2.WarpPerspective(dst, dst, perspective_matrix, new OpenCvSharp.Size(TopViewWidth, height), InterpolationFlags.Linear, BorderTypes.Constant);  //이미지 처리(인자로 넘어오는 perspective_matrix TOP뷰 좌표계대로 펼침)
+            // Contrast stretch around 128, scaled by the brightness value in contrastGain: with
+            // contrastGain 50, a pixel of 200 becomes 200 + 72 * 0.5 = 236, and contrastGain 0
+            // leaves the image unchanged. 8-bit results saturate at 255, and the expression
+            // produces a new Mat for dst.
+            dst = (dst + (dst - new Scalar(128)) * (contrastGain * 0.01));
             // Gamma from lut: with gamma 2, a value of 64 maps to (64/255)^0.5 * 255, about 127,
             // so a gamma above 1 lifts darker tones.
             Cv2.LUT(dst, lut, dst); // 감마 보정01
@@ -613,9 +609,9 @@ namespace CameraModule
         /// <param name="brightvalue">밝기값</param>
         public void SetVvalueBright(int brightvalue)
         {
-            // Stored in height, the factor of the contrast step, and used from the next processed
-            // frame.
-            height = brightvalue;
+            // Stored in contrastGain, the factor of the contrast step, and used from the next
+            // processed frame.
+            contrastGain = brightvalue;
         }
 
         /// <summary>
