@@ -54,7 +54,7 @@ namespace CameraModule
         private int TopViewWidth { get; set; }                  //top 뷰화면 가로 크기 (카메라 촬영을 실시하기 위한 사이즈 PX)
         private int TopViewHeight { get; set; }                 //top 뷰화면 세로 크기 (카메라 촬영을 실시하기 위한 사이즈 PX)
         private int IlluminBright { get; set; }                 //조명 밝기 조절값
-        private double IllJumyum { get; set; }                  //조명 감마 조절값
+        private double IlluminGamma { get; set; }               //조명 감마 조절값
         private bool IsThreadCamera { get; set; }               //카메라 스레딩 관련
 
         #endregion
@@ -152,10 +152,10 @@ namespace CameraModule
             get { return this.IlluminBright; }
             set { this.IlluminBright = value; }
         }
-        private double jumyum
+        private double gamma
         {
-            get { return this.IllJumyum; }
-            set { this.IllJumyum = value; }
+            get { return this.IlluminGamma; }
+            set { this.IlluminGamma = value; }
         }
 
         private bool cameraStreaming
@@ -622,9 +622,9 @@ namespace CameraModule
         {
             // Rebuilds all 256 entries; gamma 1 gives an identity table, and the new table applies
             // from the next frame.
-            jumyum = gammaValue;
+            gamma = gammaValue;
             for (int i = 0; i < lut.Length; i++)
-                lut[i] = (byte)(Math.Pow(i / 255.0, 1.0 / jumyum) * 255.0);
+                lut[i] = (byte)(Math.Pow(i / 255.0, 1.0 / gamma) * 255.0);
 
         }
 
