@@ -206,10 +206,10 @@ namespace CameraModule
             // frame.
             Cv2.BilateralFilter(cameraFrame, dst, 5, 250, 10, BorderTypes.Reflect101);
             //변환을 위한 2차원 매트릭스 생성
-            var nR = Cv2.GetPerspectiveTransform(savePoint, rect2f);
+            var perspectiveTransform = Cv2.GetPerspectiveTransform(savePoint, rect2f);
          
             //출력을 카메라 결과로 변환(전,후 )
-            Cv2.WarpPerspective(dst, dst, nR, new OpenCvSharp.Size(projectSizeWidth, projectSizeHeight));
+            Cv2.WarpPerspective(dst, dst, perspectiveTransform, new OpenCvSharp.Size(projectSizeWidth, projectSizeHeight));
 
             //밝기 조절
             dst += (dst - new Scalar(128)) * (brightvalue * 0.01);
@@ -232,7 +232,7 @@ namespace CameraModule
             SendImageEvent?.Invoke(TempMat, null);
             //프레임 타임
             Cv2.WaitKey(fpsvalue);
-            nR.Release();
+            perspectiveTransform.Release();
             // A full collection runs after every frame, so finalizers can free the native memory
             // of Mats made during the frame.
             GC.Collect();
