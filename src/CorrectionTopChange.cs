@@ -102,7 +102,7 @@ namespace CameraModule
 
         int cameraIndex = 1;
 
-        Mat ladt = new Mat();
+        Mat frameCopy = new Mat();
         /// <summary>
         /// Size, brightness and the gamma table are prepared before the thread starts, because the
         /// first frame already uses them.
@@ -201,7 +201,7 @@ namespace CameraModule
             var savePoint = App.CorrectionDatainfo.SavePoint;
             if (savePoint.Count != 4)
                 return;
-            cameraFrame.CopyTo(ladt);
+            cameraFrame.CopyTo(frameCopy);
             // The filter writes into dst, so the warp that follows runs in place on the smoothed
             // frame.
             Cv2.BilateralFilter(cameraFrame, dst, 5, 250, 10, BorderTypes.Reflect101);
