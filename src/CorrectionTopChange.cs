@@ -98,7 +98,7 @@ namespace CameraModule
         /// raised.
         /// </summary>
         private readonly object cameraLock = new object();
-        int fpsvalue = 1000;
+        int periodWait = 1000;
 
         int cameraIndex = 1;
 
@@ -115,7 +115,7 @@ namespace CameraModule
             brightvalue = bright;
             gammavalue = gamma;
             cameraIndex = App.CameraData.CameraIndex;
-            fpsvalue = 100;
+            periodWait = 100;
 
             SetGammaChange(gamma);
             Subview = new Thread(this.ThreadSubview);
@@ -231,7 +231,7 @@ namespace CameraModule
             //원키와UI에 연결될 이미지쏴주기
             SendImageEvent?.Invoke(TempMat, null);
             //프레임 타임
-            Cv2.WaitKey(fpsvalue);
+            Cv2.WaitKey(periodWait);
             perspectiveTransform.Release();
             // A full collection runs after every frame, so finalizers can free the native memory
             // of Mats made during the frame.
