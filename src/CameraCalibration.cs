@@ -34,12 +34,12 @@ namespace CameraModule
         /// <summary>
         /// 카메라 Maxix
         /// </summary>
-        Mat mat = new Mat();
+        Mat cameraMatrix = new Mat();
 
         /// <summary>
         /// 왜곡 계수
         /// </summary>
-        Mat newMat = new Mat();
+        Mat distCoeffs = new Mat();
 
         /// <summary>
         /// 새로운 카메라 메트릭스
@@ -268,15 +268,15 @@ namespace CameraModule
                 var calibrationFlags = CalibrationFlags.FixAspectRatio;
 
                 // The image size comes from the first stored frame. The camera matrix is written
-                // into mat and the distortion coefficients into newMat. FixAspectRatio keeps the
-                // focal-length ratio fixed while solving.
+                // into cameraMatrix and the distortion coefficients into distCoeffs. FixAspectRatio
+                // keeps the focal-length ratio fixed while solving.
                 Cv2.CalibrateCamera
             (
                  objectPoint,
              ChessboradImageList,
               CalibrationValue[0].Size(),
-              mat,
-              newMat,
+              cameraMatrix,
+              distCoeffs,
               out rvecs,
               out tvecs,
               calibrationFlags
@@ -285,8 +285,8 @@ namespace CameraModule
                 Rect rectVal;
                 // An alpha of 0.01 asks for a new matrix that keeps almost only valid undistorted
                 // pixels. The result is stored in CalibratePPP and is not part of the event.
-                CalibratePPP = Cv2.GetOptimalNewCameraMatrix(mat, newMat, CalibrationValue[0].Size(), 0.01, CalibrationValue[0].Size(), out rectVal);
-                CalibrationSettingEventArgs calibrationSettingEventArgs = new CalibrationSettingEventArgs(mat, newMat);
+                CalibratePPP = Cv2.GetOptimalNewCameraMatrix(cameraMatrix, distCoeffs, CalibrationValue[0].Size(), 0.01, CalibrationValue[0].Size(), out rectVal);
+                CalibrationSettingEventArgs calibrationSettingEventArgs = new CalibrationSettingEventArgs(cameraMatrix, distCoeffs);
 
                 // The event is raised with a null sender on the calibration thread, so UI handlers
                 // must marshal to their own thread.
