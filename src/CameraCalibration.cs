@@ -44,7 +44,7 @@ namespace CameraModule
         /// <summary>
         /// 새로운 카메라 메트릭스
         /// </summary>
-        Mat CalibratePPP = new Mat();
+        Mat newCameraMatrix = new Mat();
         
 
         /// <summary>
@@ -284,8 +284,8 @@ namespace CameraModule
 
                 Rect rectVal;
                 // An alpha of 0.01 asks for a new matrix that keeps almost only valid undistorted
-                // pixels. The result is stored in CalibratePPP and is not part of the event.
-                CalibratePPP = Cv2.GetOptimalNewCameraMatrix(cameraMatrix, distCoeffs, CalibrationValue[0].Size(), 0.01, CalibrationValue[0].Size(), out rectVal);
+                // pixels. The result is stored in newCameraMatrix and is not part of the event.
+                newCameraMatrix = Cv2.GetOptimalNewCameraMatrix(cameraMatrix, distCoeffs, CalibrationValue[0].Size(), 0.01, CalibrationValue[0].Size(), out rectVal);
                 CalibrationSettingEventArgs calibrationSettingEventArgs = new CalibrationSettingEventArgs(cameraMatrix, distCoeffs);
 
                 // The event is raised with a null sender on the calibration thread, so UI handlers
