@@ -138,7 +138,7 @@ namespace CameraModule
         /// Set by SaveSrcThread after the first distortion-view frame; it ends the Streaming loop
         /// for every view other than CalSetting.
         /// </summary>
-        private bool _isLoadCam2 { get; set; }
+        private bool _isFirstDataSent { get; set; }
         #endregion
 
         #region Timer Event CallBack Property
@@ -408,10 +408,10 @@ namespace CameraModule
                 }
                 else
                 {
-                    // Other views also stop once _isLoadCam2 is set, which in the distortion view
-                    // happens after the first frame, so later frames come from GetTopViewData
+                    // Other views also stop once _isFirstDataSent is set, which in the distortion
+                    // view happens after the first frame, so later frames come from GetTopViewData
                     // instead.
-                    while ((_playing == (int)PlayingViewType.PlayOn) && _isLoadCam2 == false)
+                    while ((_playing == (int)PlayingViewType.PlayOn) && _isFirstDataSent == false)
                     {
                         _capture.Read(_srcImage);
                         if (!(_srcImage.Empty()))
@@ -568,9 +568,9 @@ namespace CameraModule
             //  Distortion
             else if(_viewType == (int)CameraWindowSetType.OneCheckOff)
             {
-                // Setting _isLoadCam2 before raising the event ends the Streaming loop once this
-                // frame returns.
-                _isLoadCam2 = true;
+                // Setting _isFirstDataSent before raising the event ends the Streaming loop once
+                // this frame returns.
+                _isFirstDataSent = true;
                 FirstDataSendEvent?.Invoke(_dstImage, null);
             }
             // CalSetting frames wait _periodWait ms; other views wait 300 ms only while the
@@ -581,7 +581,7 @@ namespace CameraModule
             }
             else
             {
-                if (_isLoadCam2 == false)
+                if (_isFirstDataSent == false)
                     Cv2.WaitKey(300);
             }
             // The transform is released directly; GC.Collect reclaims the other Mats created per
