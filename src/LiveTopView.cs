@@ -5,7 +5,7 @@
  * view type given to the constructor: the StreamTopViewEvent, an OpenCV window, or
  * FirstDataSendEvent. In the distortion view, the streaming loop stops after the first processed
  * frame, and later frames are pulled one at a time through GetTopViewData. The same per-frame path
- * feeds OneCheckingThread, which counts detected points over consecutive frames to set
+ * feeds OneCheckFrame, which counts detected points over consecutive frames to set
  * IsTwoPointCheck and to raise OneCheckTwoPointEvent.
  */
 using CameraModule.SaveFile;
@@ -56,7 +56,7 @@ namespace CameraModule
         /// </summary>
         private int _topViewHeight { get; set; }
         /// <summary>
-        /// Holds the contrast gain in percent, applied in SaveSrcThread as pixel + (pixel - 128) *
+        /// Holds the contrast gain in percent, applied in ProcessFrame as pixel + (pixel - 128) *
         /// _contrastGain * 0.01; it is set from the brightness value and SetVvalueBright.
         /// </summary>
         private int _contrastGain { get; set; }
@@ -135,7 +135,7 @@ namespace CameraModule
         private int _cameraIndex = 1;
         private CorrectionData _correctionLoadDB { get; set; }
         /// <summary>
-        /// Set by SaveSrcThread after the first distortion-view frame; it ends the Streaming loop
+        /// Set by ProcessFrame after the first distortion-view frame; it ends the Streaming loop
         /// for every view other than CalSetting.
         /// </summary>
         private bool _isFirstDataSent { get; set; }
@@ -396,13 +396,13 @@ namespace CameraModule
                 if (_viewType == (int)CameraWindowSetType.CalSetting)
                 {
                     // The CalSetting view reads until Release sets PlayOff; each frame is
-                    // processed synchronously, so the next Read waits for SaveSrcThread to finish.
+                    // processed synchronously, so the next Read waits for ProcessFrame to finish.
                     while(_playing == (int)PlayingViewType.PlayOn)
                     {
                         _capture.Read(_srcImage);
                         if (!(_srcImage.Empty()))
                         {
-                            SaveSrcThread(_srcImage);
+                            ProcessFrame(_srcImage);
                         }
                     }
                 }
@@ -416,7 +416,7 @@ namespace CameraModule
                         _capture.Read(_srcImage);
                         if (!(_srcImage.Empty()))
                         {
-                            SaveSrcThread(_srcImage);
+                            ProcessFrame(_srcImage);
                         }
                     }
                 }
@@ -454,7 +454,7 @@ namespace CameraModule
                 _capture.Read(_srcImage);
                 if (!(_srcImage.Empty()))
                 {
-                    SaveSrcThread(_srcImage);
+                    ProcessFrame(_srcImage);
                 }
             }
         }
@@ -463,7 +463,7 @@ namespace CameraModule
         /// 원본 소스 이미지 Filter 처리
         /// </summary>
         /// <param name="src">수신 정보</param>
-        private void SaveSrcThread(Mat src)
+        private void ProcessFrame(Mat src)
         {
             Mat perspectiveTransform = new Mat();
             // The warp source is chosen in this order: correction data if given, otherwise
@@ -509,7 +509,7 @@ namespace CameraModule
                 {
                     Mat tempDecision = new Mat();
                     src.CopyTo(tempDecision);
-                    OneCheckingThread(tempDecision);
+                    OneCheckFrame(tempDecision);
                 }
             }
 
@@ -591,7 +591,7 @@ namespace CameraModule
         }
 
         #region OneCheck Set
-        private void OneCheckingThread(Mat srcMat)
+        private void OneCheckFrame(Mat srcMat)
         {
             if (AutoFocusCalculator != null)
             {
