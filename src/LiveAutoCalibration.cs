@@ -385,7 +385,7 @@ namespace CameraModule
                                 // slot 0 top-left, 1 top-right, 2 bottom-right or 3 bottom-left.
                                 // For example, vertices (100,100), (600,110), (590,500), (110,490)
                                 // give width 500, centre (350,300), and land in slots 0, 1, 2, 3.
-                                Point[] minPoint = new Point[4];
+                                Point[] cornerPoint = new Point[4];
                                 float MidX = ((MaxX - MinX) / 2) + MinX;
                                 float MidY = ((MaxY - MinY) / 2) + MinY;
 
@@ -396,34 +396,34 @@ namespace CameraModule
                                 {
                                     if (ApproxPoints[j].X < MidX && ApproxPoints[j].Y < MidY)
                                     {
-                                        minPoint[0] = ApproxPoints[j];
+                                        cornerPoint[0] = ApproxPoints[j];
                                     }
                                     else if (ApproxPoints[j].X > MidX && ApproxPoints[j].Y < MidY)
                                     {
-                                        minPoint[1] = ApproxPoints[j];
+                                        cornerPoint[1] = ApproxPoints[j];
                                     }
                                     else if (ApproxPoints[j].X > MidX && ApproxPoints[j].Y > MidY)
                                     {
-                                        minPoint[2] = ApproxPoints[j];
+                                        cornerPoint[2] = ApproxPoints[j];
                                     }
                                     else if (ApproxPoints[j].X < MidX && ApproxPoints[j].Y > MidY)
                                     {
-                                        minPoint[3] = ApproxPoints[j];
+                                        cornerPoint[3] = ApproxPoints[j];
                                     }
                                 }
                                 // The same origin test as above is applied here to the slots. A
                                 // slot still at (0,0) means the quadrilateral was not one corner
                                 // per quadrant, so it is not accepted.
-                                bool IsChkminPoints = true;
+                                bool IsChkCornerPoints = true;
 
-                                for (int j = 0; j < minPoint.Length; j++)
+                                for (int j = 0; j < cornerPoint.Length; j++)
                                 {
-                                    if (minPoint[j].X < 1 && minPoint[j].Y < 1)
+                                    if (cornerPoint[j].X < 1 && cornerPoint[j].Y < 1)
                                     {
-                                        IsChkminPoints = false;
+                                        IsChkCornerPoints = false;
                                     }
                                 }
-                                if (IsChkminPoints)
+                                if (IsChkCornerPoints)
                                 {
                                     // This stores the contour's index into countedContours, not
                                     // its points. ContoursDistinction later recomputes the corners
@@ -612,7 +612,7 @@ namespace CameraModule
 
                             if (Math.Abs(MaxX - minX) > 400)
                             {
-                                Point2f[] minPoint = new Point2f[4];
+                                Point2f[] cornerPoint = new Point2f[4];
                                 float midX = ((MaxX - minX) / 2) + minX;
                                 float midY = ((MaxY - MinY) / 2) + MinY;
 
@@ -623,28 +623,28 @@ namespace CameraModule
                                 {
                                     if (approxPoints[i].X < midX && approxPoints[i].Y < midY)
                                     {
-                                        minPoint[0].X = approxPoints[i].X-7;
-                                        minPoint[0].Y= approxPoints[i].Y - 7;
+                                        cornerPoint[0].X = approxPoints[i].X-7;
+                                        cornerPoint[0].Y= approxPoints[i].Y - 7;
                                     }
                                     else if (approxPoints[i].X > midX && approxPoints[i].Y < midY)
                                     {
-                                        minPoint[1].X = approxPoints[i].X - 11;
-                                        minPoint[1].Y = approxPoints[i].Y - 6;
+                                        cornerPoint[1].X = approxPoints[i].X - 11;
+                                        cornerPoint[1].Y = approxPoints[i].Y - 6;
                                     }
                                     else if (approxPoints[i].X > midX && approxPoints[i].Y > midY)
                                     {
-                                        minPoint[2].X = approxPoints[i].X - 12;
-                                        minPoint[2].Y = approxPoints[i].Y -12;
+                                        cornerPoint[2].X = approxPoints[i].X - 12;
+                                        cornerPoint[2].Y = approxPoints[i].Y -12;
                                     }
                                     else if (approxPoints[i].X < midX && approxPoints[i].Y > midY)
                                     {
-                                        minPoint[3].X = approxPoints[i].X - 6;
-                                        minPoint[3].Y = approxPoints[i].Y - 10;
+                                        cornerPoint[3].X = approxPoints[i].X - 6;
+                                        cornerPoint[3].Y = approxPoints[i].Y - 10;
                                     }
                                 }
                                 // As in GetContoursCount, a slot left at (0,0) by two vertices in
                                 // one quadrant or one on a centre line rejects the contour.
-                                if (minPoint.Any(p => p.X == 0 && p.Y == 0))
+                                if (cornerPoint.Any(p => p.X == 0 && p.Y == 0))
                                     return;
 
                                 Mat orgImage = new Mat();
@@ -653,10 +653,10 @@ namespace CameraModule
                                 // Slots are added in order 0 to 3, so WarperPoint ends up
                                 // top-left, top-right, bottom-right, bottom-left. Each point is
                                 // also written to the console.
-                                for (int i = 0; i < minPoint.Length; i++)
+                                for (int i = 0; i < cornerPoint.Length; i++)
                                 {
-                                    WarperPoint.Add(minPoint[i]);
-                                    System.Console.WriteLine(minPoint[i].X.ToString() + ", "+minPoint[i].Y.ToString());
+                                    WarperPoint.Add(cornerPoint[i]);
+                                    System.Console.WriteLine(cornerPoint[i].X.ToString() + ", "+cornerPoint[i].Y.ToString());
                                 }
 
 
@@ -665,7 +665,7 @@ namespace CameraModule
                                 CalibrationWidth = orgImage.Width;
                                 CalibrationHeight = orgImage.Height;
 
-                                PointEventArgs RectanglePointEventArgs = new PointEventArgs(orgImage, minPoint);
+                                PointEventArgs RectanglePointEventArgs = new PointEventArgs(orgImage, cornerPoint);
 
                                 // This raises GetRectanglePoint with a null sender on the caller's
                                 // thread, carrying the copy and the shifted corners.
