@@ -345,30 +345,30 @@ namespace CameraModule
             List<Point2f> tempPoint = new List<Point2f>();
             for (int j = 0; j < PointComplate.Count; j++)
             {
-                Point2f asdPoint = new Point2f();
+                Point2f savePoint = new Point2f();
 
                 if(j == 0)
                 {
-                    asdPoint.X = PointComplate[j].X + 10;
-                    asdPoint.Y = PointComplate[j].Y + 10;
+                    savePoint.X = PointComplate[j].X + 10;
+                    savePoint.Y = PointComplate[j].Y + 10;
                 }
                 else if(j == 1)
                 {
-                    asdPoint.X = PointComplate[j].X - 10;
-                    asdPoint.Y = PointComplate[j].Y + 10;
+                    savePoint.X = PointComplate[j].X - 10;
+                    savePoint.Y = PointComplate[j].Y + 10;
                 }
                 else if (j == 2)
                 {
-                    asdPoint.X = PointComplate[j].X - 10;
-                    asdPoint.Y = PointComplate[j].Y - 10;
+                    savePoint.X = PointComplate[j].X - 10;
+                    savePoint.Y = PointComplate[j].Y - 10;
                 }
                 else if (j == 3)
                 {
-                    asdPoint.X = PointComplate[j].X + 10;
-                    asdPoint.Y = PointComplate[j].Y - 10;
+                    savePoint.X = PointComplate[j].X + 10;
+                    savePoint.Y = PointComplate[j].Y - 10;
                 }
 
-                tempPoint.Add(asdPoint);
+                tempPoint.Add(savePoint);
             }
             // Replaces the global saved corners; later frames of instances without correction data
             // and without calComplateView warp with these points.
