@@ -247,16 +247,16 @@ namespace CameraModule
         public void ViewSizeChange(double canvasWidth,double canvasHeight, OpenCvSharp.Rect cutData)
         {
             //실제 캔바스 크기 실재 피엑스 사이즈= 작은쪽 확대 큰쪽 축소
-            double viewwidthDiv = canvasWidth / (double)projectSizeWidth;
-            double viewHeightDiv = canvasHeight / (double)projectSizeHeight;
+            double viewwidthDiv = canvasWidth / projectSizeWidth;
+            double viewHeightDiv = canvasHeight / projectSizeHeight;
 
             //기기에 맞는 사이즈변환(캔버스 크기/비율(실재피엑스 계산이므로)
             lock (cutLock)
             {
-                cutSizeData.X = (int)((double)cutData.X*(1/viewwidthDiv));
-                cutSizeData.Y = (int)((double)cutData.Y * (1/viewHeightDiv));
-                cutSizeData.Width = (int)((double)cutData.Width * (1/viewwidthDiv));
-                cutSizeData.Height = (int)((double)cutData.Height * (1/viewHeightDiv));
+                cutSizeData.X = (int)(cutData.X*(1/viewwidthDiv));
+                cutSizeData.Y = (int)(cutData.Y * (1/viewHeightDiv));
+                cutSizeData.Width = (int)(cutData.Width * (1/viewwidthDiv));
+                cutSizeData.Height = (int)(cutData.Height * (1/viewHeightDiv));
                 IsSizeChange = true;
             }
         }
