@@ -253,8 +253,8 @@ namespace CameraModule
         {
             // With a camera width of 50 and AppData.Width 100, calwidth is 0.5; an AppData width
             // of 0 gives infinity, which turns the crop off.
-            calwidth = (float)App.CameraData.Width / (float)App.AppData.Width;
-            calheight = (float)App.CameraData.Height / (float)App.AppData.Height;
+            calwidth = App.CameraData.Width / App.AppData.Width;
+            calheight = App.CameraData.Height / App.AppData.Height;
            
             // The top view is square: both sides come from dpi, so dpi 100 gives 314.96, truncated
             // to 314 px each way.
