@@ -50,7 +50,7 @@ namespace CameraModule
         /// <summary>
         /// Calibration 정보값 
         /// </summary>
-        List<Mat> CalibrationValue = new List<Mat>();
+        List<Mat> CalibrationImages = new List<Mat>();
 
         /// <summary>
         /// 현재 캘리브레이션을 수행하고 있는지 초기화 
@@ -215,9 +215,9 @@ namespace CameraModule
             var blChccked = Cv2.FindChessboardCorners(grayImage, CheckerSize, out corners, ChessboardFlags.AdaptiveThresh | ChessboardFlags.NormalizeImage);
             if (blChccked)
             {
-                CalibrationValue.Add(inputImage);
+                CalibrationImages.Add(inputImage);
                 // Each stored frame, object-point set and corner set are added together, which
-                // keeps CalibrationValue, objectPoint and ChessboradImageList index-aligned for
+                // keeps CalibrationImages, objectPoint and ChessboradImageList index-aligned for
                 // CalibrateCamera.
                 objectp.Transpose();
                 objectPoint.Add(objectp);
@@ -263,7 +263,7 @@ namespace CameraModule
         {
 
             // With no stored frames there is nothing to calibrate, so no event is raised.
-            if (CalibrationValue.Count != 0) //이미지를 찾았을 때
+            if (CalibrationImages.Count != 0) //이미지를 찾았을 때
             {
                 var calibrationFlags = CalibrationFlags.FixAspectRatio;
 
@@ -274,7 +274,7 @@ namespace CameraModule
             (
                  objectPoint,
              ChessboradImageList,
-              CalibrationValue[0].Size(),
+              CalibrationImages[0].Size(),
               cameraMatrix,
               distCoeffs,
               out rvecs,
@@ -285,7 +285,7 @@ namespace CameraModule
                 Rect rectVal;
                 // An alpha of 0.01 asks for a new matrix that keeps almost only valid undistorted
                 // pixels. The result is stored in newCameraMatrix and is not part of the event.
-                newCameraMatrix = Cv2.GetOptimalNewCameraMatrix(cameraMatrix, distCoeffs, CalibrationValue[0].Size(), 0.01, CalibrationValue[0].Size(), out rectVal);
+                newCameraMatrix = Cv2.GetOptimalNewCameraMatrix(cameraMatrix, distCoeffs, CalibrationImages[0].Size(), 0.01, CalibrationImages[0].Size(), out rectVal);
                 CalibrationSettingEventArgs calibrationSettingEventArgs = new CalibrationSettingEventArgs(cameraMatrix, distCoeffs);
 
                 // The event is raised with a null sender on the calibration thread, so UI handlers
