@@ -55,7 +55,7 @@ namespace CameraModule
         /// <summary>
         /// 현재 캘리브레이션을 수행하고 있는지 초기화 
         /// </summary>
-        private int CalibrationProceedingCnt;
+        private int CalibrationRunFlag;
 
         /// <summary>
         /// 이미지 인식 카운트
@@ -124,7 +124,7 @@ namespace CameraModule
             CheckerSize = new Size(colCount, rowCount);
             // The capture loop in Calibration runs only while this is 1, so it must be set before
             // the thread starts.
-            CalibrationProceedingCnt = 1;
+            CalibrationRunFlag = 1;
             StartCalibration();
         }
 
@@ -161,7 +161,7 @@ namespace CameraModule
             var objectP = Mat<Point3f>.FromArray(CreateCheckerBordPointMat(CheckerSize, 1f));
             
             Thread.Sleep(500);
-            while (CalibrationProceedingCnt == 1)
+            while (CalibrationRunFlag == 1)
             {
                 // Detection is counted in MakeCalibrationImage. The eleventh successful board
                 // (count above 10) ends the loop, frees the camera and runs the calibration once.
@@ -169,7 +169,7 @@ namespace CameraModule
                 {
                     
                     Cv2.DestroyAllWindows();
-                    CalibrationProceedingCnt = 0;
+                    CalibrationRunFlag = 0;
 
                     if (cap.IsOpened())
                     {
