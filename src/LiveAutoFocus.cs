@@ -132,7 +132,7 @@ namespace CameraModule
         /// Progress value for the descent steps. It starts at 35 and gains 10 on each reported
         /// step, giving 45, 55, 65, 75.
         /// </summary>
-        private int BrightCheckCount = 35;
+        private int DescentProgress = 35;
         private List<double> FirstMoveTempList = new List<double>();    // 처음 내림이라고 판단될 때 리스트
         /// <summary>
         /// Counts aligned two-spot first-contact frames. The first two are sampled and the third
@@ -145,7 +145,7 @@ namespace CameraModule
         /// Progress stage marker: 0→1 at 15%, 1→2 at 30%, 2–5 climb by one per descent step, and
         /// 3–7 jump by 10 at 90%. The jump pushes it out of both ranges so each report fires once.
         /// </summary>
-        private int CheckBrightValueCount;                  // 밝기 가 충분한지 체크
+        private int ProgressStage;                          // 밝기 가 충분한지 체크
         private bool IsMaxCalibration;                      // 높은 광축을 초기에 잡았을때
 
         /// <summary>
@@ -299,9 +299,9 @@ namespace CameraModule
                     // seventh onward pass, unless IsBrightValueCheck is false.
                     if (BrightValueCount > 5 || !IsBrightValueCheck)                            //밝기 체크
                     {
-                        if (CheckBrightValueCount == 0)
+                        if (ProgressStage == 0)
                         {
-                            CheckBrightValueCount += 1;
+                            ProgressStage += 1;
                             SendProgressEvent?.Invoke(15, null);
                         }
                         // Ratio of width1 to App.AppData.Width. Spot-to-centre pixel gaps are
@@ -453,9 +453,9 @@ namespace CameraModule
                         else if (TwoPointCheck)
                         {
                             // Reports 30% the first time the two-point stage runs.
-                            if (CheckBrightValueCount == 1)
+                            if (ProgressStage == 1)
                             {
-                                CheckBrightValueCount += 1;
+                                ProgressStage += 1;
                                 SendProgressEvent?.Invoke(30, null);
                             }
                             AutoFocusStart(myPoint, pixcelTomm, (float)width);
@@ -589,11 +589,11 @@ namespace CameraModule
                                     Console.WriteLine(TanTheta + "오토 내린다.");
                                     // Each descent step in progress stages 2–5 reports 10% more,
                                     // starting from 45.
-                                    if (CheckBrightValueCount >= 2 && CheckBrightValueCount <= 5)
+                                    if (ProgressStage >= 2 && ProgressStage <= 5)
                                     {
-                                        CheckBrightValueCount += 1;
-                                        BrightCheckCount += 10;
-                                        SendProgressEvent?.Invoke(BrightCheckCount, null);
+                                        ProgressStage += 1;
+                                        DescentProgress += 10;
+                                        SendProgressEvent?.Invoke(DescentProgress, null);
                                     }
                                 }
                             }
@@ -625,9 +625,9 @@ namespace CameraModule
                         else if (AuotTwoCount < 2)
                         {
                             // The first centred sample in stage 3–7 reports 90%.
-                            if (CheckBrightValueCount >= 3 && CheckBrightValueCount <= 7)
+                            if (ProgressStage >= 3 && ProgressStage <= 7)
                             {
-                                CheckBrightValueCount += 10;
+                                ProgressStage += 10;
                                 SendProgressEvent?.Invoke(90, null);
                             }
                             AuotTwoListZhigit.Add((float)width);
