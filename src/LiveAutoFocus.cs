@@ -120,7 +120,7 @@ namespace CameraModule
         /// Consecutive frames that could not be judged. ErrorCountCheck raises "Fail" once it
         /// passes 6.
         /// </summary>
-        private int DistanceMaskChange;                     // 판단 불가 횟수
+        private int ErrorCount;                             // 판단 불가 횟수
         private int ChangeSpeed = 200;                      // 판단 속도
         /// <summary>
         /// Gates all frame processing. It is set by the constructor and ChangeFocusStart, and
@@ -329,7 +329,7 @@ namespace CameraModule
                                         // correction move.
                                         if (Math.Abs(App.CameraData.CenterPoint.X - myPoint[0].X) < 40)
                                         {
-                                            DistanceMaskChange = 0;
+                                            ErrorCount = 0;
                                             if (AuotTwoCount < 2)
                                             {
                                                 AuotTwoListZhigit.Add((float)width);
@@ -528,7 +528,7 @@ namespace CameraModule
                         // y축 오차 범위 확인(일직선으로 있는지 확인)
                         if (Math.Abs(myPoint[0].Y - myPoint[1].Y) < 40)
                         {
-                            DistanceMaskChange = 0;
+                            ErrorCount = 0;
                             double iCenterX;
                             if (myPoint[0].X > myPoint[1].X)
                                 iCenterX = myPoint[0].X;
@@ -611,7 +611,7 @@ namespace CameraModule
                     // instead.
                     if (!IsAutoFocusEnd && IsAutoDown)
                     {
-                        DistanceMaskChange = 0;
+                        ErrorCount = 0;
                         double width = Math.Abs(myPoint[0].X - App.CameraData.CenterPoint.X);
                         Thread.Sleep(1);
                         Console.WriteLine("최종 여부 판단 갮 = " + width);
@@ -751,12 +751,12 @@ namespace CameraModule
         // 오토포커스에 필요한 에러 변수
         private void ErrorCountCheck()
         {
-            DistanceMaskChange += 1;
+            ErrorCount += 1;
             Thread.Sleep(1);
             Console.WriteLine("판단불가");
             // Example: the seventh consecutive failure raises "Fail", and so does every later one
             // until a judged frame resets the count to 0.
-            if (DistanceMaskChange > 6)
+            if (ErrorCount > 6)
             {
                 FocusComplateEvent?.Invoke("Fail", null);
             }
@@ -806,7 +806,7 @@ namespace CameraModule
             isTwoCount = false;
             IsAutoDown = false;
             AuotTwoCount = 0;
-            DistanceMaskChange = 0;
+            ErrorCount = 0;
             IsBright = false;
             NoContectCount = 0;
             AutoTanThetaList.Clear();
