@@ -2,7 +2,7 @@
  * Runs a background capture loop that reads camera frames and hands each one to
  * TwoPointCheckAutoFocus to locate laser spots. The spots and their distance from the calibrated
  * centre decide which Z move to request through the events. A frame is processed only when at
- * least four saved points exist, IsBright is set and IsZMoveFirst is false. Processing goes
+ * least four saved points exist, IsFocusStart is set and IsZMoveFirst is false. Processing goes
  * through three stages: a short brightness wait, a first-contact stage chosen by IsMaxCalibration,
  * and a two-point stage that issues descending moves until one centred spot remains. The caller
  * reports each finished Z move through ZDownAutoFocusCheck, which either re-arms the two-point
@@ -126,7 +126,7 @@ namespace CameraModule
         /// Gates all frame processing. It is set by the constructor and ChangeFocusStart, and
         /// cleared by AutoFocusComplate.
         /// </summary>
-        private bool IsBright;
+        private bool IsFocusStart;
         private bool IsBrightValueCheck = true;             // 밝기 체크 사용
         /// <summary>
         /// Progress value for the descent steps. It starts at 35 and gains 10 on each reported
@@ -149,13 +149,13 @@ namespace CameraModule
         private bool IsMaxCalibration;                      // 높은 광축을 초기에 잡았을때
 
         /// <summary>
-        /// dpi sets the square image size, isStart seeds IsBright, and isMaxCal chooses which
+        /// dpi sets the square image size, isStart seeds IsFocusStart, and isMaxCal chooses which
         /// first-contact strategy ShowTheImage uses. The worker thread opens the camera before it
         /// checks IsStartCapture, which is set right after Start.
         /// </summary>
         public LiveAutoFocus(int dpi, bool isStart, bool isMaxCal)
         {
-            IsBright = isStart;
+            IsFocusStart = isStart;
             IsMaxCalibration = isMaxCal;
             PointSetting(dpi);
             WorkThread = new Thread(ShowImage);
@@ -166,7 +166,7 @@ namespace CameraModule
         // 자동 포커스 시작
         public void ChangeFocusStart(bool isStart)
         {
-            IsBright = isStart;
+            IsFocusStart = isStart;
         }
         // 가로, 세로 값 설정 3.1496 계산법 mm에서 인치로 계산
         private void PointSetting(int dpi)
@@ -287,7 +287,7 @@ namespace CameraModule
                 if (App.CameraData.SavePoint.Count < 4)
                     return;
                 // 카메라 점검 흰색 상태에서 초점 이동
-                if (!IsBright)
+                if (!IsFocusStart)
                     return;
                 if (AutoFocusCalculator != null)
                 {
@@ -796,7 +796,7 @@ namespace CameraModule
             }
         }
         /// <summary>
-        /// Resets the per-run descent state and clears IsBright, so frames stop being processed
+        /// Resets the per-run descent state and clears IsFocusStart, so frames stop being processed
         /// until ChangeFocusStart(true). The brightness wait, first-contact counters, progress
         /// markers, MaxMoveHeight and MaxAckDown keep their values.
         /// </summary>
@@ -807,7 +807,7 @@ namespace CameraModule
             IsAutoDown = false;
             AuotTwoCount = 0;
             ErrorCount = 0;
-            IsBright = false;
+            IsFocusStart = false;
             NoContectCount = 0;
             AutoTanThetaList.Clear();
             AuotTwoListZhigit.Clear();
