@@ -109,7 +109,7 @@ namespace CameraModule
         /// Gap or width samples taken while AuotTwoCount is below 2. The final move uses their
         /// minimum or maximum.
         /// </summary>
-        private List<float> AuotTwoListZhigit = new List<float>();      // 2번 체킹 안의 리스트
+        private List<float> AuotTwoWidthList = new List<float>();       // 2번 체킹 안의 리스트
         /// <summary>
         /// Counts first-contact frames with fewer than two spots. Only the value 2 triggers
         /// anything, so that reaction happens once.
@@ -332,7 +332,7 @@ namespace CameraModule
                                             ErrorCount = 0;
                                             if (AuotTwoCount < 2)
                                             {
-                                                AuotTwoListZhigit.Add((float)width);
+                                                AuotTwoWidthList.Add((float)width);
                                                 AuotTwoCount++;
                                             }
                                             else if (AuotTwoCount == 2)
@@ -343,7 +343,7 @@ namespace CameraModule
                                                     IsAutoDown = true;
                                                 }
                                                 AuotTwoCount++;
-                                                float Temp = AuotTwoListZhigit.Min();
+                                                float Temp = AuotTwoWidthList.Min();
                                                 float Calculator = 0;
                                                 if (Temp < 18)
                                                     Calculator = 0.2f;
@@ -519,7 +519,7 @@ namespace CameraModule
                 if (myPoint.Count == 2)
                 {
                     AuotTwoCount = 0;
-                    AuotTwoListZhigit.Clear();
+                    AuotTwoWidthList.Clear();
                     isTwoCount = true;
                     float systemXCenter = App.CameraData.CenterPoint.X;
                     double TAN = App.CameraData.TanThetaValue;
@@ -630,7 +630,7 @@ namespace CameraModule
                                 ProgressStage += 10;
                                 SendProgressEvent?.Invoke(90, null);
                             }
-                            AuotTwoListZhigit.Add((float)width);
+                            AuotTwoWidthList.Add((float)width);
                             AuotTwoCount += 1;
                         }
                         else if (AuotTwoCount == 2)
@@ -643,8 +643,8 @@ namespace CameraModule
                             isTwoCount = false;
                             IsAutoDown = true;
                             AuotTwoCount += 1;
-                            AuotTwoListZhigit.Add((float)width);
-                            double TempWidth = Math.Sqrt(AuotTwoListZhigit.Max()) / pixcelTomm;
+                            AuotTwoWidthList.Add((float)width);
+                            double TempWidth = Math.Sqrt(AuotTwoWidthList.Max()) / pixcelTomm;
                             float TanTheta = (float)(App.CameraData.TanThetaValue * TempWidth) + 1;
                             #region 테스트4
                             if (WidthSize > 100)
@@ -810,7 +810,7 @@ namespace CameraModule
             IsFocusStart = false;
             NoContectCount = 0;
             AutoTanThetaList.Clear();
-            AuotTwoListZhigit.Clear();
+            AuotTwoWidthList.Clear();
             if (AutoFocusCalculator != null)
             {
                 AutoFocusCalculator.ComplateCalibration();
