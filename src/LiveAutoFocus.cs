@@ -292,7 +292,7 @@ namespace CameraModule
                 if (AutoFocusCalculator != null)
                 {
                     // 콜발 인식 부문
-                    List<Point> myPoint = AutoFocusCalculator.ViewCalculator(image, IsFirstContect, false, out float width, out float width1);
+                    List<Point> myPoint = AutoFocusCalculator.ViewCalculator(image, IsFirstContect, false, out float width, out float topViewWidth);
                     Console.WriteLine(myPoint.Count);
                     
                     // The first six processed frames only increment BrightValueCount, and the
@@ -304,10 +304,10 @@ namespace CameraModule
                             ProgressStage += 1;
                             SendProgressEvent?.Invoke(15, null);
                         }
-                        // Ratio of width1 to App.AppData.Width. Spot-to-centre pixel gaps are
-                        // divided by it before being scaled by TanThetaValue. Example: width1 400
+                        // Ratio of topViewWidth to App.AppData.Width. Spot-to-centre pixel gaps are
+                        // divided by it before being scaled by TanThetaValue. Example: topViewWidth 400
                         // over Width 40 gives 10, so a 60 px gap becomes 6.
-                        float pixcelTomm = (float)width1 / App.AppData.Width;           // 이미지 계산시 현재 좌표를 구하기 위해 계산법
+                        float pixcelTomm = topViewWidth / App.AppData.Width;           // 이미지 계산시 현재 좌표를 구하기 위해 계산법
                         if (IsFirstContect)
                         {
                             // 초기에 점이 몇 개 보이는지?
@@ -343,19 +343,19 @@ namespace CameraModule
                                                     IsAutoDown = true;
                                                 }
                                                 AuotTwoCount++;
-                                                float Temp = AuotTwoWidthList.Min();
-                                                float Calculator = 0;
-                                                if (Temp < 18)
-                                                    Calculator = 0.2f;
+                                                float minWidth = AuotTwoWidthList.Min();
+                                                float lastDownValue = 0;
+                                                if (minWidth < 18)
+                                                    lastDownValue = 0.2f;
                                                 else
-                                                    Calculator = LastDownPosition.CalculatorLastDownPosition(Temp / pixcelTomm, false);
+                                                    lastDownValue = LastDownPosition.CalculatorLastDownPosition(minWidth / pixcelTomm, false);
                                                 IsAutoFocusEnd = true;
                                                 EndFirstContect();
                                                 Thread.Sleep(1);
-                                                Console.WriteLine("최종 추가 내림 가변 : " + Calculator);
+                                                Console.WriteLine("최종 추가 내림 가변 : " + lastDownValue);
                                                 // Truncated to two decimals, for example 0.456
                                                 // becomes 0.45.
-                                                MoveZEventArgs e = new MoveZEventArgs(false, (float)Math.Truncate(Calculator * 100f) / 100f);
+                                                MoveZEventArgs e = new MoveZEventArgs(false, (float)Math.Truncate(lastDownValue * 100f) / 100f);
                                                 MoveZEvent?.Invoke(null, e);
                                             }
                                         }
@@ -568,8 +568,8 @@ namespace CameraModule
                                             TanTheta /= 2;
                                         else
                                         {
-                                            float Temp = (float)Math.Abs(MaxMoveHeight - TanTheta);
-                                            TanTheta = TanTheta - Temp;
+                                            float overshoot = (float)Math.Abs(MaxMoveHeight - TanTheta);
+                                            TanTheta = TanTheta - overshoot;
                                         }
                                     }
                                     // The step is then trimmed: 1.5 off at 5 or more, 0.5 off
@@ -711,11 +711,11 @@ namespace CameraModule
             double TanThetaNew = Math.Sqrt(Math.Pow(width, 2));
             if (width > 20)
             {
-                double TTT;
+                double gapMm;
                 if (AutoTanThetaList.Count < 2)
                 {
-                    TTT = TanThetaNew / PixcelTomm;
-                    AutoTanThetaList.Add(TTT);
+                    gapMm = TanThetaNew / PixcelTomm;
+                    AutoTanThetaList.Add(gapMm);
                 }
                 else
                 {
@@ -723,8 +723,8 @@ namespace CameraModule
                     // scaled: 2 is taken off above 2, and the result is raised to at least 0.1.
                     // Example: average 3 with TAN 1.5 gives 4.5, trimmed to 2.5 and subtracted
                     // from MaxMoveHeight.
-                    double Temp1 = AutoTanThetaList.Average();
-                    double TanTheta = App.CameraData.TanThetaValue * Temp1;
+                    double average = AutoTanThetaList.Average();
+                    double TanTheta = App.CameraData.TanThetaValue * average;
                     if (TanTheta > 2)
                         TanTheta -= 2;
                     else if (TanTheta < 0.1)
