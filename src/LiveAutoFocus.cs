@@ -332,7 +332,7 @@ namespace CameraModule
                                             ErrorCount = 0;
                                             if (AuotTwoCount < 2)
                                             {
-                                                AuotTwoWidthList.Add((float)width);
+                                                AuotTwoWidthList.Add(width);
                                                 AuotTwoCount++;
                                             }
                                             else if (AuotTwoCount == 2)
@@ -458,7 +458,7 @@ namespace CameraModule
                                 ProgressStage += 1;
                                 SendProgressEvent?.Invoke(30, null);
                             }
-                            AutoFocusStart(myPoint, pixcelTomm, (float)width);
+                            AutoFocusStart(myPoint, pixcelTomm, width);
                         }
                         // Counts consecutive single-spot frames after first contact. At exactly 3
                         // it only logs, and any other spot count resets it.
