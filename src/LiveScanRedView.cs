@@ -146,7 +146,7 @@ namespace CameraModule
         /// Counts frames spent on brightness tuning; it is never reset here, so tuning happens once
         /// per instance.
         /// </summary>
-        private int _heightCheck = 0;
+        private int _brightCheckCount = 0;
         //--------------------------------------
 
         #endregion 프로퍼티
@@ -279,7 +279,7 @@ namespace CameraModule
                 // RaserBrightCheck during the first six frames.
                 List<Point> circleCenter = AutoFocusCalculator.ViewCalculator(image, false, false, out distanceY, out coneRatioZ);
 
-                if (_heightCheck > 5)          // 컨텍스탑 5가지가 되어야 시작한다.(레이저 밝기 체크 , 이미지첵이 선행되어야 하기때문에)
+                if (_brightCheckCount > 5)          // 컨텍스탑 5가지가 되어야 시작한다.(레이저 밝기 체크 , 이미지첵이 선행되어야 하기때문에)
                 {
                     // Converts pixel distances to real units: coneRatioZ 30 with Width 10 and
                     // ZHeight 5 gives 2 pixels per unit, so a 20 pixel offset reads as 10.
@@ -309,7 +309,7 @@ namespace CameraModule
                 else
                 {
                     AutoFocusCalculator.RaserBrightCheck(image, circleCenter.Count);
-                    _heightCheck++;
+                    _brightCheckCount++;
                 }
             }
 
@@ -361,13 +361,13 @@ namespace CameraModule
         /// Gates the one-time centre collection; it is never set back to true, so the centre is
         /// measured once per instance.
         /// </summary>
-        bool _maskChange = true;
+        bool _collectCenter = true;
 
         private void LaserCalibration(List<Point> circleCenter, float imageRatioY)
         {
             if (circleCenter.Count == 1)                                                             //z축 최대치 - 레이저 최대치
             {
-                if (_maskChange)
+                if (_collectCenter)
                 {
                     // The first ten single-dot frames only collect centres; the eleventh averages
                     // them, stores App.CameraData.CenterPoint and requests a move of 8.
@@ -378,7 +378,7 @@ namespace CameraModule
                     }
                     else
                     {
-                        _maskChange = false;
+                        _collectCenter = false;
 
                         float averageX = 0;
                         float averageY = 0;
