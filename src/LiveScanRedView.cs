@@ -1,7 +1,7 @@
 /*
  * Runs a background capture loop that reads camera frames and, while auto focus or laser
  * calibration is active, hands each frame to TwoPointCheckAutoFocus, which returns the detected
- * laser dot centres and a Y distance. The first six processed frames only tune laser brightness:
+ * laser dot centres and a spot width. The first six processed frames only tune laser brightness:
  * the requested level comes back through ChangeRaserLightEvent and leaves as SendLaserHandleEvent.
  * After that, calibration mode averages dot offsets at several heights into
  * App.CameraData.TanThetaValue, while focus mode uses that value to work out how far to lower the
@@ -78,7 +78,7 @@ namespace CameraModule
         private List<double> _resultPreValueDx = new List<double>();
 
         /// <summary>
-        /// Y distances from single-dot frames; two are averaged for the final extra lowering.
+        /// Spot widths from single-dot frames; two are averaged for the final extra lowering.
         /// </summary>
         private List<float> _resultLastDownValue = new List<float>();
         /// <summary>
@@ -188,34 +188,34 @@ namespace CameraModule
             // and gives 15, and 150 or more gives 5.
             int maxWidth = e.Width;
 
-            int nTemp;
+            int level;
             if (maxWidth < 80)
             {
-                nTemp = 20;
+                level = 20;
             }
             else if (maxWidth < 90)
             {
-                nTemp = 18;
+                level = 18;
             }
             else if (maxWidth < 100)
             {
-                nTemp = 15;
+                level = 15;
             }
             else if (maxWidth < 120)
             {
-                nTemp = 12;
+                level = 12;
             }
             else if (maxWidth < 150)
             {
-                nTemp = 8;
+                level = 8;
             }
             else
             {
-                nTemp = 5;
+                level = 5;
             }
 
-            Console.WriteLine("레이저 밝기 변경 ---------------------------------------->>>>" + nTemp.ToString() + "____들어온 값 ---->>" + maxWidth.ToString());
-            SendLaserHandleEvent?.Invoke(nTemp, null);
+            Console.WriteLine("레이저 밝기 변경 ---------------------------------------->>>>" + level.ToString() + "____들어온 값 ---->>" + maxWidth.ToString());
+            SendLaserHandleEvent?.Invoke(level, null);
         }
 
         private void LiveImageThread()
@@ -273,24 +273,24 @@ namespace CameraModule
                     return;
                 }
 
-                float distanceY;
-                float coneRatioZ;
+                float spotWidth;
+                float topViewWidth;
                 // The calculator runs on every frame, and its dot count also feeds
                 // RaserBrightCheck during the first six frames.
-                List<Point> circleCenter = AutoFocusCalculator.ViewCalculator(image, false, false, out distanceY, out coneRatioZ);
+                List<Point> circleCenter = AutoFocusCalculator.ViewCalculator(image, false, false, out spotWidth, out topViewWidth);
 
                 if (_brightCheckCount > 5)          // 컨텍스탑 5가지가 되어야 시작한다.(레이저 밝기 체크 , 이미지첵이 선행되어야 하기때문에)
                 {
-                    // Converts pixel distances to real units: coneRatioZ 30 with Width 10 and
+                    // Converts pixel distances to real units: topViewWidth 30 with Width 10 and
                     // ZHeight 5 gives 2 pixels per unit, so a 20 pixel offset reads as 10.
-                    float imageRatioY = coneRatioZ / (App.AppData.Width + ZHeight);
+                    float imageRatioY = topViewWidth / (App.AppData.Width + ZHeight);
                     if (_isCalibraion)
                     {
                         LaserCalibration(circleCenter, imageRatioY);
                     }
                     else
                     {
-                        AutoFocusStart(circleCenter, imageRatioY, distanceY);
+                        AutoFocusStart(circleCenter, imageRatioY, spotWidth);
                     }
 
                     // Counted after the mode handler; the third single-dot frame switches the
@@ -483,8 +483,8 @@ namespace CameraModule
         /// </summary>
         /// <param name="circleCenter">기준점</param>
         /// <param name="imageRatioY">실제 비율값</param>
-        /// <param name="conferenceValue">Y 거리값</param>
-        private void AutoFocusStart(List<Point> circleCenter, float imageRatioY, float conferenceValue)
+        /// <param name="spotWidth">Y 거리값</param>
+        private void AutoFocusStart(List<Point> circleCenter, float imageRatioY, float spotWidth)
         {
             // Each two-dot frame resets the single-dot counter and samples and marks two dots as
             // seen, even when TwoPointCheck is off.
@@ -567,7 +567,7 @@ namespace CameraModule
 
                     if (_twoNoContectCount < 2)
                     {
-                        lock (_listLock) _resultLastDownValue.Add(conferenceValue);
+                        lock (_listLock) _resultLastDownValue.Add(spotWidth);
                         _twoNoContectCount++;
                     }
                     else if (_twoNoContectCount == 2)
@@ -581,7 +581,7 @@ namespace CameraModule
                         _isMoveCenterSearch = true;
                         _twoNoContectCount++;
 
-                        // Averages the two Y distances, converts them to real units and passes
+                        // Averages the two spot widths, converts them to real units and passes
                         // them to LastDownPosition; the result is cut to two decimals, so 1.2345
                         // becomes 1.23.
                         float lastDownValue = LastDownPosition.CalculatorLastDownPosition(lastDownValues.Average() / imageRatioY, false, 99999);
