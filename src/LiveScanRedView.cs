@@ -130,7 +130,7 @@ namespace CameraModule
         /// Calibration height stage, starting at 1; each completed average advances it, and once it
         /// passes 3 calibration finishes.
         /// </summary>
-        private int _flagState = 1;
+        private int _calibrationStage = 1;
         /// <summary>
         /// The capture loop runs while this is 1; Release sets it to 0.
         /// </summary>
@@ -445,9 +445,9 @@ namespace CameraModule
                         // and 6. The third saves the mean of the three ratios as TanThetaValue,
                         // writes the point file and raises "ATCA"; it still raises a move of 0,
                         // because no branch matches stage 4.
-                        _flagState++;
+                        _calibrationStage++;
 
-                        if (_flagState > 3)
+                        if (_calibrationStage > 3)
                         {
                             App.CameraData.TanThetaValue = _resultPreValue.Average();
                             SaveFileJSON.SavePointFile();
@@ -455,15 +455,15 @@ namespace CameraModule
                         }
 
                         float moveValue = 0;
-                        if (_flagState == 1)
+                        if (_calibrationStage == 1)
                         {
                             moveValue = 2;
                         }
-                        else if (_flagState == 2)
+                        else if (_calibrationStage == 2)
                         {
                             moveValue = 4;
                         }
-                        else if (_flagState == 3)
+                        else if (_calibrationStage == 3)
                         {
                             moveValue = 6;
                         }
