@@ -295,7 +295,7 @@ namespace CameraModule
 
                     // Counted after the mode handler; the third single-dot frame switches the
                     // calculator's mask, and the count isn't restarted until
-                    // AutoFocusChangeCalibration resets it.
+                    // EndFirstContect resets it.
                     if (IsFirstContect && TwoPointCheck && circleCenter.Count == 1)
                     {
                         _changeFindShape++;
@@ -317,7 +317,7 @@ namespace CameraModule
             Cv2.WaitKey(_timeScan);
         }
 
-        private void AutoFocusChangeCalibration()
+        private void EndFirstContect()
         {
             IsFirstContect = false;
             _changeFindShape = 0;
@@ -589,7 +589,7 @@ namespace CameraModule
 
                         // Resets first contact and the mask before the final move, so shape
                         // counting starts again.
-                        AutoFocusChangeCalibration();
+                        EndFirstContect();
 
                         MoveZEventArgs e = new MoveZEventArgs(false, (float)Math.Truncate(lastDownValue * 100) / 100);
                         MoveZEvent?.Invoke(null, e);
