@@ -97,7 +97,7 @@ namespace CameraModule
         /// <summary>
         /// Baseline spot spacing in pixels, averaged from calibration samples.
         /// </summary>
-        double zHigeht = 0;
+        double baseSpacing = 0;
         private List<double> _upData = new List<double>();
         /// <summary>
         /// Calibration counter: 0–2 collects samples, 3 finalises and moves to 4, and above 3 means
@@ -685,15 +685,15 @@ namespace CameraModule
                 {
                     // Compares against the baseline: 105 against 102 gives 3, so 999; 100 gives
                     // −2, so 990.
-                    double getfuckVal = pixelLength - zHigeht;
+                    double spacingDiff = pixelLength - baseSpacing;
 
-                    if (getfuckVal >= 0)
+                    if (spacingDiff >= 0)
                     {
                         retueencode = 999;
                     }
                     else
                     {
-                        Console.WriteLine(Math.Abs(getfuckVal));
+                        Console.WriteLine(Math.Abs(spacingDiff));
 
                         retueencode = 990;
                     }
@@ -719,7 +719,7 @@ namespace CameraModule
                         else
                         {
                             // Samples 100, 102 and 104 give a baseline of 102.
-                            zHigeht = _upData.Average();
+                            baseSpacing = _upData.Average();
                             _upData.Clear();
 
                             UpZFirst = true;
@@ -747,7 +747,7 @@ namespace CameraModule
                 {
                     if (_upData.Count > 0)
                     {
-                        zHigeht = _upData.Average();
+                        baseSpacing = _upData.Average();
                         _upData.Clear();
                         UpZFirst = true;
                         calcomplate++;
@@ -772,7 +772,7 @@ namespace CameraModule
                 {
                     if (_upData.Count > 0)
                     {
-                        zHigeht = _upData.Average();
+                        baseSpacing = _upData.Average();
                         _upData.Clear();
                         UpZFirst = true;
                         calcomplate++;
