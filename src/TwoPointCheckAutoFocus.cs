@@ -246,7 +246,7 @@ namespace CameraModule
                     {
                         Rect rect = Cv2.BoundingRect(approx);
 
-                        bool test = true;
+                        bool ratioOk = true;
                         if (isFirst)
                         {
                             // Width-to-height ratio must stay within 0.8–1.2 on the first frame,
@@ -254,11 +254,11 @@ namespace CameraModule
                             double rationValue = (double)rect.Width / (double)rect.Height;
                             if (rationValue > 1.2 || rationValue < 0.8)
                             {
-                                test = false;
+                                ratioOk = false;
                             }
                         }
 
-                        if (test)
+                        if (ratioOk)
                         {
                             // Only blobs lying fully inside the window count; each one widens the
                             // union box that gates the second pass.
@@ -380,16 +380,16 @@ namespace CameraModule
                                     // point is dropped, so two spots must differ in X.
                                     if (LaserPoint.Count != 0)
                                     {
-                                        bool tt = false;
+                                        bool isDuplicate = false;
                                         for (int d = 0; d < LaserPoint.Count; d++)
                                         {
                                             if (LaserPoint[d].X + 10 > cx && cx > LaserPoint[d].X - 10)
                                             {
-                                                tt = true;
+                                                isDuplicate = true;
                                                 break;
                                             }
                                         }
-                                        if (!tt)
+                                        if (!isDuplicate)
                                         {
                                             Point temp = new Point(cx, cy);
                                             LaserPoint.Add(temp);
