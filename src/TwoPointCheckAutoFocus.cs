@@ -39,7 +39,7 @@ namespace CameraModule
         /// <summary>
         /// Cleared after RaserBrightCheck raises its event; ComplateCalibration sets it again.
         /// </summary>
-        private bool isOneCount = true;
+        private bool canChangeLight = true;
         /// <summary>
         /// Destination corners for the perspective transform, in warped-image coordinates;
         /// GetPerspectiveTransform needs four of them, paired with SavePoint.
@@ -639,9 +639,9 @@ namespace CameraModule
 
             Console.WriteLine("레이저 크기  :: " + mValue.ToString() + "레이져 높이 :: " + nValue.ToString());
 
-            // A width or height over 60 triggers only while isOneCount is true. E.g. 70×40
+            // A width or height over 60 triggers only while canChangeLight is true. E.g. 70×40
             // triggers once.
-            if ((mValue > 60 || nValue > 60) && isOneCount)
+            if ((mValue > 60 || nValue > 60) && canChangeLight)
             {
                 int bigger;
                 if (mValue > nValue)
@@ -657,7 +657,7 @@ namespace CameraModule
                 BrightRaserSettingEventArgs args = new BrightRaserSettingEventArgs(bigger, getPointCount);
                 if (ChangeRaserLightEvent != null)
                     ChangeRaserLightEvent(null, args);
-                isOneCount = false;
+                canChangeLight = false;
                 return false;
             }
             else
@@ -795,7 +795,7 @@ namespace CameraModule
         public void ComplateCalibration()
         {
             calcomplate = 0;
-            isOneCount = true;
+            canChangeLight = true;
             _upData.Clear();
         }
     }
