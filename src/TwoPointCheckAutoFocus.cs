@@ -230,8 +230,8 @@ namespace CameraModule
             float finalERectPointSize = 0;
             Cv2.FindContours(dst, out var contour, out var hierarchy, mode: RetrievalModes.List, method: ContourApproximationModes.ApproxNone);
 
-            int mValue = 0;
-            int nValue = 0;
+            int maxWidth = 0;
+            int maxHeight = 0;
             List<Point> maxLaserPoint = new List<Point>();
             if (contour != null)
             {
@@ -305,13 +305,13 @@ namespace CameraModule
 
                                 // Largest first-pass width and height, used as the fallback spot
                                 // size and by the aspect test.
-                                if (mValue < rect.Width)
+                                if (maxWidth < rect.Width)
                                 {
-                                    mValue = rect.Width;
+                                    maxWidth = rect.Width;
                                 }
-                                if (nValue < rect.Height)
+                                if (maxHeight < rect.Height)
                                 {
-                                    nValue = rect.Height;
+                                    maxHeight = rect.Height;
                                 }
                             }
                         }
@@ -403,13 +403,13 @@ namespace CameraModule
 
 
                                     // Uses the first pass's largest box, e.g. 30×20 gives 1.5, so
-                                    // mValue wins. When both are zero the ratio is NaN and the
+                                    // maxWidth wins. When both are zero the ratio is NaN and the
                                     // rect width decides.
-                                    double valrate = (double)mValue / (double)nValue;
+                                    double valrate = (double)maxWidth / (double)maxHeight;
 
                                     if (rect.Width <= 15 || valrate > 1.2)
                                     {
-                                        finalERectPointSize = mValue;
+                                        finalERectPointSize = maxWidth;
                                     }
                                     else
                                     {
@@ -426,7 +426,7 @@ namespace CameraModule
                 // If the second pass set no size, the largest first-pass width is used.
                 if (finalERectPointSize == 0)
                 {
-                    finalERectPointSize = mValue;
+                    finalERectPointSize = maxWidth;
                 }
 
                 bool checkFocusisFirstt = false;
@@ -485,7 +485,7 @@ namespace CameraModule
                 {
                     // A single first-pass spot becomes the only result, with the largest
                     // first-pass width as its size.
-                    finalERectPointSize = mValue;
+                    finalERectPointSize = maxWidth;
                     LaserPoint.Clear();
                     LaserPoint.Add(maxLaserPoint[0]);
                 }
@@ -585,8 +585,8 @@ namespace CameraModule
             Cv2.FindContours(mask1, out var contour, out var hierarchy, mode: RetrievalModes.List, method: ContourApproximationModes.ApproxNone);
 
 
-            int mValue = 0;
-            int nValue = 0;
+            int maxWidth = 0;
+            int maxHeight = 0;
 
             if (contour != null)
             {
@@ -622,14 +622,14 @@ namespace CameraModule
                             {
                                 botttomMax = rect.Bottom;
                             }
-                            if (mValue < rect.Width)
+                            if (maxWidth < rect.Width)
                             {
-                                mValue = rect.Width;
+                                maxWidth = rect.Width;
                             }
 
-                            if (nValue < rect.Height)
+                            if (maxHeight < rect.Height)
                             {
-                                nValue = rect.Height;
+                                maxHeight = rect.Height;
                             }
 
                         }
@@ -637,20 +637,20 @@ namespace CameraModule
                 }
             }
 
-            Console.WriteLine("레이저 크기  :: " + mValue.ToString() + "레이져 높이 :: " + nValue.ToString());
+            Console.WriteLine("레이저 크기  :: " + maxWidth.ToString() + "레이져 높이 :: " + maxHeight.ToString());
 
             // A width or height over 60 triggers only while canChangeLight is true. E.g. 70×40
             // triggers once.
-            if ((mValue > 60 || nValue > 60) && canChangeLight)
+            if ((maxWidth > 60 || maxHeight > 60) && canChangeLight)
             {
                 int bigger;
-                if (mValue > nValue)
+                if (maxWidth > maxHeight)
                 {
-                    bigger = mValue;
+                    bigger = maxWidth;
                 }
                 else
                 {
-                    bigger = nValue;
+                    bigger = maxHeight;
                 }
 
                 // The larger of width and height is reported, e.g. 70 for 70×40.
@@ -662,7 +662,7 @@ namespace CameraModule
             }
             else
             {
-                Console.WriteLine("레이저 크기는 :: " + mValue.ToString());
+                Console.WriteLine("레이저 크기는 :: " + maxWidth.ToString());
                 return true;
             }
         }
