@@ -46,7 +46,7 @@ namespace CameraModule
         // 시작할 때 캘리브레이션 유무
         public TwoPointCheckAutoFocus AutoFocusCalculator;
         /// <summary>
-        /// Setting this true moves ShowTheImage into the two-point stage, where every processed
+        /// Setting this true moves CalculatorStart into the two-point stage, where every processed
         /// frame goes to AutoFocusStart.
         /// </summary>
         public bool TwoPointCheck;
@@ -150,7 +150,7 @@ namespace CameraModule
 
         /// <summary>
         /// dpi sets the square image size, isStart seeds IsFocusStart, and isMaxCal chooses which
-        /// first-contact strategy ShowTheImage uses. The worker thread opens the camera before it
+        /// first-contact strategy CalculatorStart uses. The worker thread opens the camera before it
         /// checks IsStartCapture, which is set right after Start.
         /// </summary>
         public LiveAutoFocus(int dpi, bool isStart, bool isMaxCal)
@@ -158,7 +158,7 @@ namespace CameraModule
             IsFocusStart = isStart;
             IsMaxCalibration = isMaxCal;
             PointSetting(dpi);
-            WorkThread = new Thread(ShowImage);
+            WorkThread = new Thread(LiveImageThread);
             WorkThread.IsBackground = true;
             WorkThread.Start();
             IsStartCapture = 1;
@@ -228,7 +228,7 @@ namespace CameraModule
             SendLaserHandleEvent?.Invoke(raserPw, null);
         }
         // 카메라 보여줌
-        private void ShowImage()
+        private void LiveImageThread()
         {
             // Brightness, contrast and gamma are set before Open and again after it with different
             // contrast and gamma values, so the second set is the one applied to the opened
@@ -261,7 +261,7 @@ namespace CameraModule
                     // only after it is set false.
                     if (!srcFrame.Empty() && !IsZMoveFirst)
                     {
-                        ShowTheImage(srcFrame);
+                        CalculatorStart(srcFrame);
                         // Forces a generation-0 collection after each processed frame.
                         GC.Collect(0);
                     }
@@ -279,7 +279,7 @@ namespace CameraModule
                 cap.Release();
         }
         // 메인 작업 부분
-        private void ShowTheImage(Mat image)
+        private void CalculatorStart(Mat image)
         {
             try
             {
