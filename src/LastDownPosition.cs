@@ -14,7 +14,7 @@ namespace CameraModule
             float downvalue;
             // Half the width times the tangent; for example, a tangent of 0.5 and a width of 10
             // give 2.5.
-            double Mathvalue = App.CameraData.TanThetaValue * width/2;
+            double tanHalfWidth = App.CameraData.TanThetaValue * width/2;
             if (isMaxFocus)
             {
                 // The bands are checked in rising order, so the first upper bound above gapwidth
@@ -22,58 +22,58 @@ namespace CameraModule
                 // 1.7. Every width from 65 up to just below 100 shares 1.1.
                 if (gapwidth < 50)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 0.5);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 0.5);
                 }
                 else if (gapwidth < 55)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 0.8);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 0.8);
                 }
                 else if (gapwidth < 60)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 0.9);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 0.9);
                 }
                 else if (gapwidth < 65)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1);
                 }
                 else if (gapwidth < 100)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.1);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.1);
                 }
                 else if (gapwidth < 110)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.2);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.2);
                 }
                 else if (gapwidth < 120)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.3);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.3);
                 }
                 else if (gapwidth < 130)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.4);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.4);
                 }
                 else if (gapwidth < 140)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.5);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.5);
                 }
                 else if (gapwidth < 150)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.6);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.6);
                 }
                 else if (gapwidth < 200)
                 {
-                    downvalue = (float)Math.Abs(Mathvalue - 1.8);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 1.8);
                 }
                 else
                 {
                     // Reached for 200 and above, which includes the default of 99999 when no gap
                     // width is passed.
-                    downvalue = (float)Math.Abs(Mathvalue - 0.4);
+                    downvalue = (float)Math.Abs(tanHalfWidth - 0.4);
                 }
             }
             else
             {
-                downvalue = (float)Math.Abs(Mathvalue - 0.3);
+                downvalue = (float)Math.Abs(tanHalfWidth - 0.3);
             }
             
             
