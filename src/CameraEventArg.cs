@@ -124,19 +124,16 @@ namespace CameraModule
     public class BrightRaserSettingEventArgs : EventArgs
     {
         private int width = 0;
-        private int twoPoint = 0;
+        private int pointCount = 0;
 
 
         public int Width { get => width; set => width = value; }
-        public int TwoPoint { get => twoPoint; set => twoPoint = value; }
+        public int PointCount { get => pointCount; set => pointCount = value; }
 
-        /// <summary>
-        /// The point count is stored in TwoPoint.
-        /// </summary>
         public BrightRaserSettingEventArgs( int wd,int pointCount)
         {
             Width = wd;
-            TwoPoint = pointCount;
+            PointCount = pointCount;
         }
     }
     public class SaveCameraSetEventArgs:EventArgs

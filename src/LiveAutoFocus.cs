@@ -198,7 +198,7 @@ namespace CameraModule
             // spots.
             int width = e.Width;
             int raserPw;
-            if (e.TwoPoint < 2)
+            if (e.PointCount < 2)
             {
                 if (width < 80)
                     raserPw = 20;
