@@ -31,7 +31,7 @@ namespace CameraModule
         /// True while connected: it ends the reconnect loop and keeps the reader loop running, and
         /// CloseTcp clears it.
         /// </summary>
-        private Boolean TCP_FWDRead_Running;
+        private Boolean tcp_connected;
 
         public TcpModule()
         {
@@ -40,7 +40,7 @@ namespace CameraModule
 
         private void ReadTcpMessage()
         {
-            while (TCP_FWDRead_Running == true)
+            while (tcp_connected == true)
             {
                 try
                 {
@@ -80,7 +80,7 @@ namespace CameraModule
                             }
                         }
                     }
-                    while (TCP_FWDRead_Running && tcp_reader.Peek() >= 0);
+                    while (tcp_connected && tcp_reader.Peek() >= 0);
                 }
                 catch (Exception)
                 {
@@ -95,7 +95,7 @@ namespace CameraModule
 
         private void ConnectLoop()
         {
-            while (!TCP_FWDRead_Running)
+            while (!tcp_connected)
             {
                 Thread.Sleep(1000);
                 NewTcp();
@@ -115,7 +115,7 @@ namespace CameraModule
                 // a lost connection.
                 tcp_client.ReceiveTimeout = 500;
                 myNetworkStream = tcp_client.GetStream();
-                TCP_FWDRead_Running = true;
+                tcp_connected = true;
                 tcp_reader = new StreamReader(myNetworkStream);
                 tcp_writer = new StreamWriter(myNetworkStream);
 
@@ -147,7 +147,7 @@ namespace CameraModule
         /// </summary>
         public void CloseTcp()
         {
-            TCP_FWDRead_Running = false;
+            tcp_connected = false;
 
             if (tcp_reader != null)
             {
