@@ -13,10 +13,10 @@ namespace CameraModule
 {
     public class MoveZEventArgs : EventArgs
     {
-        bool isUpdata = false;
+        bool isUp = false;
         float zHeight = 0.0f;
 
-        public bool IsUp { get => isUpdata; set => isUpdata = value; }
+        public bool IsUp { get => isUp; set => isUp = value; }
         public float ZHeight { get => zHeight; set => zHeight = value; }
         /// <summary>
         /// The height is rounded to two decimals, multiplied by 10 and truncated to a whole number
