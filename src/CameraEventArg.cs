@@ -27,8 +27,7 @@ namespace CameraModule
         {
 
             IsUp = isUpValue;
-            int lowZheight = (int)(Math.Round(zHeightValue,2)*10.0f);
-            ZHeight = lowZheight;
+            ZHeight = (int)(Math.Round(zHeightValue,2)*10.0f);
         } 
     }
     public class OneCheckResultArgs : EventArgs
