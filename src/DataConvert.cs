@@ -13,15 +13,13 @@ namespace CameraModule
         {
             // Throws if the text encodes to fewer than four bytes; bytes after the fourth are
             // ignored.
-            UInt32 sendCommand = BitConverter.ToUInt32(Encoding.UTF8.GetBytes(command), 0);
-            return sendCommand;
+            return BitConverter.ToUInt32(Encoding.UTF8.GetBytes(command), 0);
         }
 
         public static String ConvertUintToString(UInt32 getData)
         {
             byte[] getCommandChar = System.BitConverter.GetBytes(getData);
-            String getCammandSTR = Encoding.Default.GetString(getCommandChar);
-            return getCammandSTR;
+            return Encoding.Default.GetString(getCommandChar);
         }
     }
 }
