@@ -12,7 +12,7 @@ namespace CameraModule
 		/// <summary>
 		/// App info 경로 정보 읽어오기
 		/// </summary>
-		public static void ReadPointFile()
+		public static void ReadInfoFile()
 		{
 			// Replaces App.AppData entirely; a missing or invalid file throws to the caller.
 			App.AppData = JsonConvert.DeserializeObject<AppinfoData>(File.ReadAllText(FilePath));		//save 정보
@@ -20,7 +20,7 @@ namespace CameraModule
 		/// <summary>
 		/// AppInfo에 열려있는 모델명을 저장.
 		/// </summary>
-		public static bool SavePointFile()
+		public static bool SaveInfoFile()
 		{
 			// Any serialisation or write failure returns false instead of throwing.
 			try

@@ -37,7 +37,7 @@ namespace CameraModule.SaveFile
 
             if (File.Exists(Appinfo.FilePath))
             {
-                Appinfo.ReadPointFile();
+                Appinfo.ReadInfoFile();
 
                 // If either dimension exceeds the AppData size, both are replaced: a camera size
                 // of 100 by 50 against an AppData size of 80 by 80 becomes 80 by 80.
@@ -48,13 +48,13 @@ namespace CameraModule.SaveFile
                 }
 
                 App.AppData.CalibrationPath = SaveFileJSON.SavePointPath;
-                Appinfo.SavePointFile();
+                Appinfo.SaveInfoFile();
             }
             else
             {
                 App.AppData.CalibrationPath = SaveFileJSON.SavePointPath;
         
-                Appinfo.SavePointFile();
+                Appinfo.SaveInfoFile();
             }
 
             return true;
