@@ -22,22 +22,22 @@ namespace CameraModule
         public TestRaserPointControl()
         {
             _serialport = new SerialPort();
-            string[] strPort = SerialPort.GetPortNames();
-            string portNum = "";
-            for (int i = 0; i < strPort.Length; i++)
+            string[] portNames = SerialPort.GetPortNames();
+            string portName = "";
+            for (int i = 0; i < portNames.Length; i++)
             {
                 // Contains also matches longer names such as COM40.
-                if (strPort[i].Contains("COM4"))
+                if (portNames[i].Contains("COM4"))
                 {
-                    portNum = strPort[i];
+                    portName = portNames[i];
                     break;
                 }
               
             }
 
-            if (!_serialport.IsOpen && !String.IsNullOrEmpty(portNum))
+            if (!_serialport.IsOpen && !String.IsNullOrEmpty(portName))
             {
-                _serialport.PortName = portNum;
+                _serialport.PortName = portName;
                 _serialport.BaudRate = 115200; //Baud_Rate_Number
                 _serialport.DataBits = 8;
                 _serialport.StopBits = StopBits.One;
