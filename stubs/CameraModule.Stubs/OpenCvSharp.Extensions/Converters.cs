@@ -19,7 +19,7 @@ namespace OpenCvSharp.Extensions
         /// </summary>
         public static void ToWriteableBitmap(this Mat src, WriteableBitmap dst)
         {
-            int rowBytes = src.Cols * (int)src.ElemSize();
+            int rowBytes = src.Cols * src.ElemSize();
             if (src.Cols != dst.PixelWidth || src.Rows != dst.PixelHeight || rowBytes > dst.BackBufferStride)
                 throw new ArgumentException("The bitmap's size or format does not fit the Mat.");
 
@@ -66,7 +66,7 @@ namespace OpenCvSharp.Extensions
             BitmapData data = bitmap.LockBits(new Rectangle(0, 0, src.Cols, src.Rows), ImageLockMode.WriteOnly, format);
             try
             {
-                WriteableBitmapConverter.CopyRows(src, data.Scan0, data.Stride, src.Cols * (int)src.ElemSize());
+                WriteableBitmapConverter.CopyRows(src, data.Scan0, data.Stride, src.Cols * src.ElemSize());
             }
             finally
             {
