@@ -160,7 +160,7 @@ namespace CameraModule
     public class SendMessageEvent:EventArgs
     {
         private string message = string.Empty;
-        private uint readLParam = 0;
+        private uint sendLParam = 0;
         private int sleeptime = 0;
         /// <summary>
         /// Not set by the constructor, so LastData stays null until it is assigned.
@@ -169,7 +169,7 @@ namespace CameraModule
 
 
         public string wParam { get => message; set => message = value; }
-        public uint lParam { get => readLParam; set => readLParam = value; }
+        public uint lParam { get => sendLParam; set => sendLParam = value; }
         public int Sleep { get => sleeptime; set => sleeptime = value; }
         public Mat LastData { get => lastData; set => lastData = value; }
 
