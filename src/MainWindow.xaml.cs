@@ -48,7 +48,7 @@ namespace CameraModule
 
         /// <summary>
         /// Raised nowhere in this class; `CameraModuleInit` wires it to `DecisionValueInit`, so
-        /// raising it resets the dialog guard `m_FrameCount` to zero.
+        /// raising it resets `m_DialogGuard` to zero.
         /// </summary>
         public event EventHandler OriginStateEvent;
         /// <summary>
@@ -109,11 +109,10 @@ namespace CameraModule
         /// </summary>
         private string m_TempDataSavePath = "";
         /// <summary>
-        /// Used as a one-dialog-at-a-time guard rather than as a count: most commands that open a
-        /// dialog require 0 and set it to 1. `ReleaseView`, `DecisionValueInit` and the dialog
+        /// One-dialog-at-a-time guard: most commands that open a dialog require 0 and set it to 1. `ReleaseView`, `DecisionValueInit` and the dialog
         /// close handlers put it back to 0.
         /// </summary>
-        private int m_FrameCount;
+        private int m_DialogGuard;
         /// <summary>
         /// True while the host has selected scan-autofocus mode through "ROTM" "100"; it blocks
         /// "ATIS", "ATLS" "100" and "MGAT".
@@ -396,9 +395,9 @@ namespace CameraModule
         /// </summary>
         private void DecisionValueInit(object sender, EventArgs e)
         {
-            // Clears the dialog guard, so that commands which require `m_FrameCount == 0` are
+            // Clears the dialog guard, so that commands which require `m_DialogGuard == 0` are
             // accepted again.
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
         }
 
         /// <summary>
@@ -559,14 +558,14 @@ namespace CameraModule
                 {
                     // Starts the scan autofocus only when no scan view exists and no dialog holds
                     // the guard; the focus-point notice is created once and reused.
-                    if (m_LiveScanRedView == null && m_FrameCount == 0)
+                    if (m_LiveScanRedView == null && m_DialogGuard == 0)
                     {
                         if (m_CalibrationFocusPointMessage == null)
                         {
                             m_CalibrationFocusPointMessage = new CalibrationFocusPointMessage();
                             m_CalibrationFocusPointMessage.Show();
                         }
-                        m_FrameCount++;
+                        m_DialogGuard++;
                         CreateScanAutofocus(true);
                     }                    
                     return;
@@ -576,9 +575,9 @@ namespace CameraModule
                 // dialog guard so that a repeated request is ignored.
                 if (k_messageId == "ATRQ")
                 {
-                    if (m_LiveAutoFocus != null && m_FrameCount == 0)
+                    if (m_LiveAutoFocus != null && m_DialogGuard == 0)
                     {
-                        m_FrameCount++;
+                        m_DialogGuard++;
                         m_LiveAutoFocus.ChangeFocusStart(true);
                     }
                     return;
@@ -1018,9 +1017,9 @@ namespace CameraModule
                         }
                         // Opens the refresh-period dialog with the current period; its event
                         // updates the timer interval.
-                        if ((m_RefreshPeriodView == null) && (m_FrameCount == 0))
+                        if ((m_RefreshPeriodView == null) && (m_DialogGuard == 0))
                         {
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             ReleaseLiveView();
                             Console.WriteLine(" 200번 수신 리프레시 설정");
                             m_RefreshPeriodView = new RefreshPeriodView(App.CameraData.CameraPeriod);
@@ -1039,9 +1038,9 @@ namespace CameraModule
                         {
                             return;
                         }
-                        if (m_CameraSelectionView == null && (m_FrameCount == 0))
+                        if (m_CameraSelectionView == null && (m_DialogGuard == 0))
                         {
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             ReleaseLiveView();
                             Console.WriteLine(" 201번 카메라변경 설정");
                             System.GC.Collect();
@@ -1061,9 +1060,9 @@ namespace CameraModule
                         {
                             return;
                         }
-                        if ((m_SettingImageView == null) && (m_FrameCount == 0))
+                        if ((m_SettingImageView == null) && (m_DialogGuard == 0))
                         {
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             ReleaseLiveView();
                             Console.WriteLine(" 202번 밝기 설정");
                             ReleaseView();
@@ -1082,9 +1081,9 @@ namespace CameraModule
                         {
                             return;
                         }
-                        if ((m_TerritorySizeView == null) && (m_FrameCount == 0))
+                        if ((m_TerritorySizeView == null) && (m_DialogGuard == 0))
                         {
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             ReleaseLiveView();
                             Console.WriteLine(" 203번 영역 설정");
                             m_TerritorySizeView = new TerritorySizeView();
@@ -1102,7 +1101,7 @@ namespace CameraModule
                         {
                             return;
                         }
-                        if ((m_CalibrationView == null) && (m_FrameCount == 0))
+                        if ((m_CalibrationView == null) && (m_DialogGuard == 0))
                         {
                             if (m_LiveTopView != null)
                             {
@@ -1111,7 +1110,7 @@ namespace CameraModule
                                 m_LiveTopView = null;
                                 m_IsConnectCameraModule = false;
                             }
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             ReleaseLiveView();
                             ReleaseView();
                             // `k_sender` tells the calibration view whether the command came by
@@ -1134,9 +1133,9 @@ namespace CameraModule
                         }
                         // Builds the marking tool path; its completion event writes the result to
                         // a temp file and notifies the host.
-                        if (m_MakeToolPath == null && (m_FrameCount == 0))
+                        if (m_MakeToolPath == null && (m_DialogGuard == 0))
                         {
-                            m_FrameCount++;
+                            m_DialogGuard++;
                             m_MakeToolPath = new MakeToolPath();
                             m_MakeToolPath.MakeToolPathEvent -= OnMakeToolPathEvent;
                             m_MakeToolPath.MakeToolPathEvent += OnMakeToolPathEvent;
@@ -1332,7 +1331,7 @@ namespace CameraModule
                 m_TopViewSubView = null;
             }
 
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
         }
 
         /// <summary>
@@ -1561,7 +1560,7 @@ namespace CameraModule
         {
             // The guard is cleared first, so that a new "ATCQ" is accepted even if the view is
             // already gone.
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             if (m_LiveScanRedView != null)
             {
                 m_LiveScanRedView.AutoFocusComplate();
@@ -1765,7 +1764,7 @@ namespace CameraModule
         private void OnTerritorySizeSetApplayEvent(object sender, EventArgs e)
         {
             // Clears the guard and the field, then restores the live camera if it was on.
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             m_TerritorySizeView = null;
             if (m_IsConnectCameraModule)
             {
@@ -1788,7 +1787,7 @@ namespace CameraModule
             // Notification runs on a separate thread, which sends "COMM" 405 once the temp file is
             // seen to exist.
             SetLogAnaliysLoadingProgress();
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             m_MakeToolPath = null;
         }
 
@@ -1977,7 +1976,7 @@ namespace CameraModule
         {
             // A returned value of 999 keeps the saved index; any other value becomes the new
             // camera index and is saved.
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             m_CameraSelectionView = null;
             int index = int.Parse(sender.ToString());
             Thread.Sleep(0);
@@ -1997,7 +1996,7 @@ namespace CameraModule
         {
             // 999 keeps the saved period. The timer interval is updated only while monitoring is
             // on; otherwise the new period takes effect at the next start through the saved data.
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             int period = int.Parse(sender.ToString());
             if (period != 999)
             {
@@ -2019,7 +2018,7 @@ namespace CameraModule
         /// </summary>
         private void OnCalibrationSetCalibrationComplateEvent(object sender, EventArgs e)
         {
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             m_CalibrationView = null;
             int responNumber;
             // Only the codes 401, 402 and 403 are passed on to the host as a "COMM" reply; other
@@ -2048,7 +2047,7 @@ namespace CameraModule
         /// </summary>
         private void OnMessageBoxBtnClickEvent(object sender, EventArgs e)
         {
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             m_MessageCameraModule = null;
         }
 
@@ -2057,7 +2056,7 @@ namespace CameraModule
 
         private void OnSetImageBrightEvent(object sender, SaveCameraSetEventArgs e)
         {
-            m_FrameCount = 0;
+            m_DialogGuard = 0;
             try
             {
                 // A brightness of 999 saves nothing. Otherwise brightness and gamma are saved, and
