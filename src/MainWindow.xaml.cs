@@ -122,7 +122,7 @@ namespace CameraModule
         /// True while the autofocus label is shown or after "MGAT"; while set, "TOPV" and every
         /// "COMM" sub-code except 400-range tool-path calibration return early.
         /// </summary>
-        private bool m_flagFocus100;
+        private bool m_IsFocusing;
         #endregion
         #region VIEW_VARIABLE
         
@@ -742,7 +742,7 @@ namespace CameraModule
                 // While autofocus owns the camera, top-view subview commands are ignored.
                 if (k_messageId == "TOPV")
                 {
-                    if (m_flagFocus100 == true) return;
+                    if (m_IsFocusing == true) return;
 
                     // "100" or "400" opens the subview without a size. "101" closes it and
                     // restores the live view. Any other value is parsed as "width,height";
@@ -837,7 +837,7 @@ namespace CameraModule
                         {
                             // The order matters here. First the camera and dialogs are released
                             // and "RSCR" 90 is sent. Next the two-point prompt closes and the
-                            // focus label appears, which sets `m_flagFocus100`. The autofocus view
+                            // focus label appears, which sets `m_IsFocusing`. The autofocus view
                             // is then created, and only after that is the host asked to move to
                             // height 0.
                             ReleaseLiveView();
@@ -891,7 +891,7 @@ namespace CameraModule
                     // focus label is up and scan mode is off.
                     if (m_AutoFocusMessageLabels == null && m_IsScanAutofocus == false)
                     {
-                        m_flagFocus100 = true;
+                        m_IsFocusing = true;
                         SendToMagicartMessageCammct("ATLS", 103, 1000);
                         Console.WriteLine("매직아트 오토포커싱 요청");
                     }
@@ -952,7 +952,7 @@ namespace CameraModule
                     // device; otherwise a warning is shown and nothing changes.
                     if (k_messageData == "100")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -977,7 +977,7 @@ namespace CameraModule
                     // Pushes one frame immediately, outside the timer period.
                     if (k_messageData == "101")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -993,7 +993,7 @@ namespace CameraModule
                     // restart the camera.
                     if (k_messageData == "102")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1011,7 +1011,7 @@ namespace CameraModule
                     }
                     if (k_messageData == "200")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1034,7 +1034,7 @@ namespace CameraModule
                     // selection view can open devices itself.
                     if (k_messageData == "201")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1056,7 +1056,7 @@ namespace CameraModule
                     // push the dialog's last frame.
                     if (k_messageData == "202")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1077,7 +1077,7 @@ namespace CameraModule
                     // restarts the live view.
                     if (k_messageData == "203")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1097,7 +1097,7 @@ namespace CameraModule
                     // `m_IsConnectCameraModule` cleared before the dialog opens.
                     if (k_messageData == "400")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -1127,7 +1127,7 @@ namespace CameraModule
                     // Marking Tool Path
                     if (k_messageData == "404")
                     {
-                        if (m_flagFocus100 == true)
+                        if (m_IsFocusing == true)
                         {
                             return;
                         }
@@ -2262,7 +2262,7 @@ namespace CameraModule
         #region DB_SET_UP
         /// <summary>
         /// Runs through the dispatcher, so it can be called from focus-view events on other
-        /// threads. Showing the label sets `m_flagFocus100`, which blocks most top-view and "COMM"
+        /// threads. Showing the label sets `m_IsFocusing`, which blocks most top-view and "COMM"
         /// commands; hiding it clears the flag.
         /// </summary>
         private void SetFocusLabelStatus(bool k_isFlag)
@@ -2273,7 +2273,7 @@ namespace CameraModule
                 {
                     if (m_AutoFocusMessageLabels == null)
                     {
-                        m_flagFocus100 = true;
+                        m_IsFocusing = true;
                         m_AutoFocusMessageLabels = new AutoFoucsMessageView();
                         m_AutoFocusMessageLabels.Show();
                     }
@@ -2281,7 +2281,7 @@ namespace CameraModule
                 }
                 else if (m_AutoFocusMessageLabels != null)
                 {
-                    m_flagFocus100 = false;
+                    m_IsFocusing = false;
                     m_AutoFocusMessageLabels.Close();
                     m_AutoFocusMessageLabels = null;
                 }
