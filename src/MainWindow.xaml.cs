@@ -1460,11 +1460,11 @@ namespace CameraModule
         /// <summary>
         /// 레이저 스캔
         /// </summary>
-        private void CreateScanAutofocus(bool k_isFlagFocus100)
+        private void CreateScanAutofocus(bool k_isCalibration)
         {
             // Each call replaces `m_LiveScanRedView` with a new view; `OnAutoFocusCompleteEvent`
             // releases it and sets it to null.
-            m_LiveScanRedView = new LiveScanRedView(App.RefeshDpi, k_isFlagFocus100);
+            m_LiveScanRedView = new LiveScanRedView(App.RefeshDpi, k_isCalibration);
             m_LiveScanRedView.AutoFocusStartFlag = false;
             m_LiveScanRedView.FocusComplateEvent -= OnAutoFocusCompleteEvent;
             m_LiveScanRedView.FocusComplateEvent += OnAutoFocusCompleteEvent;
@@ -1480,13 +1480,13 @@ namespace CameraModule
         /// <summary>
         /// 사후 
         /// </summary>
-        private void CreateAutoFocus(bool k_isFlagFocus100, bool k_flag)
+        private void CreateAutoFocus(bool k_isStart, bool k_isMaxCal)
         {
             // Does nothing if an autofocus view already exists, so repeated starts reuse the
             // current one.
             if (m_LiveAutoFocus == null)
             {
-                m_LiveAutoFocus = new LiveAutoFocus(App.RefeshDpi, k_isFlagFocus100, k_flag);
+                m_LiveAutoFocus = new LiveAutoFocus(App.RefeshDpi, k_isStart, k_isMaxCal);
                 m_LiveAutoFocus.IsFirstContect = true;
                 m_LiveAutoFocus.MoveZEvent -= OnMoveZEventArgsEvent;
                 m_LiveAutoFocus.MoveZEvent += OnMoveZEventArgsEvent;
@@ -1575,8 +1575,8 @@ namespace CameraModule
             if (sender != null)
             {
 
-                string isFlagFocus100 = sender.ToString();
-                if (isFlagFocus100 == "Fail")
+                string resultText = sender.ToString();
+                if (resultText == "Fail")
                 {
                     ShowMessageScanAutoFoucs();
                     SendToMagicartMessageCammct("ATRA", 101, 10);
@@ -1584,7 +1584,7 @@ namespace CameraModule
                 }
                 else
                 {
-                    SendToMagicartMessageCammct(isFlagFocus100, 101, 10);
+                    SendToMagicartMessageCammct(resultText, 101, 10);
                     Console.WriteLine("오토포커싱 완료");
                 }
 
@@ -1680,7 +1680,7 @@ namespace CameraModule
             }
 
             SetFocusLabelStatus(false);
-            string isFlagFocus100 = sender.ToString();
+            string resultText = sender.ToString();
 
             // "ATRA" 101 always goes out. A "Fail" sender also shows a warning; with origin focus
             // flagged, the sender's text is sent as a command as well.
@@ -1692,7 +1692,7 @@ namespace CameraModule
             }
             else if(m_FlagOriginFocus)
             {
-                SendToMagicartMessageCammct(isFlagFocus100, 101, 1000);
+                SendToMagicartMessageCammct(resultText, 101, 1000);
             }
 
 
