@@ -141,7 +141,7 @@ namespace CameraModule
         private TopViewSubView m_TopViewSubView = null;
         private LiveAutoFocus m_LiveAutoFocus = null;
         private TwoPointCheckMessageView m_TwoPointCheckMessageView = null;
-        private Thread m_EnterToolpathCommandWatingThread = null;
+        private Thread m_MessageGateThread = null;
         private AutoFoucsMessageView m_AutoFocusMessageLabels = null;
         private CalibrationFocusPointMessage m_CalibrationFocusPointMessage = null;
         /// <summary>
@@ -1223,10 +1223,10 @@ namespace CameraModule
                 {
                     // While the gate thread exists, further window messages are dropped. Each
                     // accepted message starts a new 200 ms gate.
-                    if (m_EnterToolpathCommandWatingThread == null)
+                    if (m_MessageGateThread == null)
                     {
                         DecisionMessage(messageId, messageData, true);
-                        StartToolpathMessageWatingSendThread();
+                        StartMessageGateThread();
                     }
                 }));
             }
@@ -1813,19 +1813,19 @@ namespace CameraModule
         }
 
 
-        private void StartToolpathMessageWatingSendThread()
+        private void StartMessageGateThread()
         {
             // A background thread, so the 200 ms gate never keeps the process alive.
-            m_EnterToolpathCommandWatingThread = new Thread(SendToolpathCommandThread);
-            m_EnterToolpathCommandWatingThread.IsBackground = true;
-            m_EnterToolpathCommandWatingThread.Start();
+            m_MessageGateThread = new Thread(MessageGateThread);
+            m_MessageGateThread.IsBackground = true;
+            m_MessageGateThread.Start();
         }
 
-        private void SendToolpathCommandThread()
+        private void MessageGateThread()
         {
             // After 200 ms the field is cleared, and window messages are accepted again.
             Thread.Sleep(200);
-            m_EnterToolpathCommandWatingThread = null;
+            m_MessageGateThread = null;
         }
         #endregion
 
