@@ -93,7 +93,7 @@ namespace CameraModule
         /// Loop condition for the thread that waits for the tool-path temp file; set true before
         /// the thread starts and false once the notification has been sent.
         /// </summary>
-        private bool m_LogAnalysisComplate = true;
+        private bool m_IsWaitingToolpathFile = true;
         /// <summary>
         /// Lock object taken around the subview switches of the "TOPV" command.
         /// </summary>
@@ -1786,14 +1786,14 @@ namespace CameraModule
             File.WriteAllText(tempPath, toolpath);
             // Notification runs on a separate thread, which sends "COMM" 405 once the temp file is
             // seen to exist.
-            SetLogAnaliysLoadingProgress();
+            StartToolpathNotifyThread();
             m_DialogGuard = 0;
             m_MakeToolPath = null;
         }
 
-        private void SetLogAnaliysLoadingProgress()
+        private void StartToolpathNotifyThread()
         {
-            m_LogAnalysisComplate = true;
+            m_IsWaitingToolpathFile = true;
             Thread thread = new Thread(SendToMagicartMessageMaketoolpath);
             thread.Start();
         }
@@ -1801,12 +1801,12 @@ namespace CameraModule
         private void SendToMagicartMessageMaketoolpath()
         {
             // The loop repeats with no pause until the file exists.
-            while (m_LogAnalysisComplate)
+            while (m_IsWaitingToolpathFile)
             {
                 if (File.Exists(m_TempDataSavePath))
                 {
                     SendToMagicartMessageCammct("COMM", 405, 10);
-                    m_LogAnalysisComplate = false;
+                    m_IsWaitingToolpathFile = false;
                     return;
                 }
             }
