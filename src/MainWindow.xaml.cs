@@ -130,7 +130,7 @@ namespace CameraModule
         private LiveTopView m_LiveTopView = null;
         private RefreshPeriodView m_RefreshPeriodView = null;
         private SettingImageView m_SettingImageView = null;
-        private MessageBoxCalibration m_MessageCameraModule = null;
+        private MessageBoxCalibration m_MessageBoxCalibration = null;
         private CalibrationView m_CalibrationView = null;
         private CameraSelectionView m_CameraSelectionView = null;
         private CameraCalibration m_CameraCalibration = null;
@@ -1850,12 +1850,12 @@ namespace CameraModule
                 // With fewer than 4 saved calibration points, a calibration prompt is shown in
                 // place of the live view. While a prompt is already referenced, this check is
                 // skipped and the live view starts.
-                if (App.CameraData.SavePoint.Count < 4 && m_MessageCameraModule == null)//Calibration
+                if (App.CameraData.SavePoint.Count < 4 && m_MessageBoxCalibration == null)//Calibration
                 {
-                    m_MessageCameraModule = new MessageBoxCalibration();
-                    m_MessageCameraModule.MessageBoxBtnEvent -= OnMessageBoxBtnClickEvent;
-                    m_MessageCameraModule.MessageBoxBtnEvent += OnMessageBoxBtnClickEvent;
-                    m_MessageCameraModule.Show();
+                    m_MessageBoxCalibration = new MessageBoxCalibration();
+                    m_MessageBoxCalibration.MessageBoxBtnEvent -= OnMessageBoxBtnClickEvent;
+                    m_MessageBoxCalibration.MessageBoxBtnEvent += OnMessageBoxBtnClickEvent;
+                    m_MessageBoxCalibration.Show();
                     return;
                 }
 
@@ -2048,7 +2048,7 @@ namespace CameraModule
         private void OnMessageBoxBtnClickEvent(object sender, EventArgs e)
         {
             m_DialogGuard = 0;
-            m_MessageCameraModule = null;
+            m_MessageBoxCalibration = null;
         }
 
         #endregion
