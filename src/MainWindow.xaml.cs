@@ -1938,16 +1938,16 @@ namespace CameraModule
             // The sender is the frame `Mat`; it is encoded as PNG on the dispatcher thread.
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
             {
-                byte[] danniDprReleaseTemp = ((Mat)sender).ToBytes(".png");
+                byte[] frameData = ((Mat)sender).ToBytes(".png");
 
                 // Frames encoding to 10000 bytes or less are skipped. The first larger one is
                 // sent, the handler detaches, and later first-frame events are ignored.
-                if (danniDprReleaseTemp.Length > 10000 && m_FirstOneSend == 0)
+                if (frameData.Length > 10000 && m_FirstOneSend == 0)
                 {
                     m_FirstOneSend++;
                     if (m_LiveTopView != null)
                         m_LiveTopView.FirstDataSendEvent -= OnSendFirstImageFrameEvent;
-                    SendRawDataToMagicart(danniDprReleaseTemp, "CAMERAIMAGEDATA");
+                    SendRawDataToMagicart(frameData, "CAMERAIMAGEDATA");
                     Console.WriteLine("첫 데이터 보냄");
                 }
             }));
