@@ -1729,31 +1729,31 @@ namespace CameraModule
         }
 
         /// <summary>
-        /// `k_radius` is sent as a whole number, while the focus view's `ZHeight` records a tenth
+        /// `k_distance` is sent as a whole number, while the focus view's `ZHeight` records a tenth
         /// of it. For example, 1255.7 gives "ZRUP" or "ZRWN" 1255 and `ZHeight` 125.
         /// </summary>
-        private void ZCommandAutoFocus(object focusObj, float k_radius, bool k_isPlus)
+        private void ZCommandAutoFocus(object focusObj, float k_distance, bool k_isPlus)
         {
-            UInt32 radius = (uint)k_radius;
+            UInt32 distance = (uint)k_distance;
             
             if (focusObj is LiveAutoFocus)
             {
-                ((LiveAutoFocus)focusObj).ZHeight = (int)(k_radius / 10);
+                ((LiveAutoFocus)focusObj).ZHeight = (int)(k_distance / 10);
             }
             else if (focusObj is LiveScanRedView)
             {
-                ((LiveScanRedView)focusObj).ZHeight = (int)(k_radius / 10);
+                ((LiveScanRedView)focusObj).ZHeight = (int)(k_distance / 10);
             }
 
             // `k_isPlus` chooses the direction: false sends "ZRWN" and true sends "ZRUP", each
             // after a 500 ms wait in window-message mode.
             if (k_isPlus == false) // 아래
             {
-                SendToMagicartMessageCammct("ZRWN", radius, 500);
+                SendToMagicartMessageCammct("ZRWN", distance, 500);
             }
             else    //위
             {
-                SendToMagicartMessageCammct("ZRUP", radius, 500);
+                SendToMagicartMessageCammct("ZRUP", distance, 500);
             }
         }
 
