@@ -554,7 +554,7 @@ namespace CameraModule
             // failing command leaves whatever state it had already changed.
             try
             {
-                if (k_messageId == "ATCQ")
+                if (k_messageId == MessageInfo.AutoFocusCalRequest)
                 {
                     // Starts the scan autofocus only when no scan view exists and no dialog holds
                     // the guard; the focus-point notice is created once and reused.
@@ -573,7 +573,7 @@ namespace CameraModule
 
                 // Forwards a focus-change start to an existing autofocus view, and takes the
                 // dialog guard so that a repeated request is ignored.
-                if (k_messageId == "ATRQ")
+                if (k_messageId == MessageInfo.AutoFocusRequest)
                 {
                     if (m_LiveAutoFocus != null && m_DialogGuard == 0)
                     {
@@ -583,7 +583,7 @@ namespace CameraModule
                     return;
                 }
 
-                if (k_messageId == "ZCRA")
+                if (k_messageId == MessageInfo.ZCurrentHeightACK)
                 {
                     if (m_LiveScanRedView == null)
                     {
@@ -595,7 +595,7 @@ namespace CameraModule
                 // The host acknowledges that it raised the height, and the acknowledgement goes to
                 // whichever focus view is active. The scan view takes priority over the live
                 // autofocus view, and with neither present the acknowledgement is dropped.
-                if (k_messageId == "ZAUP")
+                if (k_messageId == MessageInfo.ZUpCommandWParamAck)
                 {
                     if (m_LiveScanRedView != null)
                     {
@@ -612,7 +612,7 @@ namespace CameraModule
 
                 // When the host acknowledges that it lowered the height, the live autofocus view
                 // first has `MaxAckDown` cleared; only then is its down check run.
-                if (k_messageId == "ZAWN")
+                if (k_messageId == MessageInfo.ZDownCommandWParamAck)
                 {
                     if (m_LiveScanRedView != null)
                     {
@@ -630,7 +630,7 @@ namespace CameraModule
 
                 // Switches on two-point decision and starts the 5 s checker if it is not already
                 // running; it then answers "CMID" with this process id.
-                if (k_messageId == "ATTQ")
+                if (k_messageId == MessageInfo.AutoFocusTwoPointDecision)
                 {
                     App.IsTwoPointDecision = true;
                     if (m_DispatcherTimerForTwoPointChecker == null)
@@ -646,7 +646,7 @@ namespace CameraModule
                     // The current process id goes back as the reply value, so the host can pass it
                     // in later and let the alive check match it.
                     int processid = Process.GetCurrentProcess().Id;
-                    SendToMagicartMessageCammct("CMID", (uint)processid, 10);
+                    SendToMagicartMessageCammct(MessageInfo.MyProcessID, (uint)processid, 10);
 
                     // If the saved state says the camera was being monitored and no live view
                     // exists, monitoring resumes and frame output is allowed again.
@@ -661,7 +661,7 @@ namespace CameraModule
 
                 // Ignored in scan-autofocus mode. Otherwise "100" turns two-point decision on and
                 // any other value turns it off, and the choice is saved at once.
-                if (k_messageId == "ATIS")
+                if (k_messageId == MessageInfo.LiveFocusIsUse)
                 {                    
                     if (m_IsScanAutofocus == false)
                     {
@@ -676,7 +676,7 @@ namespace CameraModule
                 }
                 // Turns off two-point decision; stopping and dropping the timer lets a later
                 // "ATTQ" create a fresh one.
-                if (k_messageId == "ATTS")
+                if (k_messageId == MessageInfo.AutoFocusTwoPointStop)
                 {
                     App.IsTwoPointDecision = false;
                     if (m_DispatcherTimerForTwoPointChecker != null)
@@ -691,7 +691,7 @@ namespace CameraModule
                 // Checks over five frames whether the laser shows one point or two; the handler
                 // answers "ATCA" 100 or 200. Without a live view, one is opened for the check,
                 // and the handler releases it after answering.
-                if (k_messageId == "ATCM")
+                if (k_messageId == MessageInfo.AutoFocusControlTwoPoint)
                 {
                     if (m_LiveTopView == null)
                     {
@@ -707,7 +707,7 @@ namespace CameraModule
 
                 // Opens the correction view only when none is open. The live camera and any other
                 // dialog are released first, because they would otherwise compete for the device.
-                if (k_messageId == "CVRQ")
+                if (k_messageId == MessageInfo.CorrectionViewRequest)
                 {
                     if (m_CorrectionView == null)
                     {
@@ -724,7 +724,7 @@ namespace CameraModule
 
                 // Same pattern as the correction view, but for the top-view correction capture;
                 // its close event only clears the field, and does not restart the live view.
-                if (k_messageId == "CCRQ")
+                if (k_messageId == MessageInfo.CorrectionCaptureRequest)
                 {
                     if (m_CorrectionTopView == null)
                     {
@@ -740,7 +740,7 @@ namespace CameraModule
                 }
 
                 // While autofocus owns the camera, top-view subview commands are ignored.
-                if (k_messageId == "TOPV")
+                if (k_messageId == MessageInfo.TopViewSubView)
                 {
                     if (m_IsFocusing == true) return;
 
@@ -811,7 +811,7 @@ namespace CameraModule
                 }
 
                 // ReSharper disable once InvertIf
-                if (k_messageId == "ZHZM")
+                if (k_messageId == MessageInfo.ZeroHeightMove)
                 {
                     // On the host's "101" reply to a move-to-height request, the autofocus view's
                     // first-move and max-down flags are cleared.
@@ -829,7 +829,7 @@ namespace CameraModule
 
                 // "100" starts the live autofocus sequence and "102" stops it; other values do
                 // nothing.
-                if (k_messageId == "ATLS")
+                if (k_messageId == MessageInfo.AutoLiveFocusStart)
                 {
                     if (k_messageData == "100")
                     {
@@ -843,7 +843,7 @@ namespace CameraModule
                             ReleaseLiveView();
                             Thread.Sleep(15);
                             ReleaseView();
-                            SendToMagicartMessageCammct("RSCR", 90, 10);
+                            SendToMagicartMessageCammct(MessageInfo.RaserBrightControl, 90, 10);
                             App.IsTwoPointDecision = false;
                             if (m_TwoPointCheckMessageView != null)
                             {
@@ -856,7 +856,7 @@ namespace CameraModule
                             Thread.Sleep(15);
                             // Sent after the view exists and its `MoveZEvent` is wired, so the
                             // host's height replies always have a handler.
-                            SendToMagicartMessageCammct("ZHZM", 0, 10);
+                            SendToMagicartMessageCammct(MessageInfo.ZeroHeightMove, 0, 10);
                             Console.WriteLine("ATLS높이 0으로 요청 ");
                         }
                         return;
@@ -877,14 +877,14 @@ namespace CameraModule
                         }
                         
                         SetFocusLabelStatus(false);
-                        SendToMagicartMessageCammct("ATRA", 102, 500);
+                        SendToMagicartMessageCammct(MessageInfo.AutoFocusACK, 102, 500);
 
                     }
                     return;
                 }
 
                 // ReSharper disable once InvertIf
-                if (k_messageId == "MGAT")
+                if (k_messageId == MessageInfo.MagicArtAutoFocusRequest)
                 {
                     // When the host itself requests autofocus, the busy flag is set at once and
                     // the host is asked to start it with "ATLS" 103. This happens only when no
@@ -892,14 +892,14 @@ namespace CameraModule
                     if (m_AutoFocusMessageLabels == null && m_IsScanAutofocus == false)
                     {
                         m_IsFocusing = true;
-                        SendToMagicartMessageCammct("ATLS", 103, 1000);
+                        SendToMagicartMessageCammct(MessageInfo.AutoLiveFocusStart, 103, 1000);
                         Console.WriteLine("매직아트 오토포커싱 요청");
                     }
                     return;
                 }
 
                 // ReSharper disable once InvertIf
-                if (k_messageId == "ROTM")
+                if (k_messageId == MessageInfo.RotaryMode)
                 {
                     // "100" enters scan-autofocus mode: two-point decision is disabled and any
                     // open two-point prompt is closed. Any other value leaves scan mode and
@@ -925,7 +925,7 @@ namespace CameraModule
 
                 // Opens the fine-correction selector only once. Its close event restarts the live
                 // view, and its calibration-autofocus event asks the host for "COMM" 401.
-                if (k_messageId == "FCOR")
+                if (k_messageId == MessageInfo.FineCorrection)
                 {
                     if (k_messageData == "100")
                     {
@@ -944,7 +944,7 @@ namespace CameraModule
                 }
 
                 // ReSharper disable once InvertIf
-                if (k_messageId == "COMM")
+                if (k_messageId == MessageInfo.CommonCommand)
                 {
                     // All "COMM" sub-codes are ignored while origin focus is flagged.
                     if (m_FlagOriginFocus) return;
@@ -1243,7 +1243,7 @@ namespace CameraModule
         /// </summary>
         private void OnCalibrationAutoFocusEvent(object sender, EventArgs e)
         {
-            SendToMagicartMessageCammct("COMM", 401, 10);
+            SendToMagicartMessageCammct(MessageInfo.CommonCommand, 401, 10);
         }
 
 
@@ -1416,7 +1416,7 @@ namespace CameraModule
             // start autofocus with "ATLS" 103.
             if (m_LiveTopView != null)
             {
-                SendToMagicartMessageCammct("ATLS", 103, 1000);
+                SendToMagicartMessageCammct(MessageInfo.AutoLiveFocusStart, 103, 1000);
                 Console.WriteLine("두점 판단 오토포커싱 요청");
             }
         }
@@ -1426,11 +1426,11 @@ namespace CameraModule
             // The result goes to the host as "ATCA", with 200 for two points and 100 otherwise.
             if (e.IsTwoPoint)
             {
-                SendToMagicartMessageCammct("ATCA", 200, 10);
+                SendToMagicartMessageCammct(MessageInfo.AutoFocusControlTwoPointACK, 200, 10);
             }
             else
             {
-                SendToMagicartMessageCammct("ATCA", 100, 10);
+                SendToMagicartMessageCammct(MessageInfo.AutoFocusControlTwoPointACK, 100, 10);
             }
             // When `IsRun` is set, the live view is released after the result; otherwise it stays
             // and only stops reporting to this handler.
@@ -1517,7 +1517,7 @@ namespace CameraModule
         private void OnSendProgressMassgeEvent(object sender, EventArgs e)
         {
             uint value = uint.Parse(sender.ToString());
-            SendToMagicartMessageCammct("PROG", value, 500);
+            SendToMagicartMessageCammct(MessageInfo.FocusProgress, value, 500);
         }
 
 
@@ -1576,10 +1576,10 @@ namespace CameraModule
             {
 
                 string resultText = sender.ToString();
-                if (resultText == "Fail")
+                if (resultText == MessageInfo.AutoFocusFail)
                 {
                     ShowMessageScanAutoFoucs();
-                    SendToMagicartMessageCammct("ATRA", 101, 10);
+                    SendToMagicartMessageCammct(MessageInfo.AutoFocusACK, 101, 10);
                     Console.WriteLine("오토포커싱 실패");
                 }
                 else
@@ -1684,9 +1684,9 @@ namespace CameraModule
 
             // "ATRA" 101 always goes out. A "Fail" sender also shows a warning; with origin focus
             // flagged, the sender's text is sent as a command as well.
-            SendToMagicartMessageCammct("ATRA", 101, 10);
+            SendToMagicartMessageCammct(MessageInfo.AutoFocusACK, 101, 10);
 
-            if (sender is string && sender.ToString() == "Fail")
+            if (sender is string && sender.ToString() == MessageInfo.AutoFocusFail)
             {
                 FocusFail();
             }
@@ -1749,11 +1749,11 @@ namespace CameraModule
             // after a 500 ms wait in window-message mode.
             if (k_isPlus == false) // 아래
             {
-                SendToMagicartMessageCammct("ZRWN", distance, 500);
+                SendToMagicartMessageCammct(MessageInfo.ZDownCommandWParam, distance, 500);
             }
             else    //위
             {
-                SendToMagicartMessageCammct("ZRUP", distance, 500);
+                SendToMagicartMessageCammct(MessageInfo.ZUpCommandWParam, distance, 500);
             }
         }
 
@@ -1805,7 +1805,7 @@ namespace CameraModule
             {
                 if (File.Exists(m_TempDataSavePath))
                 {
-                    SendToMagicartMessageCammct("COMM", 405, 10);
+                    SendToMagicartMessageCammct(MessageInfo.CommonCommand, 405, 10);
                     m_IsWaitingToolpathFile = false;
                     return;
                 }
@@ -1923,7 +1923,7 @@ namespace CameraModule
                 m_LiveTopView = null;
                 m_IsConnectCameraModule = false;
                 Thread.Sleep(10);
-                PostMessage((IntPtr)HWND_BROADCAST, m_nUserMessage, DataConvert.ConvertStringToUint("CMOF"), 100);
+                PostMessage((IntPtr)HWND_BROADCAST, m_nUserMessage, DataConvert.ConvertStringToUint(MessageInfo.PowerOff), 100);
                 m_CloseComplate = true;
                 Console.WriteLine("전원 OFF 카메라 모듈 종료 후 매직아트 메시지 전송");
             }
@@ -2027,7 +2027,7 @@ namespace CameraModule
             {
                 if (responNumber == 403 || responNumber == 402 || responNumber == 401)
                 {
-                    SendToMagicartMessageCammct("COMM", (uint)responNumber, 10);
+                    SendToMagicartMessageCammct(MessageInfo.CommonCommand, (uint)responNumber, 10);
                 }
             }
             if (m_IsConnectCameraModule)
@@ -2215,7 +2215,7 @@ namespace CameraModule
                             Console.WriteLine("메모리맵 썻음");
                             // "COMM" 300 is always posted by window message, even in TCP mode, to
                             // tell the host that a frame is ready.
-                            PostMessage((IntPtr)HWND_BROADCAST, m_nUserMessage, DataConvert.ConvertStringToUint("COMM"), 300);
+                            PostMessage((IntPtr)HWND_BROADCAST, m_nUserMessage, DataConvert.ConvertStringToUint(MessageInfo.CommonCommand), MessageInfo.UploadImageData);
                             mutex.ReleaseMutex();
                         }
                         mutex.Close();
@@ -2247,7 +2247,7 @@ namespace CameraModule
         {
             // Every laser command reaches the host as "RSCR", after a 50 ms wait in window-message
             // mode.
-            SendToMagicartMessageCammct("RSCR", k_value, 50);
+            SendToMagicartMessageCammct(MessageInfo.RaserBrightControl, k_value, 50);
         }
 
         private void TopViewButton(int k_btnNumber)
