@@ -1181,7 +1181,7 @@ namespace CameraModule
             m_hWnd = new WindowInteropHelper(this).Handle;
 
             // 공유 메시지를 등록 한다. 이 시점이 가장 안전한 위치
-            m_nUserMessage = RegisterWindowMessage("CameraMessage");
+            m_nUserMessage = RegisterWindowMessage(MessageInfo.HandleMessageName);
 
             // Win32 메시지를 후킹 하기 위한 HooK 추가
             ComponentDispatcher.ThreadFilterMessage += new ThreadMessageEventHandler(ComponentDispatcher_ThreadFilterMessage);
@@ -1947,7 +1947,7 @@ namespace CameraModule
                     m_FirstOneSend++;
                     if (m_LiveTopView != null)
                         m_LiveTopView.FirstDataSendEvent -= OnSendFirstImageFrameEvent;
-                    SendRawDataToMagicart(frameData, "CAMERAIMAGEDATA");
+                    SendRawDataToMagicart(frameData, MessageInfo.MemoryMapName);
                     Console.WriteLine("첫 데이터 보냄");
                 }
             }));
@@ -2075,7 +2075,7 @@ namespace CameraModule
                             if (image != null && image.Width != 0)
                             {
                                 byte[] frameData = image.ToBytes(".png");
-                                SendRawDataToMagicart(frameData, "CAMERAIMAGEDATA");
+                                SendRawDataToMagicart(frameData, MessageInfo.MemoryMapName);
                             }
                     }
 
@@ -2149,7 +2149,7 @@ namespace CameraModule
                         // After power-off the frame is still encoded, but it is not sent.
                         if (!m_CloseComplate)
                         {
-                            SendRawDataToMagicart(frameData, "CAMERAIMAGEDATA");
+                            SendRawDataToMagicart(frameData, MessageInfo.MemoryMapName);
                         }                       
                     }
                     else
