@@ -544,11 +544,11 @@ namespace CameraModule
 
         /// <summary>
         /// Central command handler: it compares `k_messageId` with each four-letter id in turn, and
-        /// every matched branch returns. `k_messageData` is the value in decimal text. `k_sender`
+        /// every matched branch returns. `k_messageData` is the value in decimal text. `k_isPost`
         /// is true for window messages and false for TCP, and only the "COMM" 400 branch passes it
         /// on.
         /// </summary>
-        private void DecisionMessage(string k_messageId, string k_messageData, bool k_sender = false)
+        private void DecisionMessage(string k_messageId, string k_messageData, bool k_isPost = false)
         {
             // Any exception inside a branch is swallowed by the empty catch at the end, so a
             // failing command leaves whatever state it had already changed.
@@ -1113,9 +1113,9 @@ namespace CameraModule
                             m_DialogGuard++;
                             ReleaseLiveView();
                             ReleaseView();
-                            // `k_sender` tells the calibration view whether the command came by
+                            // `k_isPost` tells the calibration view whether the command came by
                             // window message (true) or by TCP (false).
-                            m_CalibrationView = new CalibrationView(k_sender);
+                            m_CalibrationView = new CalibrationView(k_isPost);
                             m_CalibrationView.CalibrationComplateEvent -=
                                 OnCalibrationSetCalibrationComplateEvent;
                             m_CalibrationView.CalibrationComplateEvent += OnCalibrationSetCalibrationComplateEvent;
