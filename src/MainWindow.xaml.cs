@@ -2099,10 +2099,10 @@ namespace CameraModule
         /// <summary>
         /// 타이머 컨트롤
         /// </summary>        
-        private void SetDispatchTimer(bool k_flag)
+        private void SetDispatchTimer(bool k_isStart)
         {
             // The only place the frame timer is started or stopped.
-            if (k_flag)
+            if (k_isStart)
                 m_DispatcherTimer.Start();
             else
                 m_DispatcherTimer.Stop();
@@ -2265,11 +2265,11 @@ namespace CameraModule
         /// threads. Showing the label sets `m_IsFocusing`, which blocks most top-view and "COMM"
         /// commands; hiding it clears the flag.
         /// </summary>
-        private void SetFocusLabelStatus(bool k_isFlag)
+        private void SetFocusLabelStatus(bool k_isShow)
         {
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
             {
-                if (k_isFlag == true)
+                if (k_isShow == true)
                 {
                     if (m_AutoFocusMessageLabels == null)
                     {
