@@ -645,8 +645,7 @@ namespace CameraModule
                     Thread.Sleep(10);
                     // The current process id goes back as the reply value, so the host can pass it
                     // in later and let the alive check match it.
-                    int processid = Process.GetCurrentProcess().Id;
-                    SendToMagicartMessageCammct(MessageInfo.MyProcessID, (uint)processid, 10);
+                    SendToMagicartMessageCammct(MessageInfo.MyProcessID, (uint)Process.GetCurrentProcess().Id, 10);
 
                     // If the saved state says the camera was being monitored and no live view
                     // exists, monitoring resumes and frame output is allowed again.
