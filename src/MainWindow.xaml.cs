@@ -636,8 +636,8 @@ namespace CameraModule
                     if (m_DispatcherTimerForTwoPointChecker == null)
                     {
                         m_DispatcherTimerForTwoPointChecker = new DispatcherTimer();
-                        m_DispatcherTimerForTwoPointChecker.Tick -= OnWatingForTwoPointCheckSendToMagicartEvent;
-                        m_DispatcherTimerForTwoPointChecker.Tick += OnWatingForTwoPointCheckSendToMagicartEvent;
+                        m_DispatcherTimerForTwoPointChecker.Tick -= OnTwoPointCheckTimerTick;
+                        m_DispatcherTimerForTwoPointChecker.Tick += OnTwoPointCheckTimerTick;
                         m_DispatcherTimerForTwoPointChecker.Interval = new TimeSpan(0, 0, 5);
                         m_DispatcherTimerForTwoPointChecker.Start();
                     }
@@ -1377,20 +1377,20 @@ namespace CameraModule
         /// <summary>
         /// 두점 판단 타이머
         /// </summary>
-        private void OnWatingForTwoPointCheckSendToMagicartEvent(object sender, EventArgs e)
+        private void OnTwoPointCheckTimerTick(object sender, EventArgs e)
         {
             // Every 5 s, the two-point prompt is toggled, but only when live view is on, two-point
             // decision is enabled and the live view reports two points.
             if (m_LiveTopView != null && App.IsTwoPointDecision && m_LiveTopView.IsTwoPointCheck)
             {
-                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(WatingForTwoPointCheckSendToMagicart));
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(ToggleTwoPointCheckMessage));
             }
         }
 
         /// <summary>
         /// 두점 판단
         /// </summary>
-        private void WatingForTwoPointCheckSendToMagicart()
+        private void ToggleTwoPointCheckMessage()
         {
             // The first call shows the prompt and the next call closes it, so the prompt
             // alternates on successive ticks while the condition holds.
