@@ -1591,7 +1591,7 @@ namespace CameraModule
                 // may run off the UI thread.
                 if (m_CalibrationFocusPointMessage != null)
                 {
-                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate { ChangeCalibrationFocusPointMessage(); }));
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate { CloseCalibrationFocusPointMessage(); }));
                 }
 
                 if (m_IsConnectCameraModule)
@@ -1604,7 +1604,7 @@ namespace CameraModule
         /// <summary>
         /// 포커스 포인트 메시지 닫기
         /// </summary>
-        private void ChangeCalibrationFocusPointMessage()
+        private void CloseCalibrationFocusPointMessage()
         {
             m_CalibrationFocusPointMessage.Close();
             Thread.Sleep(10);
