@@ -237,7 +237,7 @@ namespace CameraModule.Popup
                 // Reported as a cancel, like the X button, so that MainWindow lets go of the
                 // window.
                 System.Windows.MessageBox.Show(App.Localization.NoCameraConnect);
-                CalibrationComplateEvent?.Invoke(402, null);
+                CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationStop, null);
                 Close();
                 return;
             }
@@ -506,7 +506,7 @@ namespace CameraModule.Popup
                 {
                     Release();
 
-                    CalibrationComplateEvent?.Invoke(403, null);
+                    CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationBefore, null);
 
                     Close();
 
@@ -593,7 +593,7 @@ namespace CameraModule.Popup
 
                     Release();
 
-                    CalibrationComplateEvent?.Invoke(401, null);
+                    CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationComplate, null);
 
                     Close();
                 }
@@ -670,7 +670,7 @@ namespace CameraModule.Popup
                 {
                     StopCalibrationInit();
 
-                    CalibrationComplateEvent?.Invoke(402, null);
+                    CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationStop, null);
 
                     Close();
                 }
@@ -1173,7 +1173,7 @@ namespace CameraModule.Popup
             // Skips the wizard and reports 401 without saving any points.
             Release();
 
-            CalibrationComplateEvent?.Invoke(401, null);
+            CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationComplate, null);
 
             Close();
         }
@@ -1185,7 +1185,7 @@ namespace CameraModule.Popup
             {
                 StopCalibrationInit();
 
-                CalibrationComplateEvent?.Invoke(402, null);
+                CalibrationComplateEvent?.Invoke(MessageInfo.CalibrationStop, null);
 
                 Close();
             }
