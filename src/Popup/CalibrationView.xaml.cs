@@ -315,10 +315,10 @@ namespace CameraModule.Popup
                 {
                     Point point = e.GetPosition(this);
 
-                    double val = point.X - _ptDrag.X;
-                    double val2 = point.Y - _ptDrag.Y;
+                    double dx = point.X - _ptDrag.X;
+                    double dy = point.Y - _ptDrag.Y;
 
-                    img.Margin = new Thickness(_imgThickness.Left + (val), _imgThickness.Top + (val2), _imgThickness.Right, _imgThickness.Bottom);
+                    img.Margin = new Thickness(_imgThickness.Left + (dx), _imgThickness.Top + (dy), _imgThickness.Right, _imgThickness.Bottom);
 
 
                     if(_Circle != null)
