@@ -516,7 +516,7 @@ namespace CameraModule.Popup
                 {
                     // Buttons stay disabled until OnViewStreamEvening receives the new camera's
                     // first frame.
-                    BlockifViewModel(false, 1);
+                    SetButtonsEnabled(false, 1);
 
                     CalibrationShortInit();
                 }
@@ -573,7 +573,7 @@ namespace CameraModule.Popup
                     }
 
                     // Buttons re-enable when OnTopViewStreamEventing receives the first frame.
-                    BlockifViewModel(false, 1);
+                    SetButtonsEnabled(false, 1);
 
                     _camTopView = new LiveTopView(App.RefeshDpi, 0, App.CameraData, true, false, null, false, false);
                     // Detaching before attaching keeps exactly one handler on the event.
@@ -697,7 +697,7 @@ namespace CameraModule.Popup
 
                     if (!btnNext.IsEnabled)
                     {
-                        BlockifViewModel(true, 1);
+                        SetButtonsEnabled(true, 1);
                     }
                 }
                 catch (Exception ex)
@@ -997,7 +997,7 @@ namespace CameraModule.Popup
                     if (!btnNext.IsEnabled)
                     {
                         OnCalibrationLabelSetting();
-                        BlockifViewModel(true, 0);
+                        SetButtonsEnabled(true, 0);
                     }
                 }
                 catch (Exception ex)
@@ -1036,7 +1036,7 @@ namespace CameraModule.Popup
                     if (!btnNext.IsEnabled)
                     {
                         OnCalibrationLabelSetting();
-                        BlockifViewModel(true, 1);
+                        SetButtonsEnabled(true, 1);
                     }
                 }
                 catch (Exception ex)
@@ -1047,7 +1047,7 @@ namespace CameraModule.Popup
         }
 
         //켈리브레이션 버튼 활성화/비활성화
-        private void BlockifViewModel(bool isEnabled, int num)
+        private void SetButtonsEnabled(bool isEnabled, int num)
         {
             // The three buttons always toggle together; num 0 also toggles camera selection, and
             // any other value leaves it alone.
@@ -1142,7 +1142,7 @@ namespace CameraModule.Popup
 
                 System.Threading.Thread.Sleep(50);
 
-                BlockifViewModel(false, 0);
+                SetButtonsEnabled(false, 0);
                 CalibrationShortInit();
             }
                    
