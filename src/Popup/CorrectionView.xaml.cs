@@ -202,7 +202,7 @@ namespace CameraModule.Popup
         /// </summary>
         private void settingCameraList()
         {
-            var pcCameraIndex = 0;
+            var pcCameraCount = 0;
             foreach (var dsDevice in DirectShowLib.DsDevice.GetDevicesOfCat(DirectShowLib.FilterCategory.VideoInputDevice
             ))
             {
@@ -210,14 +210,14 @@ namespace CameraModule.Popup
 
                 if (dsDevice.Name == "PC Camera")
                 {
-                    pcCameraIndex++;
+                    pcCameraCount++;
                 }
             }
 
             var cameraCount = 1;
             for (var i = 0; i < cameraList.Count; i++)
             {
-                if (pcCameraIndex == 1 && cameraList[i] == "PC Camera")
+                if (pcCameraCount == 1 && cameraList[i] == "PC Camera")
                 {
                     
                     if (App.AppData.ModelName != "")
@@ -226,7 +226,7 @@ namespace CameraModule.Popup
                         cameraList[i] = "Camera for Laser";
 
                 }
-                else if (pcCameraIndex != 1 && cameraList[i] == "PC Camera")
+                else if (pcCameraCount != 1 && cameraList[i] == "PC Camera")
                 {
                     cameraList[i] = "Camera" + cameraCount;
                     cameraCount++;
