@@ -296,10 +296,8 @@ namespace CameraModule.Popup
 
             // The ratios are taken before the markers are drawn, and saveRectPoint later divides
             // by them to return to image pixels.
-            var convertWidthRatio = canvasImageView.ActualWidth;
-            var convertHeightRatio = canvasImageView.ActualHeight;
-            tempImageWidthRatio = convertWidthRatio / e.CameraImage.Width;
-            tempImageHeightRatio = convertHeightRatio / e.CameraImage.Height;
+            tempImageWidthRatio = canvasImageView.ActualWidth / e.CameraImage.Width;
+            tempImageHeightRatio = canvasImageView.ActualHeight / e.CameraImage.Height;
             // Saved points are centres, so 7.5 (half the 15-unit marker) is subtracted to get the
             // top-left; a centre of 107.5 draws the marker at 100.
             if (newPoint.Count == 4)
