@@ -242,7 +242,7 @@ namespace CameraModule.Popup
         private void CalibrationStart_Click(object sender, RoutedEventArgs e)
         {
             // The button text serves as the mode flag: the start text means idle, and any other
-            // text (MarkingRect sets the stop text) means running, so the click asks whether to
+            // text (ShowStepLayout sets the stop text) means running, so the click asks whether to
             // cancel.
             if (btnCalibrationStart.Content.Equals(App.Localization.CalibrationStart))
             {
@@ -662,7 +662,7 @@ namespace CameraModule.Popup
         /// so 1 means step 0 has just run and 3 means step 2 has. At 1 it shows the image area and
         /// the Next button and switches the start button to stop mode.
         /// </summary>
-        private void MarkingRect()
+        private void ShowStepLayout()
         {
             if (calibrationStep == 1)
             {
@@ -811,7 +811,7 @@ namespace CameraModule.Popup
                         canvasImageView.Background = new ImageBrush(byteBitmap);
                         if (!btnNext.IsEnabled)
                         {
-                            MarkingRect();
+                            ShowStepLayout();
                             changeBtnStyle(true, 0);
                         }
                     }
@@ -824,7 +824,7 @@ namespace CameraModule.Popup
 
         /// <summary>
         /// Works like StreamViewStart for the preview, but type 1 keeps the camera combo box
-        /// locked, and MarkingRect shows the step 3 text because the counter is then 3.
+        /// locked, and ShowStepLayout shows the step 3 text because the counter is then 3.
         /// </summary>
         private void StreamTopViewStart(object sender, EventArgs e)
         {
@@ -843,7 +843,7 @@ namespace CameraModule.Popup
                         canvasImageView.Background = new ImageBrush(byteBitmap);
                         if (!btnNext.IsEnabled)
                         {
-                            MarkingRect();
+                            ShowStepLayout();
                             changeBtnStyle(true, 1);
                         }
                     }
