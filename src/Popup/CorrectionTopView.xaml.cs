@@ -68,7 +68,7 @@ namespace CameraModule.Popup
         public CorrectionTopView()
         {
             InitializeComponent();
-            // Stored settings must be read before Loaded, because CalibrationView_Loaded reads
+            // Stored settings must be read before Loaded, because CorrectionTopView_Loaded reads
             // App.CorrectionDatainfo.
             if (File.Exists(SaveFile.SaveFileJSON.SaveCorrectionPath))
             {
@@ -80,7 +80,7 @@ namespace CameraModule.Popup
             InitMultilingualism();
             mDeviceList = new List<string>();
             GetDevicesFanc();
-            this.Loaded += new RoutedEventHandler(CalibrationView_Loaded);
+            this.Loaded += new RoutedEventHandler(CorrectionTopView_Loaded);
             // The line under the mouse holds mouse capture, so its button-up bubbles up to this
             // window-level handler, which ends any drag.
             this.MouseLeftButtonUp += Set_MouseLeftButtonUp;
@@ -107,7 +107,7 @@ namespace CameraModule.Popup
         }
 
 
-        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        private void CorrectionTopView_Loaded(object sender, RoutedEventArgs e)
         {
             // The sliders are set only after the viewer exists, so the ValueChanged handlers they
             // raise find mViewer non-null and send the stored values again.

@@ -136,7 +136,7 @@ namespace CameraModule.Popup
             settingCameraList();
 
             cmbCameraList.ItemsSource = cameraList;
-            Loaded += CalibrationView_Loaded;
+            Loaded += CorrectionView_Loaded;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace CameraModule.Popup
         /// so no stream starts there; the stream starts from the CalibrationStart_Click call at the
         /// end.
         /// </summary>
-        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        private void CorrectionView_Loaded(object sender, RoutedEventArgs e)
         {
             // A saved index that is still in range is reused; for example, a saved index 2 with
             // three cameras selects 2, but with two cameras it falls back to 0, which the detector
@@ -177,7 +177,7 @@ namespace CameraModule.Popup
             canvasImageView.MouseLeave += RectMouseLeave;
 
             // Arrow keys are handled on the window, so nudging works whatever element has focus.
-            KeyDown += CalibrationView_KeyDown;
+            KeyDown += CorrectionView_KeyDown;
             // The start button still shows the start text at this point, so this call takes the
             // start branch and runs step 0 at once.
             CalibrationStart_Click(null, null);
@@ -501,7 +501,7 @@ namespace CameraModule.Popup
         /// Each arrow key moves the last pressed marker by one unit through its Margin; only one
         /// key is handled per event.
         /// </summary>
-        private void CalibrationView_KeyDown(object sender, KeyEventArgs e)
+        private void CorrectionView_KeyDown(object sender, KeyEventArgs e)
         {
             if (selectedRect != null)
             {
