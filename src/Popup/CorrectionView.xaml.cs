@@ -684,9 +684,9 @@ namespace CameraModule.Popup
         /// step 1 runs, and the counter ends at 2. Going back from counter 1 gives -1, which
         /// releases and closes.
         /// </summary>
-        private void CalibrationStepMethod(bool flag)
+        private void CalibrationStepMethod(bool isNext)
         {
-            if (flag == false)
+            if (isNext == false)
                 calibrationStep -= 2;
 
             if (calibrationStep < 0)
@@ -723,7 +723,7 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    autoCalibration.ContoursDistinction(0, flag, newPoint);
+                    autoCalibration.ContoursDistinction(0, isNext, newPoint);
                 }
 
                 cmbCameraList.IsEnabled = false;
