@@ -285,7 +285,7 @@ namespace CameraModule.Popup
                         // The first frame after the buttons were disabled enables them again; type
                         // 1 leaves the camera combo box as it is.
                         if (btnNext.IsEnabled == false)
-                            changeBtnStyle(true, 1);
+                            SetButtonsEnabled(true, 1);
                     }
                     catch (Exception ex)
                     {
@@ -554,16 +554,16 @@ namespace CameraModule.Popup
         /// <summary>
         /// BtnStatus Change
         /// </summary>
-        /// <param name="flag"></param>
-        private void changeBtnStyle(bool flag, int type)
+        /// <param name="isEnabled"></param>
+        private void SetButtonsEnabled(bool isEnabled, int type)
         {
-            btnCalibrationStart.IsEnabled = flag;
-            btnNext.IsEnabled = flag;
-            btnBefore.IsEnabled = flag;
+            btnCalibrationStart.IsEnabled = isEnabled;
+            btnNext.IsEnabled = isEnabled;
+            btnBefore.IsEnabled = isEnabled;
 
 
             if (type == 0)
-                cmbCameraList.IsEnabled = flag;
+                cmbCameraList.IsEnabled = isEnabled;
         }
 
         /// <summary>
@@ -697,7 +697,7 @@ namespace CameraModule.Popup
             }
             else if (calibrationStep == 0)
             {
-                changeBtnStyle(false, 1);
+                SetButtonsEnabled(false, 1);
                 CameraViewStart();
             }
             else if (calibrationStep == 1)
@@ -748,7 +748,7 @@ namespace CameraModule.Popup
 
                 // The buttons stay disabled until the first top-view frame arrives and
                 // StreamTopViewStart enables them again.
-                changeBtnStyle(false, 1);
+                SetButtonsEnabled(false, 1);
 
                 streamTopView = new LiveTopView(App.RefeshDpi, 0, App.CameraData, false, false,
                     App.CorrectionDatainfo, false, false);
@@ -812,7 +812,7 @@ namespace CameraModule.Popup
                         if (!btnNext.IsEnabled)
                         {
                             ShowStepLayout();
-                            changeBtnStyle(true, 0);
+                            SetButtonsEnabled(true, 0);
                         }
                     }
                     catch (Exception ex)
@@ -844,7 +844,7 @@ namespace CameraModule.Popup
                         if (!btnNext.IsEnabled)
                         {
                             ShowStepLayout();
-                            changeBtnStyle(true, 1);
+                            SetButtonsEnabled(true, 1);
                         }
                     }
                     catch (Exception ex)
@@ -931,7 +931,7 @@ namespace CameraModule.Popup
                 App.CameraData.CameraIndex = cmbCameraList.SelectedIndex;
                 Release();
                 System.Threading.Thread.Sleep(50);
-                changeBtnStyle(false, 0);
+                SetButtonsEnabled(false, 0);
                 CameraViewStart();
             }
         }
