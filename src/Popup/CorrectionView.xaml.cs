@@ -268,7 +268,7 @@ namespace CameraModule.Popup
         /// Repaints the frame carried with the corner points and then draws the corner markers onto
         /// the canvas.
         /// </summary>
-        private void CameraView_StreamViewEvent(object sender, PointEventArgs e)
+        private void OnRectanglePointEvent(object sender, PointEventArgs e)
         {
             Dispatcher.Invoke(DispatcherPriority.Normal,
                 new Action(delegate
@@ -648,12 +648,12 @@ namespace CameraModule.Popup
 
             autoCalibration = new LiveAutoCalibration(App.RefeshDpi);
             autoCalibration.CalibrationHoldPosition = 0;
-            autoCalibration.ViewImageEvent -= StreamViewStart;
-            autoCalibration.ViewImageEvent += StreamViewStart;
+            autoCalibration.ViewImageEvent -= OnViewImageEvent;
+            autoCalibration.ViewImageEvent += OnViewImageEvent;
 
 
-            autoCalibration.GetRectanglePoint -= CameraView_StreamViewEvent;
-            autoCalibration.GetRectanglePoint += CameraView_StreamViewEvent;
+            autoCalibration.GetRectanglePoint -= OnRectanglePointEvent;
+            autoCalibration.GetRectanglePoint += OnRectanglePointEvent;
             removeRect();
         }
 
@@ -747,13 +747,13 @@ namespace CameraModule.Popup
                 }
 
                 // The buttons stay disabled until the first top-view frame arrives and
-                // StreamTopViewStart enables them again.
+                // OnStreamTopViewEvent enables them again.
                 SetButtonsEnabled(false, 1);
 
                 streamTopView = new LiveTopView(App.RefeshDpi, 0, App.CameraData, false, false,
                     App.CorrectionDatainfo, false, false);
-                streamTopView.StreamTopViewEvent -= StreamTopViewStart;
-                streamTopView.StreamTopViewEvent += StreamTopViewStart;
+                streamTopView.StreamTopViewEvent -= OnStreamTopViewEvent;
+                streamTopView.StreamTopViewEvent += OnStreamTopViewEvent;
 
                 btnNext.Content = App.Localization.Complate;
             }
@@ -794,7 +794,7 @@ namespace CameraModule.Popup
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void StreamViewStart(object sender, EventArgs e)
+        private void OnViewImageEvent(object sender, EventArgs e)
         {
             Dispatcher.Invoke(DispatcherPriority.Normal,
                 new Action(delegate
@@ -823,10 +823,10 @@ namespace CameraModule.Popup
         }
 
         /// <summary>
-        /// Works like StreamViewStart for the preview, but type 1 keeps the camera combo box
+        /// Works like OnViewImageEvent for the preview, but type 1 keeps the camera combo box
         /// locked, and ShowStepLayout shows the step 3 text because the counter is then 3.
         /// </summary>
-        private void StreamTopViewStart(object sender, EventArgs e)
+        private void OnStreamTopViewEvent(object sender, EventArgs e)
         {
             Dispatcher.Invoke(DispatcherPriority.Normal,
                 new Action(delegate
