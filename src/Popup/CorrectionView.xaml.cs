@@ -89,8 +89,8 @@ namespace CameraModule.Popup
         /// 640-wide canvas and a 1280-wide image the ratio is 0.5, so image x 400 is drawn at 200
         /// and read back as 200 / 0.5 = 400.
         /// </summary>
-        private double tempImageWidthRatio;
-        private double tempImageHeightRatio;
+        private double imageWidthRatio;
+        private double imageHeightRatio;
 
         /// <summary>
         /// Marker centres in canvas units, saved at step 2; while it holds four entries the corner
@@ -296,8 +296,8 @@ namespace CameraModule.Popup
 
             // The ratios are taken before the markers are drawn, and saveRectPoint later divides
             // by them to return to image pixels.
-            tempImageWidthRatio = canvasImageView.ActualWidth / e.CameraImage.Width;
-            tempImageHeightRatio = canvasImageView.ActualHeight / e.CameraImage.Height;
+            imageWidthRatio = canvasImageView.ActualWidth / e.CameraImage.Width;
+            imageHeightRatio = canvasImageView.ActualHeight / e.CameraImage.Height;
             // Saved points are centres, so 7.5 (half the 15-unit marker) is subtracted to get the
             // top-left; a centre of 107.5 draws the marker at 100.
             if (newPoint.Count == 4)
@@ -313,7 +313,7 @@ namespace CameraModule.Popup
             // Detected points are in image pixels and are scaled into canvas units; they are used
             // directly as the marker's top-left.
             for (var i = 0; i < e.RectPoint.Length; i++)
-                DrawCompletedRect(e.RectPoint[i].X * tempImageWidthRatio, e.RectPoint[i].Y * tempImageHeightRatio, i);
+                DrawCompletedRect(e.RectPoint[i].X * imageWidthRatio, e.RectPoint[i].Y * imageHeightRatio, i);
         }
 
         /// <summary>
@@ -588,8 +588,8 @@ namespace CameraModule.Popup
 
                 newPoint.Add(new Point2d(rectX, rectY));
 
-                var points = new OpenCvSharp.Point2f((float) (rectX * (1.0 / tempImageWidthRatio)),
-                    (float) (rectY * (1.0 / tempImageHeightRatio)));
+                var points = new OpenCvSharp.Point2f((float) (rectX * (1.0 / imageWidthRatio)),
+                    (float) (rectY * (1.0 / imageHeightRatio)));
 
                 autoCalibration.WarperPoint[int.Parse(image.Tag.ToString())] = points;
 
