@@ -588,10 +588,10 @@ namespace CameraModule.Popup
 
                 newPoint.Add(new Point2d(rectX, rectY));
 
-                var points = new OpenCvSharp.Point2f((float) (rectX * (1.0 / imageWidthRatio)),
+                var imagePoint = new OpenCvSharp.Point2f((float) (rectX * (1.0 / imageWidthRatio)),
                     (float) (rectY * (1.0 / imageHeightRatio)));
 
-                autoCalibration.WarperPoint[int.Parse(image.Tag.ToString())] = points;
+                autoCalibration.WarperPoint[int.Parse(image.Tag.ToString())] = imagePoint;
 
                 canvasImageView.Children.Remove(image);
             }
