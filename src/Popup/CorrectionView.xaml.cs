@@ -97,7 +97,7 @@ namespace CameraModule.Popup
         /// callback draws these instead of the detected points, so the user's adjustment survives
         /// going back a step.
         /// </summary>
-        private List<Point2d> newPoint = new List<Point2d>();
+        private List<Point2d> markerCentres = new List<Point2d>();
 
         /// <summary>
         /// Number of the step that CalibrationStepMethod runs next; each call runs that step and
@@ -300,11 +300,11 @@ namespace CameraModule.Popup
             imageHeightRatio = canvasImageView.ActualHeight / e.CameraImage.Height;
             // Saved points are centres, so 7.5 (half the 15-unit marker) is subtracted to get the
             // top-left; a centre of 107.5 draws the marker at 100.
-            if (newPoint.Count == 4)
+            if (markerCentres.Count == 4)
             {
-                for (var i = 0; i < newPoint.Count; i++)
+                for (var i = 0; i < markerCentres.Count; i++)
                 {
-                    DrawCompletedRect(newPoint[i].X - 7.5, newPoint[i].Y - 7.5, i);
+                    DrawCompletedRect(markerCentres[i].X - 7.5, markerCentres[i].Y - 7.5, i);
                 }
 
                 return;
@@ -568,7 +568,7 @@ namespace CameraModule.Popup
 
         /// <summary>
         /// Converts each marker's visual offset plus 7.5 into its centre in canvas units, keeps
-        /// that in newPoint, and stores the centre divided by the ratio in WarperPoint at the Tag
+        /// that in markerCentres, and stores the centre divided by the ratio in WarperPoint at the Tag
         /// index. For example, offset 192.5 with ratio 0.5 gives centre 200 and image x 400.
         /// Markers and dots are then removed from the canvas.
         /// </summary>
@@ -576,7 +576,7 @@ namespace CameraModule.Popup
         {
             var rectList = canvasImageView.Children.OfType<Image>().ToList();
 
-            newPoint.Clear();
+            markerCentres.Clear();
 
             foreach (var image in rectList)
             {
@@ -586,7 +586,7 @@ namespace CameraModule.Popup
                 var rectX = Math.Abs(point.X) + 7.5;
                 var rectY = Math.Abs(point.Y) + 7.5;
 
-                newPoint.Add(new Point2d(rectX, rectY));
+                markerCentres.Add(new Point2d(rectX, rectY));
 
                 var imagePoint = new OpenCvSharp.Point2f((float) (rectX * (1.0 / imageWidthRatio)),
                     (float) (rectY * (1.0 / imageHeightRatio)));
@@ -715,7 +715,7 @@ namespace CameraModule.Popup
                 autoCalibration.Release();
 
                 // With no contours the points are placed from the canvas size; otherwise the
-                // contours are matched using the saved newPoint.
+                // contours are matched using the saved markerCentres.
                 if (contourCount == 0)
                 {
                     autoCalibration.NonSrechRectPoint((float) canvasImageView.ActualWidth,
@@ -723,7 +723,7 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    autoCalibration.ContoursDistinction(0, isNext, newPoint);
+                    autoCalibration.ContoursDistinction(0, isNext, markerCentres);
                 }
 
                 cmbCameraList.IsEnabled = false;
