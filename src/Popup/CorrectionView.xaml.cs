@@ -128,7 +128,7 @@ namespace CameraModule.Popup
             InitializeComponent();
             // Labels must hold their localized text before CalibrationStart_Click runs, because
             // that method compares the button Content with App.Localization.CalibrationStart.
-            strUiData();
+            SetLocalization();
             cameraList = new List<string>();
 
             // A plain List gives the combo box no change notifications, so it is filled before it
@@ -183,7 +183,7 @@ namespace CameraModule.Popup
             CalibrationStart_Click(null, null);
         }
 
-        private void strUiData()
+        private void SetLocalization()
         {
             lblTitle.Content = App.Localization.CorrectionCalibration;
             lblSubTitle.Content = App.Localization.CorrectionCalibrationSub;
