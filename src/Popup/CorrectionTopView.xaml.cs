@@ -48,12 +48,12 @@ namespace CameraModule.Popup
         /// Mouse position relative to the window when a line drag began; MouseMove measures the
         /// drag from this point.
         /// </summary>
-        private Point m_PlvMouseDownPoint;
+        private Point m_LineMouseDownPoint;
         /// <summary>
         /// The dragged line's Margin when the drag began; the drag delta is added to this, not to
         /// the current margin.
         /// </summary>
-        private Thickness m_PlvMouseDownThickness;
+        private Thickness m_LineMouseDownThickness;
         /// <summary>
         /// True only between a left press on a line and the window-level button release.
         /// </summary>
@@ -412,23 +412,23 @@ namespace CameraModule.Popup
                         // btnCutApply reads the margin back through the visual offset.
                         Point currentPos = e.GetPosition(this);
 
-                        var dx = (currentPos.X - m_PlvMouseDownPoint.X);
-                        var dy = (currentPos.Y - m_PlvMouseDownPoint.Y);
+                        var dx = (currentPos.X - m_LineMouseDownPoint.X);
+                        var dy = (currentPos.Y - m_LineMouseDownPoint.Y);
                         // Only Top changes for the horizontal lines and only Left for the vertical
                         // ones, so each line moves along a single axis.
                         if (currentLine.Tag.ToString() == "0" || currentLine.Tag.ToString() == "1")
                         {
-                            currentLine.Margin = new Thickness(m_PlvMouseDownThickness.Left,
-                                              m_PlvMouseDownThickness.Top + dy,
-                                              m_PlvMouseDownThickness.Right,
-                                              m_PlvMouseDownThickness.Bottom);
+                            currentLine.Margin = new Thickness(m_LineMouseDownThickness.Left,
+                                              m_LineMouseDownThickness.Top + dy,
+                                              m_LineMouseDownThickness.Right,
+                                              m_LineMouseDownThickness.Bottom);
                         }
                         else
                         {
-                            currentLine.Margin = new Thickness(m_PlvMouseDownThickness.Left + dx,
-                                              m_PlvMouseDownThickness.Top,
-                                              m_PlvMouseDownThickness.Right,
-                                              m_PlvMouseDownThickness.Bottom);
+                            currentLine.Margin = new Thickness(m_LineMouseDownThickness.Left + dx,
+                                              m_LineMouseDownThickness.Top,
+                                              m_LineMouseDownThickness.Right,
+                                              m_LineMouseDownThickness.Bottom);
                         }
                     }
 
@@ -441,8 +441,8 @@ namespace CameraModule.Popup
             this.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(delegate ()
             {
                 Line currentLine = sender as Line;
-                m_PlvMouseDownPoint = e.GetPosition(this);
-                m_PlvMouseDownThickness = currentLine.Margin;
+                m_LineMouseDownPoint = e.GetPosition(this);
+                m_LineMouseDownThickness = currentLine.Margin;
                 mLeftDownYN = true;
                 // Capturing the mouse keeps MouseMove events coming to this line when the pointer
                 // moves past its 5-unit-thick stroke.
