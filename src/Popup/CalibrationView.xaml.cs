@@ -709,11 +709,8 @@ namespace CameraModule.Popup
 
             // Scale factors, for example a canvas of 800×600 over a 640×480 frame, give 1.25 in
             // both directions.
-            double width = canvasImageView.ActualWidth;
-            double height = canvasImageView.ActualHeight;
-
-            _resWidth = width / e.CameraImage.Width;
-            _resHeight = height / e.CameraImage.Height;
+            _resWidth = canvasImageView.ActualWidth / e.CameraImage.Width;
+            _resHeight = canvasImageView.ActualHeight / e.CameraImage.Height;
 
             // With four saved centres, markers go back to the user's earlier spots, and
             // subtracting 7.5 turns each centre into the 15-pixel icon's top-left. Otherwise the
