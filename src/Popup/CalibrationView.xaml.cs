@@ -801,12 +801,12 @@ namespace CameraModule.Popup
         }
 
         //켈리브레이션에서 사용되는 포인트(rect포인트)
-        private void AddRectImageToCanvasRectPoint(double variableWidth, double variableHeight)
+        private void AddRectImageToCanvasRectPoint(double frameWidth, double frameHeight)
         {
-            // variableWidth and variableHeight are the top-view frame size; canvas size divided by
+            // frameWidth and frameHeight are the top-view frame size; canvas size divided by
             // them gives the frame-to-canvas scale.
-            double resWidth = canvasImageView.ActualWidth / variableWidth;
-            double resHeigth = canvasImageView.ActualHeight / variableHeight;
+            double resWidth = canvasImageView.ActualWidth / frameWidth;
+            double resHeigth = canvasImageView.ActualHeight / frameHeight;
 
             // Without a top view all eight values stay 0, so the four reference markers sit at the
             // canvas origin.
@@ -826,20 +826,20 @@ namespace CameraModule.Popup
                 //점불러오기에서 내움직이는만큼 구간 빼주는거
 
                 //왼쪽 위
-                point1X = 10 * (variableWidth / widthLenE);
+                point1X = 10 * (frameWidth / widthLenE);
                 // Each marker sits 10 units in from its corner, scaled to frame pixels by frame
                 // size over the length of the edge through that corner. For a frame 640 wide with
                 // widthLenE 320, point1X is 10×2 = 20 and point2X is 310×2 = 620.
-                point1Y = 10 * (variableHeight / heigthLenE);
+                point1Y = 10 * (frameHeight / heigthLenE);
 
-                point2X = (widthLenE - 10) * (variableWidth / widthLenE);
-                point2Y = 10 * (variableHeight  / heigthLenW);
+                point2X = (widthLenE - 10) * (frameWidth / widthLenE);
+                point2Y = 10 * (frameHeight  / heigthLenW);
 
-                point3X = (widthLenW - 10) * (variableWidth / widthLenW);
-                point3Y = (heigthLenW - 10) * (variableHeight / heigthLenW);
+                point3X = (widthLenW - 10) * (frameWidth / widthLenW);
+                point3Y = (heigthLenW - 10) * (frameHeight / heigthLenW);
 
-                point4X = 10 * (variableWidth / widthLenW);
-                point4Y = (heigthLenE - 10) * (variableHeight / heigthLenE);
+                point4X = 10 * (frameWidth / widthLenW);
+                point4Y = (heigthLenE - 10) * (frameHeight / heigthLenE);
 
                 //rect 캔버스 위치대로 나타내기위해 마지막에 15/2빼줌
                 point1X = point1X * resWidth - 7.5;
