@@ -112,12 +112,12 @@ namespace CameraModule.Popup
             // The sliders are set only after the viewer exists, so the ValueChanged handlers they
             // raise find mViewer non-null and send the stored values again.
             mViewer = new CorrectionTopChange(App.RefeshDpi, App.CorrectionDatainfo.Bright, App.CorrectionDatainfo.Gamma, false);
-            mViewer.SendImageEvent += new EventHandler(getImgData);
+            mViewer.SendImageEvent += new EventHandler(OnSendImageEvent);
             sldBright.Value = App.CorrectionDatainfo.Bright;
             sldGamma.Value = App.CorrectionDatainfo.Gamma;
         }
 
-        private void getImgData(object sender, EventArgs e)
+        private void OnSendImageEvent(object sender, EventArgs e)
         {
             // Frames are handled through the dispatcher, so the canvas is always updated on the UI
             // thread, whatever thread raises the event.
