@@ -596,9 +596,9 @@ namespace CameraModule.Popup
                 canvasImageView.Children.Remove(image);
             }
 
-            var ipMarkList = canvasImageView.Children.OfType<Ellipse>().ToList();
+            var dotList = canvasImageView.Children.OfType<Ellipse>().ToList();
 
-            foreach (var ellipse in ipMarkList)
+            foreach (var ellipse in dotList)
             {
                 canvasImageView.Children.Remove(ellipse);
             }
@@ -622,9 +622,9 @@ namespace CameraModule.Popup
                 canvasImageView.Children.Remove(canvasItem);
             }
 
-            var ipMarkList = canvasImageView.Children.OfType<Ellipse>().ToList();
+            var dotList = canvasImageView.Children.OfType<Ellipse>().ToList();
 
-            foreach (var ellipse in ipMarkList)
+            foreach (var ellipse in dotList)
             {
                 canvasImageView.Children.Remove(ellipse);
             }
