@@ -510,30 +510,30 @@ namespace CameraModule.Popup
                 var top = selectedRect.Margin.Top;
                 var bottom = selectedRect.Margin.Bottom;
 
-                double left_temp = 0;
-                double top_temp = 0;
+                double dotStepX = 0;
+                double dotStepY = 0;
                 if (e.Key == Key.Right)
                 {
                     left++;
-                    left_temp = 1;
+                    dotStepX = 1;
                 }
 
                 if (e.Key == Key.Left)
                 {
                     left--;
-                    left_temp = -1;
+                    dotStepX = -1;
                 }
 
                 if (e.Key == Key.Up)
                 {
                     top--;
-                    top_temp = -1;
+                    dotStepY = -1;
                 }
 
                 if (e.Key == Key.Down)
                 {
                     top++;
-                    top_temp = 1;
+                    dotStepY = 1;
                 }
 
                 selectedRect.Margin = new Thickness(left, top, right, bottom);
@@ -545,8 +545,8 @@ namespace CameraModule.Popup
 
                     // The translated position may not yet include the new Margin before layout
                     // runs, so the one-unit step is added to keep the dot with the marker.
-                    Canvas.SetLeft(pointEllipse, Math.Abs(point.X) + left_temp + 10);
-                    Canvas.SetTop(pointEllipse, Math.Abs(point.Y) + top_temp - 2.5);
+                    Canvas.SetLeft(pointEllipse, Math.Abs(point.X) + dotStepX + 10);
+                    Canvas.SetTop(pointEllipse, Math.Abs(point.Y) + dotStepY - 2.5);
                 }
             }
         }
