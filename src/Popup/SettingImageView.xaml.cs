@@ -37,8 +37,8 @@ namespace CameraModule.Popup
         /// arrived before the dialog was left.
         /// </summary>
         private Mat _mat;
-        private int sliderValue;
-        private double refreshView = 1.0;
+        private int brightValue;
+        private double gammaValue = 1.0;
         public SettingImageView()
         {
             InitializeComponent();
@@ -136,14 +136,14 @@ namespace CameraModule.Popup
 
         private void sldBright_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            sliderValue = (int)e.NewValue;
+            brightValue = (int)e.NewValue;
             CurrentLabelText();
         }
 
         private void CurrentLabelText()
         {
             // The new thread only posts back to the dispatcher, so the update runs after this
-            // handler returns and uses whatever sliderValue holds by then.
+            // handler returns and uses whatever brightValue holds by then.
             Thread thread = new Thread(new ThreadStart(CurrentLabelTextTh));
             thread.Start();
         }
@@ -160,10 +160,10 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    lblSliderValue.Content = sliderValue.ToString();
+                    lblSliderValue.Content = brightValue.ToString();
                     if (streamTopView != null)
                     {
-                        streamTopView.SetVvalueBright(sliderValue);
+                        streamTopView.SetVvalueBright(brightValue);
                     }
                 }
             });
@@ -171,7 +171,7 @@ namespace CameraModule.Popup
 
         private void SldGamma_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            refreshView = e.NewValue;
+            gammaValue = e.NewValue;
             CurrentLabelTextGamma();
         }
 
@@ -193,8 +193,8 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    lblSliderGammaValue.Content = refreshView.ToString();
-                    streamTopView.SetValueGamma(refreshView);
+                    lblSliderGammaValue.Content = gammaValue.ToString();
+                    streamTopView.SetValueGamma(gammaValue);
                 }
             });
         }
