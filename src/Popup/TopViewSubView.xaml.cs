@@ -49,9 +49,9 @@ namespace CameraModule.Popup
             mCameraNameList = new List<string>();
             CamListInit();
             SetView(isRaser, leftPoisition, topPosition);
-            mCorrectionEvent = new CorrectionTopChange(App.RefeshDpi,0, 1.0, true);
+            mCorrectionTopChange = new CorrectionTopChange(App.RefeshDpi,0, 1.0, true);
             // Frames arrive as the sender, and the event arguments are ignored.
-            mCorrectionEvent.SendImageEvent += (o, e) => SendImage(o);
+            mCorrectionTopChange.SendImageEvent += (o, e) => SendImage(o);
             sldBright.Value = 0;
             sldGamma.Value = 1;
             lblBright.Content = "0";
@@ -60,7 +60,7 @@ namespace CameraModule.Popup
         
         public event EventHandler CloseViewEvent;
 
-        private CorrectionTopChange mCorrectionEvent;
+        private CorrectionTopChange mCorrectionTopChange;
         private int mBright;
         private double mGamma;
 
@@ -170,19 +170,19 @@ namespace CameraModule.Popup
         /// </summary>
         public void Release()
         {
-            if (mCorrectionEvent != null)
+            if (mCorrectionTopChange != null)
             {
-                mCorrectionEvent.Release();
-                mCorrectionEvent = null;
+                mCorrectionTopChange.Release();
+                mCorrectionTopChange = null;
             }
         }
 
         public void CloseView()
         {
-            if (mCorrectionEvent != null)
+            if (mCorrectionTopChange != null)
             {
-                mCorrectionEvent.Release();
-                mCorrectionEvent = null;
+                mCorrectionTopChange.Release();
+                mCorrectionTopChange = null;
             }
 
             // Handlers receive null for both the sender and the arguments.
@@ -251,10 +251,10 @@ namespace CameraModule.Popup
         /// </summary>
         private void RefeshImageThreadDispatcher()
         {
-            if (sldBright != null && mCorrectionEvent != null)
+            if (sldBright != null && mCorrectionTopChange != null)
             {
                 lblBright.Content = mBright.ToString();
-                mCorrectionEvent.SetBrightChange(mBright);
+                mCorrectionTopChange.SetBrightChange(mBright);
             }
         }
 
@@ -280,10 +280,10 @@ namespace CameraModule.Popup
 
         private void RefeshImageGammaThreadDispatcher()
         {
-            if (sldBright != null && mCorrectionEvent != null)
+            if (sldBright != null && mCorrectionTopChange != null)
             {
                 lblGamma.Content = mGamma.ToString();
-                mCorrectionEvent.SetGammaChange(mGamma);
+                mCorrectionTopChange.SetGammaChange(mGamma);
             }
         }
 
