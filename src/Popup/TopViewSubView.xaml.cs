@@ -103,16 +103,16 @@ namespace CameraModule.Popup
         /// bitmap at the frame's size is made for every frame. A null or non-Mat sender leaves src
         /// null, and the exception that follows is only written to the console.
         /// </summary>
-        private void SendImage(object con)
+        private void SendImage(object frame)
         {
             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
                 try
                 {
-                    OpenCvSharp.Mat src = con as OpenCvSharp.Mat;
-                    WriteableBitmap tmp = new WriteableBitmap(src.Width, src.Height, 96, 96, System.Windows.Media.PixelFormats.Bgr24, null);
-                    OpenCvSharp.Extensions.WriteableBitmapConverter.ToWriteableBitmap(src, tmp);
-                    this.canvasImageView.Background = new ImageBrush(tmp);
+                    OpenCvSharp.Mat src = frame as OpenCvSharp.Mat;
+                    WriteableBitmap bitmap = new WriteableBitmap(src.Width, src.Height, 96, 96, System.Windows.Media.PixelFormats.Bgr24, null);
+                    OpenCvSharp.Extensions.WriteableBitmapConverter.ToWriteableBitmap(src, bitmap);
+                    this.canvasImageView.Background = new ImageBrush(bitmap);
                 }
                 catch (Exception ex)
                 {
@@ -136,27 +136,26 @@ namespace CameraModule.Popup
         /// </summary>
         private void CamListInit()
         {
-            int FiltNum = 0;
-            DsDevice[] _SystemCamera = DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice);
-            foreach (DsDevice device in _SystemCamera)
+            int pcCameraCount = 0;
+            foreach (DsDevice device in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
             {
                 mCameraNameList.Add(device.Name);
                 if (device.Name == "PC Camera")
                 {
-                    FiltNum++;
+                    pcCameraCount++;
                 }
             }
 
             int camcount = 1;
             for(int i = 0; i < mCameraNameList.Count; i++)
             {
-                if (FiltNum == 1&&mCameraNameList[i] == "PC Camera")
+                if (pcCameraCount == 1&&mCameraNameList[i] == "PC Camera")
                 {
                     if (App.AppData.ModelName != "")
                         mCameraNameList[i] = "Camera for " + App.AppData.ModelName;
                     else
                         mCameraNameList[i] = "Camera for Laser";
-                }else if(FiltNum != 1 && mCameraNameList[i] == "PC Camera")
+                }else if(pcCameraCount != 1 && mCameraNameList[i] == "PC Camera")
                 {
                     mCameraNameList[i] = "Camera"+camcount;
                     camcount++;
