@@ -47,11 +47,11 @@ namespace CameraModule.Popup
 
             cameraDeviceList = new List<string>();
 
-            GetCameraCount();
+            GetVideoInputDevice();
 
             cmbCameraList.ItemsSource = cameraDeviceList;
 
-            this.Loaded += (player, e) =>
+            this.Loaded += (sender, e) =>
             {
                 // Uses the stored index when it is in range, otherwise the first device, and
                 // closes with a message, reporting 999 as Cancel does, when no device exists;
@@ -80,7 +80,7 @@ namespace CameraModule.Popup
 
             };
 
-            this.Closed += (player, e) =>
+            this.Closed += (sender, e) =>
             {
                 CameraRelease();
             };
@@ -97,29 +97,29 @@ namespace CameraModule.Popup
             btnCancel.Content = App.Localization.Cancel;
         }
 
-        private void GetCameraCount()
+        private void GetVideoInputDevice()
         {
-            int pcc = 0;
+            int pcCameraCount = 0;
             // Counts devices that report the generic name "PC Camera", so the next loop knows
             // whether they must be told apart.
-            foreach ( var cameranm in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
+            foreach ( var device in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
             {
-                cameraDeviceList.Add(cameranm.Name);
+                cameraDeviceList.Add(device.Name);
 
-                if(cameranm.Name =="PC Camera")
+                if(device.Name =="PC Camera")
                 {
-                    pcc++;
+                    pcCameraCount++;
                 }
             }
 
 
-            int plc = 1;
+            int cameraNumber = 1;
             // One generic device becomes "Camera for " plus the model name, or "Camera for Laser"
             // when the model name is empty; two or more are numbered in order, so three give
             // "Camera1", "Camera2", "Camera3"; with none, nothing changes.
             for (int i = 0; i < cameraDeviceList.Count; i++)
             {
-                if (pcc == 1)
+                if (pcCameraCount == 1)
                 {
                     if (cameraDeviceList[i] == "PC Camera")
                     {
@@ -137,8 +137,8 @@ namespace CameraModule.Popup
                 {
                     if(cameraDeviceList[i] == "PC Camera")
                     {
-                        cameraDeviceList[i] = "Camera" + (plc).ToString();
-                        plc++;
+                        cameraDeviceList[i] = "Camera" + cameraNumber.ToString();
+                        cameraNumber++;
                     }
                 }
             }
@@ -230,7 +230,7 @@ namespace CameraModule.Popup
         private void BtnApply_Click(object sender, RoutedEventArgs e)
         {
             CameraRelease();
-            CameraSelectionEvent?.Invoke((int)cmbCameraList.SelectedIndex, null);
+            CameraSelectionEvent?.Invoke(cmbCameraList.SelectedIndex, null);
             Close();
         }
 
