@@ -316,7 +316,7 @@ namespace CameraModule.Popup.FineCorrection
                     // removes them, so they are laid out from the first frame received.
                     if (canvasImageView.Children.Count == 0)
                     {
-                        MouseTrackingPossible(e.RectPoint, e.Width, e.Height);
+                        PlaceCornerMarkers(e.RectPoint, e.Width, e.Height);
                     }
                     
                 }
@@ -333,71 +333,71 @@ namespace CameraModule.Popup.FineCorrection
         /// top-left, top-right, bottom-right and bottom-left, giving the top width, left height,
         /// bottom width and right height.
         /// </summary>
-        private void MouseTrackingPossible(List<OpenCvSharp.Point> pointSet, int width, int height)
+        private void PlaceCornerMarkers(List<OpenCvSharp.Point> pointSet, int width, int height)
         {
             //UI Canvas에 출력
-            var canvasMaxWidth = canvasImageView.ActualWidth / width;
+            var canvasScaleX = canvasImageView.ActualWidth / width;
             // The ImageBrush fills the canvas, so these ratios are canvas units per image pixel on
             // each axis.
-            var canvasMaxHeight = canvasImageView.ActualHeight / height;
-            double xp1 = 0;
-            double yp1 = 0;
-            double xm1 = 0;
-            double ym1 = 0;
-            double xp2 = 0;
-            double ym2 = 0;
-            double xp3 = 0;
-            double ym3 = 0;
+            var canvasScaleY = canvasImageView.ActualHeight / height;
+            double leftTopX = 0;
+            double leftTopY = 0;
+            double rightTopX = 0;
+            double rightTopY = 0;
+            double rightBottomX = 0;
+            double rightBottomY = 0;
+            double leftBottomX = 0;
+            double leftBottomY = 0;
 
             if (m_LiveTopView != null)
             {
 
 
-                double width_size = pointSet[1].X - pointSet[0].X;
-                double height_size = pointSet[3].Y - pointSet[0].Y;
+                double topWidth = pointSet[1].X - pointSet[0].X;
+                double leftHeight = pointSet[3].Y - pointSet[0].Y;
 
-                double bottomwidth_size = pointSet[2].X - pointSet[3].X;
-                double topheight_size = pointSet[2].Y - pointSet[1].Y;
+                double bottomWidth = pointSet[2].X - pointSet[3].X;
+                double rightHeight = pointSet[2].Y - pointSet[1].Y;
                 // Each position is a 10-unit inset along an edge, scaled by image size over edge
                 // length. With width 640 and a top edge of 400, the left inset is 10 × 640 / 400 =
                 // 16 and the right one is 390 × 640 / 400 = 624.
-                var cameraFineWidthsize = 10 * (width / width_size);
-                var cameraFineHeightsize = 10 * (height / height_size);
+                var imageLeftTopX = 10 * (width / topWidth);
+                var imageLeftTopY = 10 * (height / leftHeight);
 
-                var cameraFineWidthSizeXm3 = (width_size - 10) * (width / width_size);
-                var cameraFineWidthSizeXm1 = 10 * (height / topheight_size);
-                var cameraFineHeightSizeYm1 = (topheight_size - 10) * (height / topheight_size);
+                var imageRightTopX = (topWidth - 10) * (width / topWidth);
+                var imageRightTopY = 10 * (height / rightHeight);
+                var imageRightBottomY = (rightHeight - 10) * (height / rightHeight);
 
-                var cameraFineWidthSizeXp1 = (bottomwidth_size - 10) * (width / bottomwidth_size);
-                var cameraFineWidthSizeXp3 = 10 * (width / bottomwidth_size);
-                var cameraFineHeightSizeYm3 = (height_size - 10) * (height / height_size);
+                var imageRightBottomX = (bottomWidth - 10) * (width / bottomWidth);
+                var imageLeftBottomX = 10 * (width / bottomWidth);
+                var imageLeftBottomY = (leftHeight - 10) * (height / leftHeight);
 
 
                 // Positions are scaled to the canvas and moved back 7.5, half the 15-pixel marker,
                 // so each marker is centred on its point. On a 640-wide canvas the example gives
                 // 8.5 and 616.5.
-                xp1 = cameraFineWidthsize * canvasMaxWidth - (7.5);
-                yp1 = cameraFineHeightsize * canvasMaxHeight - 7.5;
-                xm1 = cameraFineWidthSizeXm3 * canvasMaxWidth - 7.5;
-                ym1 = cameraFineWidthSizeXm1 * canvasMaxHeight - 7.5;
-                xp2 = cameraFineWidthSizeXp1 * canvasMaxWidth - 7.5;
-                ym2 = cameraFineHeightSizeYm1 * canvasMaxHeight - 7.5;
-                xp3 = cameraFineWidthSizeXp3 * canvasMaxWidth - 7.5;
-                ym3 = cameraFineHeightSizeYm3 * canvasMaxHeight - 7.5;
+                leftTopX = imageLeftTopX * canvasScaleX - 7.5;
+                leftTopY = imageLeftTopY * canvasScaleY - 7.5;
+                rightTopX = imageRightTopX * canvasScaleX - 7.5;
+                rightTopY = imageRightTopY * canvasScaleY - 7.5;
+                rightBottomX = imageRightBottomX * canvasScaleX - 7.5;
+                rightBottomY = imageRightBottomY * canvasScaleY - 7.5;
+                leftBottomX = imageLeftBottomX * canvasScaleX - 7.5;
+                leftBottomY = imageLeftBottomY * canvasScaleY - 7.5;
             }
             // Without a view, every position stays 0, so all four markers land at the canvas
             // origin.
-            CameraPerspectiveset(xp1, yp1, 0);
-            CameraPerspectiveset(xm1, ym1, 1);
-            CameraPerspectiveset(xp2, ym2, 2);
-            CameraPerspectiveset(xp3, ym3, 3);
+            AddCornerMarker(leftTopX, leftTopY, 0);
+            AddCornerMarker(rightTopX, rightTopY, 1);
+            AddCornerMarker(rightBottomX, rightBottomY, 2);
+            AddCornerMarker(leftBottomX, leftBottomY, 3);
         }
 
         /// <summary>
         /// Creates one 15 × 15 marker tagged "rect". imageSeq 0 to 3 picks each corner's icon;
         /// other values leave it without a source.
         /// </summary>
-        private void CameraPerspectiveset(double x, double y, int imageSeq)
+        private void AddCornerMarker(double x, double y, int imageSeq)
         {
             System.Windows.Controls.Image Imagebtn = new System.Windows.Controls.Image() { Width = 15, Height = 15, Tag = "rect" };
             
