@@ -188,19 +188,19 @@ namespace CameraModule.Popup.FineCorrection
         private void GetVideoInputDevice()
         {
 
-            int pcCamera = 0;
-            foreach (DsDevice dvName in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
+            int pcCameraCount = 0;
+            foreach (DsDevice device in DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice))
             {
-                m_CameraNames.Add(dvName.Name);
-                if (dvName.Name == "PC Camera")
+                m_CameraNames.Add(device.Name);
+                if (device.Name == "PC Camera")
                 {
-                    pcCamera++;
+                    pcCameraCount++;
                 }
             }
             int count = 1;
             for (int i = 0; i < m_CameraNames.Count; i++)
             {
-                if (pcCamera == 1)
+                if (pcCameraCount == 1)
                 {
                     if (m_CameraNames[i] == "PC Camera")
                     {
