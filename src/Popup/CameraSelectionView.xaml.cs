@@ -182,7 +182,7 @@ namespace CameraModule.Popup
                     imgStreamData.Source = wb;
                     if (cmbCameraList.IsEnabled == false)
                     {
-                        ReleaseCombo(true);
+                        EnableControls(true);
                     }
                 }
                 catch(Exception exc)
@@ -194,7 +194,7 @@ namespace CameraModule.Popup
 
 
 
-        private void ReleaseCombo(bool state)
+        private void EnableControls(bool state)
         {
             cmbCameraList.IsEnabled = state;
             btnApply.IsEnabled = state;
@@ -210,7 +210,7 @@ namespace CameraModule.Popup
                 CameraRelease();
                 Thread.Sleep(50);
             }
-            ReleaseCombo(false);
+            EnableControls(false);
 
             SetCamera();
         }

@@ -99,10 +99,10 @@ namespace CameraModule.Popup
                     WriteableBitmapConverter.ToWriteableBitmap(stream, wb);
                     imgStramData.Source = wb;
 
-                    // Within this class ReleaseControls is only ever called with true, from here.
+                    // Within this class EnableControls is only ever called with true, from here.
                     if (sldBright.IsEnabled == false)
                     {
-                        ReleaseControls(true);
+                        EnableControls(true);
                     }
                 }
                 catch (Exception exc)
@@ -112,7 +112,7 @@ namespace CameraModule.Popup
             });
         }
 
-        private void ReleaseControls(bool state)
+        private void EnableControls(bool state)
         {
             btnApply.IsEnabled = state;
             btnCancel.IsEnabled = state;
