@@ -447,14 +447,14 @@ namespace CameraModule.Popup.FineCorrection
         }
 
         /// <summary>
-        /// Next follows e; the camera list follows only when i is 0.
+        /// Next follows enabled; the camera list follows only when nextOnly is 0.
         /// </summary>
-        private void UI_Control_Enable(bool e, int i = 0)
+        private void UI_Control_Enable(bool enabled, int nextOnly = 0)
         {
-            btnNext.IsEnabled = e;
-            if (i == 0)
+            btnNext.IsEnabled = enabled;
+            if (nextOnly == 0)
             {
-                cmbCameraList.IsEnabled = e;
+                cmbCameraList.IsEnabled = enabled;
             }
         }
 
