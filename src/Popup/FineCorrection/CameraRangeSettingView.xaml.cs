@@ -83,9 +83,9 @@ namespace CameraModule.Popup.FineCorrection
             // Releasing the left button anywhere in the window clears draggableControl and
             // releases mouse capture, including the capture each corner marker requests when it is
             // created.
-            MouseLeftButtonUp += CameraFineRangeSettingView_MouseLeftButtonUp;
+            MouseLeftButtonUp += CameraRangeSettingView_MouseLeftButtonUp;
         }
-        private void CameraFineRangeSettingView_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void CameraRangeSettingView_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             draggableControl = false;
             Mouse.Capture(null);
