@@ -399,31 +399,31 @@ namespace CameraModule.Popup.FineCorrection
         /// </summary>
         private void AddCornerMarker(double x, double y, int imageSeq)
         {
-            System.Windows.Controls.Image Imagebtn = new System.Windows.Controls.Image() { Width = 15, Height = 15, Tag = "rect" };
+            System.Windows.Controls.Image marker = new System.Windows.Controls.Image() { Width = 15, Height = 15, Tag = "rect" };
             
             if (imageSeq == 0)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLT);
+                marker.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLT);
             }
             else if (imageSeq == 1)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRT);
+                marker.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRT);
             }
             else if (imageSeq == 2)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRB);
+                marker.Source = LoadBitmap(CameraModule.Properties.Resources.CrossRB);
             }
             else if (imageSeq == 3)
             {
-                Imagebtn.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLB);
+                marker.Source = LoadBitmap(CameraModule.Properties.Resources.CrossLB);
             }
-            Canvas.SetLeft(Imagebtn, x);
-            Canvas.SetTop(Imagebtn, y);
+            Canvas.SetLeft(marker, x);
+            Canvas.SetTop(marker, y);
             // Each new marker requests mouse capture; the window's left-button-up handler releases
             // it.
-            Imagebtn.CaptureMouse();
+            marker.CaptureMouse();
 
-            canvasImageView.Children.Add(Imagebtn);
+            canvasImageView.Children.Add(marker);
         }
 
         /// <summary>
