@@ -24,7 +24,7 @@ namespace CameraModule.Popup
         /// <summary>
         /// Written by the step buttons and read later by the dispatched text update.
         /// </summary>
-        private int changeNum;
+        private int newPeriod;
 
         public RefreshPeriodView(int refreshPeriod)
         {
@@ -61,7 +61,7 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    changeNum = refreshPeriod;
+                    newPeriod = refreshPeriod;
                     SetNum();
                 }
             }
@@ -83,7 +83,7 @@ namespace CameraModule.Popup
                 }
                 else
                 {
-                    changeNum = refreshPeriod;
+                    newPeriod = refreshPeriod;
                     SetNum();
                 }
             }
@@ -102,7 +102,7 @@ namespace CameraModule.Popup
         {
             this.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
             {
-                txtPeriod.Text = changeNum.ToString();
+                txtPeriod.Text = newPeriod.ToString();
             });
         }
         private void btnApply_Click(object sender, RoutedEventArgs e)
