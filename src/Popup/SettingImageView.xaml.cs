@@ -36,7 +36,7 @@ namespace CameraModule.Popup
         /// Last frame received; it is passed on in the event arguments and is null if no frame
         /// arrived before the dialog was left.
         /// </summary>
-        private Mat _mat;
+        private Mat _lastFrame;
         private int brightValue;
         private double gammaValue = 1.0;
         public SettingImageView()
@@ -84,7 +84,7 @@ namespace CameraModule.Popup
                 try
                 {
                     Mat stream = sender as Mat;
-                    _mat = stream;
+                    _lastFrame = stream;
                     PixelFormat pixelFormat = System.Windows.Media.PixelFormats.Bgr24;
 
 
@@ -129,7 +129,7 @@ namespace CameraModule.Popup
             // Releases the stream before raising the event; the Closed handler calls Release
             // again, finds the field null, and does nothing.
             Release();
-            SaveCameraSetEventArgs args = new SaveCameraSetEventArgs((int)sldBright.Value, sldGamma.Value, _mat);
+            SaveCameraSetEventArgs args = new SaveCameraSetEventArgs((int)sldBright.Value, sldGamma.Value, _lastFrame);
             SetImageBrightEvent?.Invoke(null, args);
             Close();
         }
@@ -204,7 +204,7 @@ namespace CameraModule.Popup
             Release();
             App.CameraData.GrayScaleMode = grayScalePresetInit;
             // Sends 999 for brightness and gamma but still passes the last frame.
-            SaveCameraSetEventArgs args = new SaveCameraSetEventArgs(999, 999, _mat);
+            SaveCameraSetEventArgs args = new SaveCameraSetEventArgs(999, 999, _lastFrame);
             SetImageBrightEvent?.Invoke(null, args);
             Close();
         }
