@@ -91,7 +91,7 @@ namespace CameraModule.Popup
 
         }
 
-        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        private void TopViewSubView_Loaded(object sender, RoutedEventArgs e)
         {
 
         }

@@ -53,7 +53,7 @@ namespace CameraModule.Popup.FineCorrection
             m_CameraNames = new List<string>();
             GetVideoInputDevice();
             cmbCameraList.ItemsSource = m_CameraNames;
-            Loaded += CalibrationView_Loaded;
+            Loaded += CameraCenterSettingView_Loaded;
         }
         private void Title_ChangeLanguage()
         {
@@ -67,7 +67,7 @@ namespace CameraModule.Popup.FineCorrection
         /// m_LiveTopView is null. The first stream is started only by the CalibrationStepMethod
         /// call at the end.
         /// </summary>
-        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        private void CameraCenterSettingView_Loaded(object sender, RoutedEventArgs e)
         {
             if (m_CameraNames.Count > 1 && m_CameraNames.Count > App.CameraData.CameraIndex)
             {
@@ -91,7 +91,7 @@ namespace CameraModule.Popup.FineCorrection
                 return;
             }
 
-            KeyDown += CalibrationView_KeyDown;
+            KeyDown += CameraCenterSettingView_KeyDown;
 
             CalibrationStepMethod();
         }
@@ -100,7 +100,7 @@ namespace CameraModule.Popup.FineCorrection
         /// because image rows grow downward. Other keys are ignored, and so is any key while no
         /// view exists.
         /// </summary>
-        private void CalibrationView_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void CameraCenterSettingView_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (m_LiveTopView != null)
             {

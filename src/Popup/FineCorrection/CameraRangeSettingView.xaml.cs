@@ -79,7 +79,7 @@ namespace CameraModule.Popup.FineCorrection
             m_CameraNames = new List<string>();
             GetVideoInputDevice();
             cmbCameraList.ItemsSource = m_CameraNames;
-            Loaded += CalibrationView_Loaded;
+            Loaded += CameraRangeSettingView_Loaded;
             // Releasing the left button anywhere in the window clears draggableControl and
             // releases mouse capture, including the capture each corner marker requests when it is
             // created.
@@ -94,7 +94,7 @@ namespace CameraModule.Popup.FineCorrection
         /// Setting SelectedIndex raises SelectionChanged, which does nothing while no view exists.
         /// The stream is started by BtnCalibrationStart.
         /// </summary>
-        private void CalibrationView_Loaded(object sender, RoutedEventArgs e)
+        private void CameraRangeSettingView_Loaded(object sender, RoutedEventArgs e)
         {
             if (m_CameraNames.Count > 1 && m_CameraNames.Count > App.CameraData.CameraIndex)
             {
@@ -117,7 +117,7 @@ namespace CameraModule.Popup.FineCorrection
                 Close();
                 return;
             }
-            KeyDown += CalibrationView_KeyDown;
+            KeyDown += CameraRangeSettingView_KeyDown;
             BtnCalibrationStart();
         }
 
@@ -125,7 +125,7 @@ namespace CameraModule.Popup.FineCorrection
         /// Arrow keys shift currentPointTarget by 0.5 through its margin and move m_MarkEllipse
         /// with it. Other keys leave the margins as they are but still reposition the ellipse.
         /// </summary>
-        private void CalibrationView_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void CameraRangeSettingView_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (m_CalibrationStep != 3 && currentPointTarget != null)
             {
