@@ -150,8 +150,8 @@ namespace CameraModule
 
         /// <summary>
         /// dpi sets the square image size, isStart seeds IsFocusStart, and isMaxCal chooses which
-        /// first-contact strategy CalculatorStart uses. The worker thread opens the camera before it
-        /// checks IsStartCapture, which is set right after Start.
+        /// first-contact strategy CalculatorStart uses. The worker thread opens the camera before
+        /// it checks IsStartCapture, which is set right after Start.
         /// </summary>
         public LiveAutoFocus(int dpi, bool isStart, bool isMaxCal)
         {
@@ -304,9 +304,9 @@ namespace CameraModule
                             ProgressStage += 1;
                             SendProgressEvent?.Invoke(15, null);
                         }
-                        // Ratio of topViewWidth to App.AppData.Width. Spot-to-centre pixel gaps are
-                        // divided by it before being scaled by TanThetaValue. Example: topViewWidth 400
-                        // over Width 40 gives 10, so a 60 px gap becomes 6.
+                        // Ratio of topViewWidth to App.AppData.Width. Spot-to-centre pixel gaps
+                        // are divided by it before being scaled by TanThetaValue. Example:
+                        // topViewWidth 400 over Width 40 gives 10, so a 60 px gap becomes 6.
                         float pixcelTomm = topViewWidth / App.AppData.Width;           // 이미지 계산시 현재 좌표를 구하기 위해 계산법
                         if (IsFirstContect)
                         {

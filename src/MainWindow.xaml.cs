@@ -109,8 +109,8 @@ namespace CameraModule
         /// </summary>
         private string m_TempDataSavePath = "";
         /// <summary>
-        /// One-dialog-at-a-time guard: most commands that open a dialog require 0 and set it to 1. `ReleaseView`, `DecisionValueInit` and the dialog
-        /// close handlers put it back to 0.
+        /// One-dialog-at-a-time guard: most commands that open a dialog require 0 and set it to 1.
+        /// `ReleaseView`, `DecisionValueInit` and the dialog close handlers put it back to 0.
         /// </summary>
         private int m_DialogGuard;
         /// <summary>

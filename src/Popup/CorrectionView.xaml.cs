@@ -568,8 +568,8 @@ namespace CameraModule.Popup
 
         /// <summary>
         /// Converts each marker's visual offset plus 7.5 into its centre in canvas units, keeps
-        /// that in markerCentres, and stores the centre divided by the ratio in WarperPoint at the Tag
-        /// index. For example, offset 192.5 with ratio 0.5 gives centre 200 and image x 400.
+        /// that in markerCentres, and stores the centre divided by the ratio in WarperPoint at the
+        /// Tag index. For example, offset 192.5 with ratio 0.5 gives centre 200 and image x 400.
         /// Markers and dots are then removed from the canvas.
         /// </summary>
         private void saveRectPoint()
