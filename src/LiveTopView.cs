@@ -597,7 +597,7 @@ namespace CameraModule
             {
                 // The calculator is given the raw camera frame; only the number of returned points
                 // is used here.
-                List<Point> anglePoint = AutoFocusCalculator.ViewCalculator(srcMat, false, false, out float tiltAngle, out float distortion);
+                List<Point> anglePoint = AutoFocusCalculator.ViewCalculator(srcMat, false, false, out float spotWidth, out float topViewWidth);
                 #region Two Point Decision
                 if (App.IsTwoPointDecision)
                 {
