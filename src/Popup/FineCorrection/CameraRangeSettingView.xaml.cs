@@ -47,7 +47,7 @@ namespace CameraModule.Popup.FineCorrection
         /// The running fine view, or null after Release; the stream, Next and camera-change
         /// handlers check for null.
         /// </summary>
-        private LiveTopFineView m_LiveTopView;
+        private LiveTopFineView m_LiveTopFineView;
         private WriteableBitmap m_WriteableBitmap;
         private List<string> m_CameraNames;
 
@@ -247,7 +247,7 @@ namespace CameraModule.Popup.FineCorrection
 
             // Skipped during load, when no view exists. Otherwise the new index is saved, the
             // stream is released, and a new view starts after a 50 ms pause.
-            if (m_LiveTopView != null)
+            if (m_LiveTopFineView != null)
             {
                 
                 Console.WriteLine(cmbCameraList.SelectedIndex.ToString() + "카메라 인덱스 저장 수행");
@@ -256,10 +256,10 @@ namespace CameraModule.Popup.FineCorrection
                 Release();
                 Thread.Sleep(50);
                 UI_Control_Enable(false);
-                if (m_LiveTopView != null)
+                if (m_LiveTopFineView != null)
                 {
-                    m_LiveTopView.Release();
-                    m_LiveTopView = null;
+                    m_LiveTopFineView.Release();
+                    m_LiveTopFineView = null;
                 }
                 CalibrationStepMethod(true);
             }
@@ -268,9 +268,9 @@ namespace CameraModule.Popup.FineCorrection
         {
             // SaveData receives the object width and height fields; the point file is saved even
             // when no view exists.
-            if (m_LiveTopView != null)
+            if (m_LiveTopFineView != null)
             {
-                m_LiveTopView.SaveData(m_ObjectWidthSize, m_ObjectHeightSize);
+                m_LiveTopFineView.SaveData(m_ObjectWidthSize, m_ObjectHeightSize);
             }
             SaveFileJSON.SavePointFile();
             Release();
@@ -349,7 +349,7 @@ namespace CameraModule.Popup.FineCorrection
             double leftBottomX = 0;
             double leftBottomY = 0;
 
-            if (m_LiveTopView != null)
+            if (m_LiveTopFineView != null)
             {
 
 
@@ -463,10 +463,10 @@ namespace CameraModule.Popup.FineCorrection
         /// </summary>
         public void Release()
         {
-            if(m_LiveTopView != null)
+            if(m_LiveTopFineView != null)
             {
-                m_LiveTopView.Release();
-                m_LiveTopView = null;
+                m_LiveTopFineView.Release();
+                m_LiveTopFineView = null;
             }
             GC.Collect();
         }
@@ -494,7 +494,7 @@ namespace CameraModule.Popup.FineCorrection
             int tag;
             if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
             {
-                m_LiveTopView.ChangePointRange(tag, 0, -0.5f);
+                m_LiveTopFineView.ChangePointRange(tag, 0, -0.5f);
             }
         }
         private void btnYpP1_Click(object sender, RoutedEventArgs e)
@@ -504,7 +504,7 @@ namespace CameraModule.Popup.FineCorrection
             int tag;
             if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
             {
-                m_LiveTopView.ChangePointRange(tag, 0, 0.5f);
+                m_LiveTopFineView.ChangePointRange(tag, 0, 0.5f);
             }
         }
         private void btnXmP1_Click(object sender, RoutedEventArgs e)
@@ -513,7 +513,7 @@ namespace CameraModule.Popup.FineCorrection
             int tag;
             if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
             {
-                m_LiveTopView.ChangePointRange(tag, -0.5f, 0);
+                m_LiveTopFineView.ChangePointRange(tag, -0.5f, 0);
             }
         }
         private void btnXpP1_Click(object sender, RoutedEventArgs e)
@@ -522,7 +522,7 @@ namespace CameraModule.Popup.FineCorrection
             int tag;
             if (btn != null && Int32.TryParse(btn.Tag.ToString(), out tag))
             {
-                m_LiveTopView.ChangePointRange(tag, 0.5f, 0);
+                m_LiveTopFineView.ChangePointRange(tag, 0.5f, 0);
             }
         }
 
@@ -538,11 +538,11 @@ namespace CameraModule.Popup.FineCorrection
 
             // Next stays disabled until the first frame arrives.
             UI_Control_Enable(false, 1);
-            m_LiveTopView = new LiveTopFineView(App.RefeshDpi, 0, App.CameraData, pointCalData);
+            m_LiveTopFineView = new LiveTopFineView(App.RefeshDpi, 0, App.CameraData, pointCalData);
 
             // Removing the handler first keeps it attached only once.
-            m_LiveTopView.StreamTopViewEvent -= m_LiveTopView_StreamTopViewEvent;
-            m_LiveTopView.StreamTopViewEvent += m_LiveTopView_StreamTopViewEvent;
+            m_LiveTopFineView.StreamTopViewEvent -= m_LiveTopView_StreamTopViewEvent;
+            m_LiveTopFineView.StreamTopViewEvent += m_LiveTopView_StreamTopViewEvent;
 
             btnNext.Content = App.Localization.Apply;
         }
